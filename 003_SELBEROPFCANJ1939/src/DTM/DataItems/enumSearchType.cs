@@ -1,0 +1,12 @@
+namespace SELBERO.PF.CANJ1939.DTM.DataItems
+{
+    /// <summary>
+    /// State of a device search; Start and Active are separate members.
+    /// </summary>
+    enum enumSearchType
+    {
+        Stop,
+        Start,
+        Active
+    }
+}
