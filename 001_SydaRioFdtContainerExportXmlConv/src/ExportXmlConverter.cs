@@ -63,9 +63,8 @@ namespace SydaRio.FdtContainer.ExportXmlConverters
 
         private void ExtractDtmNodesData()
         {
-            // "//Device" also matches devices nested under channels, so a child device is listed
-            // here as well as under its channel.
-            XmlNodeList dtmNodes = _xmlDoc.SelectNodes("//Device", _ns);
+            // Devices nested in another device are read under their channel.
+            XmlNodeList dtmNodes = _xmlDoc.SelectNodes("//Device[not(ancestor::Device)]", _ns);
 
             // Device elements take priority; DtmSystem elements are read only when the document
             // contains no Device element at all.
