@@ -25,7 +25,6 @@ namespace PWUpdateManager
             }
             Controls.Add(m_lvParts);
             Size = new System.Drawing.Size(420, 300);
-            Text = "Update Manager";
         }
     }
 }
