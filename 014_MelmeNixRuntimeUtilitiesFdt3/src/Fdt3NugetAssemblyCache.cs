@@ -104,7 +104,7 @@ namespace MelmeNix.Runtime.Utilities.Fdt3
         private static IReadOnlyCollection<NugetAssemblyEntry> CreateFdtAssemblyCache()
         {
             var list = new List<NugetAssemblyEntry>();
-            var containerVersion = typeof(FdtDatatype<>).Assembly.FullName;
+            var containerVersion = typeof(Fdt.FdtDatatype<>).Assembly.FullName;
             // Directories matching either pattern are scanned, so a folder that matches both can
             // yield the same file twice; the highest-version rule keeps the list free of
             // duplicates.

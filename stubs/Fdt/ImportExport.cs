@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace Fdt
 {
-    public class FdtList<T> : List<T>
+    public partial class FdtList<T> : List<T>
     {
     }
 }

@@ -18,14 +18,17 @@ namespace MelmeNix.Runtime.Utilities.Fdt3.Ui
 
 		private readonly IDtmUiMessaging innerMessaging;
 		private readonly DtmMessageConvertor messageConvertor;
+		private readonly ILoggingAspectProvider loggingAspectProvider;
 
 		/// <summary>
 		/// Initializes channel wrapping given messenger
 		/// </summary>
 		/// <param name="innerMessaging"></param>
-		public DtmUiMessagingJson(IDtmUiMessaging innerMessaging)
+		/// <param name="loggingAspectProvider">provider of the event log (optional)</param>
+		public DtmUiMessagingJson(IDtmUiMessaging innerMessaging, ILoggingAspectProvider loggingAspectProvider = null)
 		{
 			this.innerMessaging = innerMessaging;
+			this.loggingAspectProvider = loggingAspectProvider;
 			messageConvertor = new DtmMessageConvertor(innerMessaging.UiMessageTypes);
 			// The JSON events are raised from the inner messenger's events, so handlers added here
 			// see the converted form only.
@@ -309,6 +312,7 @@ namespace MelmeNix.Runtime.Utilities.Fdt3.Ui
 		/// <param name="data">Addition params context</param>
 		protected void LogDtmEvent(LogEventTypeEnum type, string context, string message, params object[] data)
 		{
+			loggingAspectProvider?.EventLoggingAspect?.LogEvent(new LogEvent { Type = type, Source = context, Message = message, Data = data });
 		}
 	}
 }
