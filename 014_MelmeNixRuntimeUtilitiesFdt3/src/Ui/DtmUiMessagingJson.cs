@@ -46,6 +46,7 @@ namespace MelmeNix.Runtime.Utilities.Fdt3.Ui
 			private readonly int[] messageIndices;
 			private AsyncCallback callback;
 			private IAsyncResult asyncResult;
+			private bool completed;
 
 			public RequestContext(FdtFitsRequest request)
 			{
@@ -57,12 +58,28 @@ namespace MelmeNix.Runtime.Utilities.Fdt3.Ui
 
 			public void SetCallback(AsyncCallback completionCallback, IAsyncResult result)
 			{
-				callback = completionCallback;
-				asyncResult = result;
+				lock (this)
+				{
+					callback = completionCallback;
+					asyncResult = result;
+					if (!completed)
+					{
+						return;
+					}
+				}
+				callback.Invoke(asyncResult);
 			}
 
 			public void InvokeCallback()
 			{
+				lock (this)
+				{
+					completed = true;
+					if (asyncResult == null)
+					{
+						return;
+					}
+				}
 				callback.Invoke(asyncResult);
 			}
 
@@ -225,8 +242,7 @@ namespace MelmeNix.Runtime.Utilities.Fdt3.Ui
 				// SetCallback stored it.
 				requestContext.InvokeCallback();
 			}, context), asyncState);
-			// SetCallback runs after BeginSendMessages returns, so a completion that fires
-			// synchronously inside that call would invoke the context before its callback is set.
+			// A completion that fires before SetCallback has run invokes the callback from SetCallback.
 			context.SetCallback(callback, result);
 			return result;
 		}
