@@ -214,12 +214,15 @@ namespace MelmeNix.Runtime.Persistence.Utilities
                     if (match(_list[i]))
                     {
                         _list[i] = item;
+                        OnChanged();
                         return;
                     }
                 }
 
                 _list.Add(item);
             }
+
+            OnChanged();
         }
 
         private void OnChanged()

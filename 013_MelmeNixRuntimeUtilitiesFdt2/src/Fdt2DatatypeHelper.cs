@@ -211,7 +211,7 @@ namespace MelmeNix.Runtime.Utilities.Fdt2
         // we do this to stay able to be legacy conform to the assemblys we know
         private static Type GetRequestType(ConnectResponse connectResponse)
         {
-            string fullName = connectResponse.GetType().AssemblyQualifiedName;
+            string fullName = connectResponse.GetType().AssemblyQualifiedName.Replace("ConnectResponse", "DisconnectRequest");
             // Passing true makes Type.GetType throw instead of returning null when the rewritten
             // name cannot be resolved.
             return Type.GetType(FdtReferenceAssemblyNamePattern.Replace(fullName, FdtReplacementString), true);

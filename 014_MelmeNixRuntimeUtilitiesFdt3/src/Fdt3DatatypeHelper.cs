@@ -319,7 +319,7 @@ namespace MelmeNix.Runtime.Utilities.Fdt3
 
         private static Type GetIndirectDerivedClassType(ConnectResponse connectResponse)
         {
-            var assemblyQualifiedName = connectResponse.GetType().AssemblyQualifiedName;
+            var assemblyQualifiedName = connectResponse.GetType().AssemblyQualifiedName.Replace("ConnectResponse", "DisconnectRequest");
             return Type.GetType(
                                 AssemblyQualifiedNameVersionRegex.Replace(
                                                                           assemblyQualifiedName,
