@@ -1,4 +1,4 @@
-using nJ1939;
+using System;
 
 namespace SELBERO.PF.CANJ1939.DTM.Communication.CanMaster.Exceptions
 {
@@ -8,19 +8,19 @@ namespace SELBERO.PF.CANJ1939.DTM.Communication.CanMaster.Exceptions
     /// </summary>
     public class ExceptionCanFunctionError : ExceptionCanError
     {
-        public ExceptionCanFunctionError(J1939.RET_T error)
+        public ExceptionCanFunctionError(Enum error)
             : base(error.ToString())
         {
             Error = error;
         }
-        public ExceptionCanFunctionError(string function, string detailfunction, J1939.RET_T error)
+        public ExceptionCanFunctionError(string function, string detailfunction, Enum error)
             : base(error.ToString() + " function " + function + "->" + detailfunction)
         {
             Function = function;
             DetailFunction = detailfunction;
             Error = error;
         }
-        public J1939.RET_T Error { get; private set; }
+        public Enum Error { get; private set; }
         public string Function { get; private set; }
         public string DetailFunction { get; private set; }
     }

@@ -1,0 +1,711 @@
+/*
+ * Stand-in for the USB-CAN adapter's native CANopen library ("canopen"): only the 32 entry points
+ * that 002's CanMaster.Can calls, acting on a simulated bus read from the text file named by the
+ * environment variable CANOPEN_SIM (format in README.md). Callbacks run on the thread that calls
+ * coLibCommTask; SDO data is written into the caller's buffer before coLibSdoRead returns.
+ */
+#include <pthread.h>
+#include <stdint.h>
+#include <stdio.h>
+#include <stdlib.h>
+#include <string.h>
+#include <sys/stat.h>
+#include <time.h>
+
+#define RET_OK 0
+#define RET_INVALID_PARAMETER 10
+#define RET_NOT_INITIALIZED 12
+#define RET_IDX_NOT_FOUND 20
+#define RET_DRV_ERROR 61
+
+#define NMT_OPERATIONAL 0x05
+#define NMT_STOPPED 0x04
+#define NMT_PREOP 0x7F
+#define NMT_RESET_NODE 0x80
+#define NMT_RESET_COMM 0x81
+
+#define ERRCTRL_BOOTUP 0
+#define ERRCTRL_NEW_STATE 1
+
+#define LSS_SET_NODEID 1
+#define LSS_SET_BITRATE 2
+#define LSS_FASTSCAN 3
+#define LSS_STORE 4
+#define LSS_SWITCH_SELECTIVE 13
+#define LSS_WAITING 0
+#define LSS_CONFIGURATION 1
+#define LSS_NO_ANSWER 0xFFFF
+
+#define SDO_TIMEOUT 0xFFFF
+#define ABORT_READ_ONLY 0x06010002u
+#define ABORT_NO_OBJECT 0x06020000u
+#define ABORT_NO_SUB 0x06090011u
+
+#define MAX_ADAPTERS 16
+#define MAX_NODES 64
+#define MAX_OBJS 64
+#define MAX_DATA 64
+#define MAX_LOCAL 512
+#define MAX_EVENTS 512
+
+typedef struct { uint16_t idx; uint8_t sub; uint32_t len; uint8_t data[MAX_DATA]; } obj_t;
+
+typedef struct
+{
+    uint8_t id;
+    int pendingId;
+    uint32_t identity[4];
+    int nmt;
+    int lss;
+    int stored;
+    uint16_t bitrate;
+    int nobj;
+    obj_t obj[MAX_OBJS];
+} node_t;
+
+typedef struct { uint16_t idx; uint8_t sub; uint32_t val; } local_t;
+
+enum { EV_CAN_STATE, EV_ERRCTRL, EV_SDO_READ, EV_SDO_WRITE, EV_LSS };
+typedef struct { int kind; uint64_t due; uint32_t a[5]; uint8_t buf[32]; } event_t;
+
+typedef void (*errctrl_fn)(uint8_t, int, int);
+typedef void (*emcy_fn)(uint8_t, uint16_t, uint8_t, const uint8_t *);
+typedef void (*sdo_read_fn)(uint8_t, uint16_t, uint8_t, uint32_t, uint32_t);
+typedef void (*sdo_write_fn)(uint8_t, uint16_t, uint8_t, uint32_t);
+typedef void (*pdo_fn)(uint16_t);
+typedef void (*lss_fn)(int, uint16_t, uint8_t, const uint8_t *);
+typedef void (*can_state_fn)(int);
+
+static pthread_mutex_t g_lock = PTHREAD_MUTEX_INITIALIZER;
+static pthread_cond_t g_cond = PTHREAD_COND_INITIALIZER;
+
+static char g_adapters[MAX_ADAPTERS][64];
+static int g_nadapters, g_nextAdapter;
+static node_t g_nodes[MAX_NODES];
+static int g_nnodes;
+static char g_loadedPath[512];
+static time_t g_loadedMtime;
+
+static uint8_t g_masterId;
+static int g_enabled;
+static uint8_t g_sdoNode;
+static local_t g_local[MAX_LOCAL];
+static int g_nlocal;
+static uint16_t g_hbTime[128];
+
+static event_t g_events[MAX_EVENTS];
+static int g_nevents;
+
+static errctrl_fn g_errctrl;
+static emcy_fn g_emcy;
+static sdo_read_fn g_sdoRead;
+static sdo_write_fn g_sdoWrite;
+static pdo_fn g_pdo;
+static lss_fn g_lss;
+static can_state_fn g_canState;
+
+static uint64_t now_ms(void)
+{
+    struct timespec ts;
+    clock_gettime(CLOCK_MONOTONIC, &ts);
+    return (uint64_t)ts.tv_sec * 1000u + (uint64_t)ts.tv_nsec / 1000000u;
+}
+
+static void put_u32(uint8_t *p, uint32_t v)
+{
+    p[0] = (uint8_t)v; p[1] = (uint8_t)(v >> 8); p[2] = (uint8_t)(v >> 16); p[3] = (uint8_t)(v >> 24);
+}
+
+/* Object values: "u8|u16|u32 <number>", "hex <bytes as hex digits>" or "str <text>". */
+static int parse_value(char *type, char *rest, obj_t *o)
+{
+    uint32_t n;
+    if (strcmp(type, "u8") == 0 || strcmp(type, "u16") == 0 || strcmp(type, "u32") == 0)
+    {
+        n = (uint32_t)strtoul(rest, NULL, 0);
+        o->len = type[1] == '8' ? 1 : type[1] == '1' ? 2 : 4;
+        put_u32(o->data, n);
+        return 1;
+    }
+    if (strcmp(type, "hex") == 0)
+    {
+        o->len = 0;
+        while (rest[0] && rest[1] && o->len < MAX_DATA)
+        {
+            char two[3] = { rest[0], rest[1], 0 };
+            o->data[o->len++] = (uint8_t)strtoul(two, NULL, 16);
+            rest += 2;
+        }
+        return 1;
+    }
+    if (strcmp(type, "str") == 0)
+    {
+        o->len = (uint32_t)strlen(rest);
+        if (o->len > MAX_DATA) o->len = MAX_DATA;
+        memcpy(o->data, rest, o->len);
+        return 1;
+    }
+    return 0;
+}
+
+/* Reads the bus file again only when its name or modification time changed, so LSS changes last
+   across reconnects while the file stays as it is. */
+static void load_sim(void)
+{
+    const char *path = getenv("CANOPEN_SIM");
+    struct stat st;
+    FILE *f;
+    char line[512];
+
+    if (path == NULL || stat(path, &st) != 0)
+    {
+        g_nadapters = 0;
+        g_nnodes = 0;
+        g_loadedPath[0] = 0;
+        return;
+    }
+    if (strcmp(path, g_loadedPath) == 0 && st.st_mtime == g_loadedMtime)
+        return;
+
+    g_nadapters = 0;
+    g_nnodes = 0;
+    f = fopen(path, "r");
+    if (f == NULL)
+        return;
+    snprintf(g_loadedPath, sizeof(g_loadedPath), "%s", path);
+    g_loadedMtime = st.st_mtime;
+
+    while (fgets(line, sizeof(line), f))
+    {
+        char *key, *save = NULL;
+        line[strcspn(line, "\r\n#")] = 0;
+        key = strtok_r(line, " \t", &save);
+        if (key == NULL)
+            continue;
+        if (strcmp(key, "adapter") == 0 && g_nadapters < MAX_ADAPTERS)
+        {
+            char *serial = strtok_r(NULL, " \t", &save);
+            if (serial)
+                snprintf(g_adapters[g_nadapters++], 64, "%s", serial);
+        }
+        else if (strcmp(key, "node") == 0 && g_nnodes < MAX_NODES)
+        {
+            node_t *n = &g_nodes[g_nnodes++];
+            int i;
+            memset(n, 0, sizeof(*n));
+            n->id = (uint8_t)strtoul(strtok_r(NULL, " \t", &save) ?: "255", NULL, 0);
+            for (i = 0; i < 4; i++)
+                n->identity[i] = (uint32_t)strtoul(strtok_r(NULL, " \t", &save) ?: "0", NULL, 0);
+            n->pendingId = -1;
+            n->nmt = NMT_PREOP;
+            n->lss = LSS_WAITING;
+        }
+        else if (strcmp(key, "obj") == 0 && g_nnodes > 0)
+        {
+            node_t *n = &g_nodes[g_nnodes - 1];
+            char *idx = strtok_r(NULL, " \t", &save);
+            char *sub = strtok_r(NULL, " \t", &save);
+            char *type = strtok_r(NULL, " \t", &save);
+            char *rest = save ? save + strspn(save, " \t") : (char *)"";
+            if (idx && sub && type && n->nobj < MAX_OBJS)
+            {
+                obj_t *o = &n->obj[n->nobj];
+                o->idx = (uint16_t)strtoul(idx, NULL, 0);
+                o->sub = (uint8_t)strtoul(sub, NULL, 0);
+                if (parse_value(type, rest, o))
+                    n->nobj++;
+            }
+        }
+    }
+    fclose(f);
+}
+
+static void queue_event(int kind, uint64_t delay, uint32_t a0, uint32_t a1, uint32_t a2, uint32_t a3, uint32_t a4,
+    const uint8_t *buf)
+{
+    event_t *e;
+    if (!g_enabled || g_nevents >= MAX_EVENTS)
+        return;
+    e = &g_events[g_nevents++];
+    e->kind = kind;
+    e->due = now_ms() + delay;
+    e->a[0] = a0; e->a[1] = a1; e->a[2] = a2; e->a[3] = a3; e->a[4] = a4;
+    memset(e->buf, 0, sizeof(e->buf));
+    if (buf)
+        memcpy(e->buf, buf, 16);
+    pthread_cond_broadcast(&g_cond);
+}
+
+static int next_due(uint64_t t)
+{
+    int i;
+    for (i = 0; i < g_nevents; i++)
+        if (g_events[i].due <= t)
+            return i;
+    return -1;
+}
+
+static node_t *find_node(uint8_t id)
+{
+    int i;
+    for (i = 0; i < g_nnodes; i++)
+        if (g_nodes[i].id == id)
+            return &g_nodes[i];
+    return NULL;
+}
+
+/* The node answers SDO only with a node id and outside the stopped state. */
+static node_t *sdo_server(void)
+{
+    node_t *n = find_node(g_sdoNode);
+    if (n == NULL || n->id == 255 || n->nmt == NMT_STOPPED)
+        return NULL;
+    return n;
+}
+
+/* Looks an object up in the node; 0x1018 sub 0..4 come from the node's identity unless the file
+   lists them. Returns 0 or the SDO abort code. */
+static uint32_t find_obj(node_t *n, uint16_t idx, uint8_t sub, obj_t **found, obj_t *identity)
+{
+    int i, indexKnown = 0;
+    for (i = 0; i < n->nobj; i++)
+    {
+        if (n->obj[i].idx != idx)
+            continue;
+        indexKnown = 1;
+        if (n->obj[i].sub == sub)
+        {
+            *found = &n->obj[i];
+            return 0;
+        }
+    }
+    if (idx == 0x1018 && sub <= 4)
+    {
+        identity->idx = idx;
+        identity->sub = sub;
+        identity->len = sub == 0 ? 1 : 4;
+        put_u32(identity->data, sub == 0 ? 4 : n->identity[sub - 1]);
+        *found = identity;
+        return 0;
+    }
+    if (indexKnown || idx == 0x1018)
+        return ABORT_NO_SUB;
+    return ABORT_NO_OBJECT;
+}
+
+static void boot_node(node_t *n)
+{
+    if (n->pendingId >= 0)
+    {
+        n->id = (uint8_t)n->pendingId;
+        n->pendingId = -1;
+    }
+    n->nmt = NMT_PREOP;
+    n->lss = LSS_WAITING;
+    if (n->id != 255)
+        queue_event(EV_ERRCTRL, 0, n->id, ERRCTRL_BOOTUP, NMT_PREOP, 0, 0, NULL);
+}
+
+static local_t *local_entry(uint16_t idx, uint8_t sub, int create)
+{
+    int i;
+    for (i = 0; i < g_nlocal; i++)
+        if (g_local[i].idx == idx && g_local[i].sub == sub)
+            return &g_local[i];
+    if (!create || g_nlocal >= MAX_LOCAL)
+        return NULL;
+    g_local[g_nlocal].idx = idx;
+    g_local[g_nlocal].sub = sub;
+    g_local[g_nlocal].val = 0;
+    return &g_local[g_nlocal++];
+}
+
+/* The local object dictionary holds the SDO client, RPDO parameters and mappings, EMCY consumers
+   and the 0x2000.. process-data area. */
+static int local_index_known(uint16_t idx)
+{
+    return idx == 0x1280 || idx == 0x1028 || (idx >= 0x1400 && idx <= 0x140F) || (idx >= 0x1600 && idx <= 0x160F) ||
+        (idx >= 0x1A00 && idx <= 0x1A0F) || (idx >= 0x2000 && idx <= 0x200F);
+}
+
+static int put_local(uint16_t idx, uint8_t sub, uint32_t val)
+{
+    local_t *e;
+    if (!local_index_known(idx))
+        return RET_IDX_NOT_FOUND;
+    pthread_mutex_lock(&g_lock);
+    e = local_entry(idx, sub, 1);
+    if (e)
+        e->val = val;
+    if (idx == 0x1280 && sub == 1)
+        g_sdoNode = (uint8_t)(val - 0x600);
+    pthread_mutex_unlock(&g_lock);
+    return e ? RET_OK : RET_INVALID_PARAMETER;
+}
+
+/* Nodes in LSS configuration state, as the LSS services address them. */
+static int lss_selected(node_t **list)
+{
+    int i, count = 0;
+    for (i = 0; i < g_nnodes; i++)
+        if (g_nodes[i].lss == LSS_CONFIGURATION)
+            list[count++] = &g_nodes[i];
+    return count;
+}
+
+void coLibdrvHardwareInit(void)
+{
+    pthread_mutex_lock(&g_lock);
+    load_sim();
+    g_nextAdapter = 0;
+    pthread_mutex_unlock(&g_lock);
+}
+
+const char *coLibdrvgetNextHardwareID(void)
+{
+    const char *id = "";
+    pthread_mutex_lock(&g_lock);
+    if (g_nextAdapter < g_nadapters)
+        id = g_adapters[g_nextAdapter++];
+    pthread_mutex_unlock(&g_lock);
+    return id;
+}
+
+int coLibdrvCanDeinit(void)
+{
+    pthread_mutex_lock(&g_lock);
+    g_enabled = 0;
+    g_nevents = 0;
+    pthread_mutex_unlock(&g_lock);
+    return RET_OK;
+}
+
+void coLibSetNodeID(uint8_t id)
+{
+    g_masterId = id;
+}
+
+int coLibdrvCanInitWithDev(const char *dev, uint16_t bitRate)
+{
+    int i, ret = RET_DRV_ERROR;
+    pthread_mutex_lock(&g_lock);
+    for (i = 0; i < g_nadapters && dev != NULL; i++)
+        if (strcmp(g_adapters[i], dev) == 0)
+            ret = RET_OK;
+    pthread_mutex_unlock(&g_lock);
+    return bitRate == 0 ? RET_INVALID_PARAMETER : ret;
+}
+
+int coLibCanOpenStackInit(void *loadParameter)
+{
+    pthread_mutex_lock(&g_lock);
+    g_nlocal = 0;
+    g_nevents = 0;
+    g_sdoNode = 0;
+    memset(g_hbTime, 0, sizeof(g_hbTime));
+    pthread_mutex_unlock(&g_lock);
+    return g_masterId >= 1 && g_masterId <= 127 ? RET_OK : RET_INVALID_PARAMETER;
+}
+
+int coLibdrvTimerSetup(uint32_t interval)
+{
+    return RET_OK;
+}
+
+int coLibEventRegister_ERRCTRL(errctrl_fn f) { g_errctrl = f; return RET_OK; }
+int coLibEventRegister_EMCY_CONSUMER(emcy_fn f) { g_emcy = f; return RET_OK; }
+int coLibEventRegister_SDO_CLIENT_READ(sdo_read_fn f) { g_sdoRead = f; return RET_OK; }
+int coLibEventRegister_SDO_CLIENT_WRITE(sdo_write_fn f) { g_sdoWrite = f; return RET_OK; }
+int coLibEventRegister_PDO(pdo_fn f) { g_pdo = f; return RET_OK; }
+int coLibEventRegister_LSS_MASTER(lss_fn f) { g_lss = f; return RET_OK; }
+int coLibEventRegister_CAN_STATE(can_state_fn f) { g_canState = f; return RET_OK; }
+
+int coLibHbConsumerSet(uint8_t node, uint16_t hbTime)
+{
+    if (node < 1 || node > 127)
+        return RET_INVALID_PARAMETER;
+    g_hbTime[node] = hbTime;
+    return RET_OK;
+}
+
+int coLibdrvCanEnable(void)
+{
+    pthread_mutex_lock(&g_lock);
+    g_enabled = 1;
+    queue_event(EV_CAN_STATE, 0, 1, 0, 0, 0, 0, NULL);
+    pthread_mutex_unlock(&g_lock);
+    return RET_OK;
+}
+
+int coLibdrvCanDisable(void)
+{
+    pthread_mutex_lock(&g_lock);
+    g_enabled = 0;
+    g_nevents = 0;
+    pthread_mutex_unlock(&g_lock);
+    return RET_OK;
+}
+
+int coLibNmtStateReq(uint8_t node, int state, int master)
+{
+    int i;
+    if (state != NMT_OPERATIONAL && state != NMT_STOPPED && state != NMT_PREOP && state != NMT_RESET_NODE &&
+        state != NMT_RESET_COMM)
+        return RET_INVALID_PARAMETER;
+    pthread_mutex_lock(&g_lock);
+    for (i = 0; i < g_nnodes && g_enabled; i++)
+    {
+        node_t *n = &g_nodes[i];
+        if (node != 0 && n->id != node)
+            continue;
+        if (state == NMT_RESET_NODE || state == NMT_RESET_COMM)
+            boot_node(n);
+        else if (n->nmt != state)
+        {
+            n->nmt = state;
+            if (n->id != 255)
+                queue_event(EV_ERRCTRL, 0, n->id, ERRCTRL_NEW_STATE, (uint32_t)state, 0, 0, NULL);
+        }
+    }
+    pthread_mutex_unlock(&g_lock);
+    return RET_OK;
+}
+
+int coLibOdPutObj_u8(uint16_t idx, uint8_t sub, uint8_t v)
+{
+    return put_local(idx, sub, v);
+}
+
+int coLibOdPutObj_u32(uint16_t idx, uint8_t sub, uint32_t v)
+{
+    return put_local(idx, sub, v);
+}
+
+int coLibOdSetCobid(uint16_t idx, uint8_t sub, uint32_t cobId)
+{
+    return put_local(idx, sub, cobId);
+}
+
+int coLibOdGetObj_u8(uint16_t idx, uint8_t sub, uint8_t *out)
+{
+    local_t *e;
+    pthread_mutex_lock(&g_lock);
+    e = local_entry(idx, sub, 0);
+    *out = e ? (uint8_t)e->val : 0;
+    pthread_mutex_unlock(&g_lock);
+    return e ? RET_OK : RET_IDX_NOT_FOUND;
+}
+
+int coLibSdoRead(uint8_t sdoNr, uint16_t idx, uint8_t sub, uint8_t *buf, uint32_t bufLen, uint16_t numeric,
+    uint32_t timeout)
+{
+    node_t *n;
+    obj_t *o = NULL, identity;
+    uint32_t abort, len;
+    if (sdoNr != 1 || buf == NULL)
+        return RET_INVALID_PARAMETER;
+    pthread_mutex_lock(&g_lock);
+    if (!g_enabled)
+    {
+        pthread_mutex_unlock(&g_lock);
+        return RET_NOT_INITIALIZED;
+    }
+    n = sdo_server();
+    if (n == NULL)
+        queue_event(EV_SDO_READ, timeout, sdoNr, idx, sub, 0, SDO_TIMEOUT, NULL);
+    else
+    {
+        abort = find_obj(n, idx, sub, &o, &identity);
+        len = 0;
+        if (abort == 0)
+        {
+            len = o->len < bufLen ? o->len : bufLen;
+            memcpy(buf, o->data, len);
+        }
+        queue_event(EV_SDO_READ, 0, sdoNr, idx, sub, len, abort, NULL);
+    }
+    pthread_mutex_unlock(&g_lock);
+    return RET_OK;
+}
+
+int coLibSdoWrite(uint8_t sdoNr, uint16_t idx, uint8_t sub, const uint8_t *data, uint32_t len, uint16_t numeric,
+    uint32_t timeout)
+{
+    node_t *n;
+    obj_t *o = NULL, identity;
+    uint32_t abort;
+    if (sdoNr != 1 || (data == NULL && len > 0))
+        return RET_INVALID_PARAMETER;
+    pthread_mutex_lock(&g_lock);
+    if (!g_enabled)
+    {
+        pthread_mutex_unlock(&g_lock);
+        return RET_NOT_INITIALIZED;
+    }
+    n = sdo_server();
+    if (n == NULL)
+        queue_event(EV_SDO_WRITE, timeout, sdoNr, idx, sub, 0, SDO_TIMEOUT, NULL);
+    else
+    {
+        abort = find_obj(n, idx, sub, &o, &identity);
+        if (abort == 0 && o == &identity)
+            abort = ABORT_READ_ONLY;
+        if (abort == 0)
+        {
+            o->len = len < MAX_DATA ? len : MAX_DATA;
+            memcpy(o->data, data, o->len);
+        }
+        queue_event(EV_SDO_WRITE, 0, sdoNr, idx, sub, 0, abort, NULL);
+    }
+    pthread_mutex_unlock(&g_lock);
+    return RET_OK;
+}
+
+int coLibLssFastScan(uint16_t timeOut)
+{
+    int i;
+    uint8_t ident[16];
+    pthread_mutex_lock(&g_lock);
+    for (i = 0; i < g_nnodes; i++)
+    {
+        node_t *n = &g_nodes[i];
+        if (n->id == 255 && n->lss == LSS_WAITING)
+        {
+            int k;
+            n->lss = LSS_CONFIGURATION;
+            for (k = 0; k < 4; k++)
+                put_u32(ident + 4 * k, n->identity[k]);
+            queue_event(EV_LSS, 0, LSS_FASTSCAN, 0, 0, 0, 0, ident);
+            pthread_mutex_unlock(&g_lock);
+            return RET_OK;
+        }
+    }
+    queue_event(EV_LSS, timeOut, LSS_FASTSCAN, LSS_NO_ANSWER, 0, 0, 0, NULL);
+    pthread_mutex_unlock(&g_lock);
+    return RET_OK;
+}
+
+int coLibLssSwitchGlobal(int state)
+{
+    int i;
+    pthread_mutex_lock(&g_lock);
+    for (i = 0; i < g_nnodes; i++)
+        g_nodes[i].lss = state;
+    pthread_mutex_unlock(&g_lock);
+    return RET_OK;
+}
+
+int coLibLssSwitchSelective(uint32_t vendor, uint32_t product, uint32_t rev, uint32_t serial, uint16_t timeOut)
+{
+    int i, found = 0;
+    pthread_mutex_lock(&g_lock);
+    for (i = 0; i < g_nnodes; i++)
+    {
+        node_t *n = &g_nodes[i];
+        if (n->identity[0] == vendor && n->identity[1] == product && n->identity[2] == rev && n->identity[3] == serial)
+        {
+            n->lss = LSS_CONFIGURATION;
+            found = 1;
+        }
+    }
+    queue_event(EV_LSS, found ? 0 : timeOut, LSS_SWITCH_SELECTIVE, found ? 0 : LSS_NO_ANSWER, 0, 0, 0, NULL);
+    pthread_mutex_unlock(&g_lock);
+    return RET_OK;
+}
+
+/* Set node id answers error code 1 (node id out of range) for ids other than 1..127 and 255. */
+int coLibLssSetNodeId(uint8_t nodeId, uint16_t timeOut)
+{
+    node_t *sel[MAX_NODES];
+    int i, count, valid = (nodeId >= 1 && nodeId <= 127) || nodeId == 255;
+    pthread_mutex_lock(&g_lock);
+    count = lss_selected(sel);
+    for (i = 0; i < count && valid; i++)
+        sel[i]->pendingId = nodeId;
+    queue_event(EV_LSS, count ? 0 : timeOut, LSS_SET_NODEID, count ? (valid ? 0 : 1) : LSS_NO_ANSWER, 0, 0, 0, NULL);
+    pthread_mutex_unlock(&g_lock);
+    return RET_OK;
+}
+
+int coLibLssSetBitrate(uint16_t bitRate, uint16_t timeOut)
+{
+    node_t *sel[MAX_NODES];
+    int i, count;
+    pthread_mutex_lock(&g_lock);
+    count = lss_selected(sel);
+    for (i = 0; i < count; i++)
+        sel[i]->bitrate = bitRate;
+    queue_event(EV_LSS, count ? 0 : timeOut, LSS_SET_BITRATE, count ? 0 : LSS_NO_ANSWER, 0, 0, 0, NULL);
+    pthread_mutex_unlock(&g_lock);
+    return RET_OK;
+}
+
+int coLibLssStoreConfig(uint16_t timeOut)
+{
+    node_t *sel[MAX_NODES];
+    int i, count;
+    pthread_mutex_lock(&g_lock);
+    count = lss_selected(sel);
+    for (i = 0; i < count; i++)
+        sel[i]->stored = 1;
+    queue_event(EV_LSS, count ? 0 : timeOut, LSS_STORE, count ? 0 : LSS_NO_ANSWER, 0, 0, 0, NULL);
+    pthread_mutex_unlock(&g_lock);
+    return RET_OK;
+}
+
+/* Fires one due event outside the lock; returns 1 while more due events wait. */
+int coLibCommTask(void)
+{
+    event_t e;
+    int i, more;
+    pthread_mutex_lock(&g_lock);
+    i = next_due(now_ms());
+    if (i < 0)
+    {
+        pthread_mutex_unlock(&g_lock);
+        return 0;
+    }
+    e = g_events[i];
+    memmove(&g_events[i], &g_events[i + 1], (size_t)(g_nevents - i - 1) * sizeof(event_t));
+    g_nevents--;
+    pthread_mutex_unlock(&g_lock);
+
+    switch (e.kind)
+    {
+    case EV_CAN_STATE:
+        if (g_canState) g_canState((int)e.a[0]);
+        break;
+    case EV_ERRCTRL:
+        if (g_errctrl) g_errctrl((uint8_t)e.a[0], (int)e.a[1], (int)e.a[2]);
+        break;
+    case EV_SDO_READ:
+        if (g_sdoRead) g_sdoRead((uint8_t)e.a[0], (uint16_t)e.a[1], (uint8_t)e.a[2], e.a[3], e.a[4]);
+        break;
+    case EV_SDO_WRITE:
+        if (g_sdoWrite) g_sdoWrite((uint8_t)e.a[0], (uint16_t)e.a[1], (uint8_t)e.a[2], e.a[4]);
+        break;
+    case EV_LSS:
+        if (g_lss) g_lss((int)e.a[0], (uint16_t)e.a[1], 0, e.buf);
+        break;
+    }
+
+    pthread_mutex_lock(&g_lock);
+    more = next_due(now_ms()) >= 0;
+    pthread_mutex_unlock(&g_lock);
+    return more;
+}
+
+void coLibdrvWaitForEvent(uint32_t ms)
+{
+    struct timespec ts;
+    pthread_mutex_lock(&g_lock);
+    if (next_due(now_ms()) < 0)
+    {
+        clock_gettime(CLOCK_REALTIME, &ts);
+        ts.tv_nsec += (long)(ms % 1000) * 1000000L;
+        ts.tv_sec += ms / 1000 + ts.tv_nsec / 1000000000L;
+        ts.tv_nsec %= 1000000000L;
+        pthread_cond_timedwait(&g_cond, &g_lock, &ts);
+    }
+    pthread_mutex_unlock(&g_lock);
+}
