@@ -1,0 +1,24 @@
+namespace SELBERO.DTM.DeviceDescription
+{
+    /// <summary>
+    /// Describes the device a DTM stands for; help file names may hold $(LCID) for the language id.
+    /// </summary>
+    public class DeviceDescriptor
+    {
+        public DeviceDescriptor(string deviceName, string devicePicture, string helpFilename, string defHelpFilename)
+        {
+            DeviceName = deviceName;
+            DevicePicture = devicePicture;
+            HelpFilename = helpFilename;
+            DefHelpFilename = defHelpFilename;
+        }
+
+        public string DeviceName { get; set; }
+
+        public string DevicePicture { get; set; }
+
+        public string HelpFilename { get; set; }
+
+        public string DefHelpFilename { get; set; }
+    }
+}
