@@ -18,6 +18,7 @@ namespace MelmeNix.DtmRuntime
 
 	public interface IDtmInteropFactory
 	{
+		bool ValidateReplaceOnDatasetFormat(MelmeNix.Runtime.ITypeInfoProvider typeInfoProviderOld, MelmeNix.Runtime.ITypeInfoProvider typeInfoProviderNew, out string info);
 	}
 
 	public interface IDtmRuntimeFactory
@@ -26,10 +27,12 @@ namespace MelmeNix.DtmRuntime
 
 	public interface IDtmRuntimeListItem
 	{
+		MelmeNix.Runtime.ITypeInfoProvider DTMTypeInfo { get; }
 	}
 
 	public interface IDtmRuntimeProject
 	{
+		IReadOnlyDictionary<Guid, IDtmRuntimeListItem> RuntimeDtmList { get; }
 	}
 
 	public interface IChildDtmEventDispatcher
@@ -97,6 +100,7 @@ namespace MelmeNix.DtmRuntime.Data
 {
 	public interface IDtmData
 	{
+		MelmeNix.Runtime.FDTVersion FdtVersion { get; }
 	}
 
 	public interface ILockable

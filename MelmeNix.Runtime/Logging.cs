@@ -33,5 +33,8 @@ namespace MelmeNix.Runtime
 
 	public interface IBaseAspects : ILoggingAspectProvider
 	{
+		IIocContainer IocContainer { get; }
+
+		ISettings Settings { get; }
 	}
 }

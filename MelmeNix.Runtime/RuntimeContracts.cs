@@ -2,6 +2,7 @@ namespace MelmeNix.Runtime
 {
 	public class FDTVersion
 	{
+		public int Major { get; set; }
 	}
 
 	public class BusAddress
@@ -43,12 +44,31 @@ namespace MelmeNix.Runtime
 	{
 	}
 
+	/// <summary>One device of a scan response: the identification schema of the scan and the device's scan XML.</summary>
 	public class DeviceScanInfo
 	{
+		public DeviceScanInfo(System.Guid schemaId, string scanXml)
+		{
+			SchemaId = schemaId;
+			ScanXml = scanXml;
+		}
+
+		public System.Guid SchemaId { get; }
+
+		public string ScanXml { get; }
 	}
 
 	public class MatchingDeviceResult
 	{
+		protected MatchingDeviceResult(DeviceIdentMatchResult matchResult, DeviceScanInfo scanInfo)
+		{
+			MatchResult = matchResult;
+			ScanInfo = scanInfo;
+		}
+
+		public DeviceIdentMatchResult MatchResult { get; }
+
+		public DeviceScanInfo ScanInfo { get; }
 	}
 }
 

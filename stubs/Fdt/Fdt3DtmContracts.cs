@@ -48,10 +48,25 @@ namespace Fdt.Dtm
 
     public class TypeInfo
     {
+        public string Id { get; set; }
     }
 
     public class DeviceIdentInfo
     {
+        public IdentAttribute ManufacturerId { get; set; }
+
+        public IdentAttribute DeviceTypeId { get; set; }
+
+        public IdentAttribute SoftwareRevision { get; set; }
+
+        public IdentAttribute HardwareRevision { get; set; }
+    }
+
+    public class IdentAttribute
+    {
+        public string MinVersion { get; set; }
+
+        public string MaxVersion { get; set; }
     }
 }
 
