@@ -100,6 +100,27 @@ sealed class DeviceMatchingManager : InteropAspectsBase, IDeviceMatchingManager
     }
   }
 
+  public List<MatchingDeviceResult> MatchDeviceScanInfo(DeviceScanInfo deviceScanInfo)
+  {
+    var results = new List<MatchingDeviceResult>();
+    MatchBySchema_Fdt2(deviceScanInfo, results);
+    MatchBySchema_Fdt3(deviceScanInfo, results);
+    var deviceIdentInfo = DeserializeDeviceIdentInfo(GetScanSchemaTransformerFdt2(deviceScanInfo.SchemaId), deviceScanInfo.ScanXml);
+    if (deviceIdentInfo != null)
+    {
+      foreach (var candidate in MatchDIEntries_Fdt1(new DeviceIdentAttributes(deviceIdentInfo), deviceScanInfo.SchemaId))
+      {
+        results.Add(new MatchingDeviceResultFdt1(candidate.GetMatchResult(), deviceScanInfo, candidate.GetIdentEntry()));
+      }
+    }
+    if (results.Count == 0)
+    {
+      MatchRawDevice(deviceScanInfo, results);
+      MatchRawDevice_Fdt3(deviceScanInfo, results);
+    }
+    return results;
+  }
+
   #region DI entry matching
 
   /// <summary>
