@@ -1,0 +1,33 @@
+using System;
+using System.IO;
+using MelmeNix.DtmInterop;
+using Xunit;
+
+namespace Tests
+{
+    public class DtmInteropTests
+    {
+        private static string Example(string name)
+        {
+            return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "examples", name);
+        }
+
+        [Fact]
+        public void I1_FrameStartRegistersTheInteropManagers()
+        {
+            Assert.NotNull(Frame.Program.Aspects.IocContainer.Resolve<IDtmInteropManager>(false));
+            Assert.Same(Frame.Program.Aspects.IocContainer.Resolve<IDtmInteropManager>(false), Frame.Program.Aspects.IocContainer.Resolve<IDtmInteropManagerFdt3>(false));
+        }
+
+        [Fact]
+        public void I5_ScannedDevicesMatchTheCatalogueDtms()
+        {
+            Environment.SetEnvironmentVariable("FDT_DTM_CATALOG", Example("dtm-catalog.xml"));
+            string output = FrameRun.Commands("match " + Example("scan-response.xml"));
+            string[] devices = output.Replace("\r", "").Split(new[] { "device 7:" }, StringSplitOptions.None);
+            Assert.Contains("  Good Example.IoModule.Dtm\n", devices[0]);
+            Assert.Contains("  Perfect Example.IoModule.GenericDtm\n", devices[0]);
+            Assert.Equal("\n  Perfect Example.IoModule.GenericDtm\n", devices[1]);
+        }
+    }
+}
