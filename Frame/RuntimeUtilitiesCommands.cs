@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using Fdt.Deployment;
 using Fdt.Fits;
 using Fdt3Dtm;
@@ -54,7 +55,9 @@ namespace Frame
                 s_UiMessaging.TransactionCommittedJson += subsets => Console.WriteLine("committed {0}", JsonConvert.SerializeObject(subsets));
             }
             var request = JsonConvert.DeserializeObject<FdtFitsRequest>(File.ReadAllText(args[0]));
-            IAsyncResult result = s_UiMessaging.BeginSendMessagesJson(request, _ => { }, null);
+            var done = new ManualResetEvent(false);
+            IAsyncResult result = s_UiMessaging.BeginSendMessagesJson(request, _ => done.Set(), null);
+            done.WaitOne();
             FdtFitsResponse response = s_UiMessaging.EndSendMessagesJson(result);
             Console.WriteLine(JsonConvert.SerializeObject(response, Formatting.Indented));
         }

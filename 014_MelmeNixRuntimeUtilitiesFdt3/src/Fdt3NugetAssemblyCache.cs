@@ -141,10 +141,9 @@ namespace MelmeNix.Runtime.Utilities.Fdt3
         {
             try
             {
-                // The reflection-only load reads metadata without running code. Any file that
-                // fails to load is skipped.
-                var assembly = Assembly.ReflectionOnlyLoadFrom(file);
-                var assemblyName = assembly.GetName();
+                // The name is read from the file's metadata without loading it. Any file that
+                // fails to read is skipped.
+                var assemblyName = AssemblyName.GetAssemblyName(file);
                 // The comparison is against the full display name of the assembly that holds
                 // FdtDatatype.
                 if (assemblyName.FullName == containerVersion)
