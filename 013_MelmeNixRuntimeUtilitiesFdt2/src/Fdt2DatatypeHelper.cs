@@ -198,7 +198,7 @@ namespace MelmeNix.Runtime.Utilities.Fdt2
         public static DisconnectRequest CreateDisconnectRequest(ConnectResponse connectResponse)
         {
             // The request type is looked up from the response's own assembly-qualified name with
-            // the product assembly part rewritten, so the request comes from the assembly set that
+            // the product assembly part and the type name rewritten, so the request comes from the assembly set that
             // matches the connection; the cast fails if that type is not a DisconnectRequest.
             DisconnectRequest disRequest = (DisconnectRequest)Activator.CreateInstance(GetRequestType(connectResponse));
             // Pending transactions are aborted so the disconnect does not wait on open work for
