@@ -130,11 +130,14 @@ namespace Tests
         }
 
         [Fact]
-        public void D5_TypeParserResolvesGenericAssemblyQualifiedNameOfOtherVersion()
+        public void D5_TypeParserResolvesGenericAssemblyQualifiedNameFromLoadedAssemblies()
         {
-            string name = "System.Collections.Generic.Dictionary`2[[System.String, mscorlib],[Newtonsoft.Json.Linq.JObject, Newtonsoft.Json, Version=99.0.0.0, Culture=neutral, PublicKeyToken=30ad4fe6b2a6aeed]], mscorlib";
+            AssemblyBuilder builder = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("D5Types"), AssemblyBuilderAccess.Run);
+            Type message = builder.DefineDynamicModule("D5Types").DefineType("D5Types.Message", TypeAttributes.Public).CreateType();
+            string name = "System.Collections.Generic.Dictionary`2[[System.String, mscorlib],[D5Types.Message, D5Types, Version=2.0.0.0, Culture=neutral, PublicKeyToken=null]], mscorlib";
 
-            Assert.Equal(typeof(Dictionary<string, JObject>), TypeParser.GetType(name));
+            Assert.Null(Type.GetType(name, false));
+            Assert.Equal(typeof(Dictionary<,>).MakeGenericType(typeof(string), message), TypeParser.GetType(name));
             Assert.Equal(typeof(List<int>), TypeParser.GetType("System.Collections.Generic.List`1[System.Int32]"));
             Assert.Null(TypeParser.GetType("No.Such.Type, NoSuchAssembly"));
         }
