@@ -124,15 +124,15 @@ namespace SELBERO.PF.CanOpen.DTM
                 Tracer.TraceIn();
 
                 //GUI definition
-                UIStandardFunction StandardFunction = new UIStandardFunction((int)enumFunctionTypes.UIStandard, "IxbeLio.ConfigurationControl", enumUIStandardType.Dynamic);
+                UIStandardFunction StandardFunction = new UIStandardFunction((int)enumFunctionTypes.UIStandard, "PFCanOpenDtm.ConfigurationControl", enumUIStandardType.Dynamic);
                 StandardFunction.PrintVariable = VAR.DisplayParameter;
                 AddFunction(StandardFunction);
-                AddFunction(new UIUserFunction((int)enumFunctionTypes.UIUser, "IxbeLio.MonitorControl", VAR.MenuMonitor));
+                AddFunction(new UIUserFunction((int)enumFunctionTypes.UIUser, "PFCanOpenDtm.MonitorControl", VAR.MenuMonitor));
 
                 // Function ids 300 and 400 are fixed numbers outside enumFunctionTypes; they must
                 // stay unique among the registered functions.
-                AddFunction(new UIUserFunction(300, "IxbeLio.AboutControl", VAR.LabelAbout));
-                UIUserFunction setAddressFunction = new UIUserFunction(400, "IxbeLio.SetAddressControl", VAR.MenuSetDTMAddress);
+                AddFunction(new UIUserFunction(300, "PFCanOpenDtm.AboutControl", VAR.LabelAbout));
+                UIUserFunction setAddressFunction = new UIUserFunction(400, "PFCanOpenDtm.SetAddressControl", VAR.MenuSetDTMAddress);
                 // The address dialog is hidden from menus; it is opened from code when a child
                 // needs an address while no communication is set.
                 setAddressFunction.IsVisible = false;

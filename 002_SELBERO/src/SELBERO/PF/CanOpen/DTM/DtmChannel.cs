@@ -12,6 +12,7 @@ using SELBERO.DTM.Communication;
 using SELBERO.DTM.General;
 using SELBERO.PF.CanOpen.Dtm.Communication;
 using SELBERO.PF.CanOpen.Dtm.DataItems;
+using SELBERO.PF.CANJ1939.DTM.Communication;
 using FSCanCommunication;
 using CWGenericBase;
 

@@ -217,7 +217,7 @@ namespace SELBERO.PF.CanOpen.DTM
             }
         }
 
-        void ICommCallback.BusStateChanged(SELBERO.PF.CanOpen.Dtm.Communication.Interfaces.enumBusState busstate)
+        void ICommCallback.BusStateChanged(SELBERO.PF.CANJ1939.Dtm.Communication.Interfaces.enumBusState busstate)
         {
             m_BusState.Value = (int)busstate;
         }

@@ -3,6 +3,7 @@ using CodeWrights.JobManager;
 using FSCanCommunication;
 using SELBERO.DTM.General;
 using SELBERO.PF.CanOpen.Dtm.DataItems;
+using SELBERO.PF.CANJ1939.DTM.Communication;
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;

@@ -8,8 +8,9 @@ using SELBERO.DTM.Exceptions;
 using SELBERO.DTM.General;
 using SELBERO.PF.CanOpen.Dtm.Communication.CanMaster;
 using SELBERO.PF.CanOpen.Dtm.Communication.Interfaces;
+using SELBERO.PF.CANJ1939.Dtm.Communication.Interfaces;
 using SELBERO.PF.CanOpen.Dtm.DataItems;
-using nCANopen.CANopen;
+using static nCANopen.CANopen;
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -1001,15 +1002,15 @@ namespace SELBERO.PF.CanOpen.Dtm.Communication
             {
                 if (lerr is ExceptionCommTimeout)
                 {
-                    pendingdata.Info.CommError = CWGenericBase.CWBaseDefinitions.COMMUNICATION_ERROR.ERROR_TIMEOUT;
+                    pendingdata.Info.CommError = CWBaseDefinitions.COMMUNICATION_ERROR.ERROR_TIMEOUT;
                 }
                 else if (lerr is ExceptionCommNoConnection)
                 {
-                    pendingdata.Info.CommError = CWGenericBase.CWBaseDefinitions.COMMUNICATION_ERROR.ERROR_NODEVICE;
+                    pendingdata.Info.CommError = CWBaseDefinitions.COMMUNICATION_ERROR.ERROR_NODEVICE;
                 }
                 else
                 {
-                    pendingdata.Info.CommError = CWGenericBase.CWBaseDefinitions.COMMUNICATION_ERROR.ERROR_UNDEFINED;
+                    pendingdata.Info.CommError = CWBaseDefinitions.COMMUNICATION_ERROR.ERROR_UNDEFINED;
                 }
 
                 pendingdata.Info.ErrorInfo = lerr.Message;

@@ -5,6 +5,7 @@ namespace SELBERO.PF.CanOpen.Dtm.DataItems
     using SELBERO.DTM.Communication;
     using SELBERO.DTM.DataItems;
     using SELBERO.PF.CanOpen.DTM;
+    using SELBERO.PF.CANJ1939.DTM.DataItems;
 
     internal class DataItemSearchDevices : DataItem<int>
     {

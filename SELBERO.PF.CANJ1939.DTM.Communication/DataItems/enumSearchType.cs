@@ -3,10 +3,11 @@ namespace SELBERO.PF.CANJ1939.DTM.DataItems
     /// <summary>
     /// State of a device search; Start and Active are separate members.
     /// </summary>
-    enum enumSearchType
+    public enum enumSearchType
     {
         Stop,
         Start,
-        Active
+        Active,
+        Init = Active
     }
 }

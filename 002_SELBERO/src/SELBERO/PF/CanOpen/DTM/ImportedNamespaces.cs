@@ -1,0 +1,11 @@
+namespace SELBERO.PF.GUI.DTM
+{
+}
+
+namespace CodeWrights.CanOpenMaster
+{
+}
+
+namespace DevExpress.XtraEditors
+{
+}
