@@ -18,14 +18,17 @@ namespace MelmeNix.Runtime.Utilities.Fdt3.Ui
 
 		private readonly IDtmUiMessaging innerMessaging;
 		private readonly DtmMessageConvertor messageConvertor;
+		private readonly ILoggingAspectProvider loggingAspectProvider;
 
 		/// <summary>
 		/// Initializes channel wrapping given messenger
 		/// </summary>
 		/// <param name="innerMessaging"></param>
-		public DtmUiMessagingJson(IDtmUiMessaging innerMessaging)
+		/// <param name="loggingAspectProvider">provider of the event log (optional)</param>
+		public DtmUiMessagingJson(IDtmUiMessaging innerMessaging, ILoggingAspectProvider loggingAspectProvider = null)
 		{
 			this.innerMessaging = innerMessaging;
+			this.loggingAspectProvider = loggingAspectProvider;
 			messageConvertor = new DtmMessageConvertor(innerMessaging.UiMessageTypes);
 			// The JSON events are raised from the inner messenger's events, so handlers added here
 			// see the converted form only.
@@ -43,6 +46,7 @@ namespace MelmeNix.Runtime.Utilities.Fdt3.Ui
 			private readonly int[] messageIndices;
 			private AsyncCallback callback;
 			private IAsyncResult asyncResult;
+			private bool completed;
 
 			public RequestContext(FdtFitsRequest request)
 			{
@@ -54,12 +58,28 @@ namespace MelmeNix.Runtime.Utilities.Fdt3.Ui
 
 			public void SetCallback(AsyncCallback completionCallback, IAsyncResult result)
 			{
-				callback = completionCallback;
-				asyncResult = result;
+				lock (this)
+				{
+					callback = completionCallback;
+					asyncResult = result;
+					if (!completed)
+					{
+						return;
+					}
+				}
+				callback.Invoke(asyncResult);
 			}
 
 			public void InvokeCallback()
 			{
+				lock (this)
+				{
+					completed = true;
+					if (asyncResult == null)
+					{
+						return;
+					}
+				}
 				callback.Invoke(asyncResult);
 			}
 
@@ -222,8 +242,7 @@ namespace MelmeNix.Runtime.Utilities.Fdt3.Ui
 				// SetCallback stored it.
 				requestContext.InvokeCallback();
 			}, context), asyncState);
-			// SetCallback runs after BeginSendMessages returns, so a completion that fires
-			// synchronously inside that call would invoke the context before its callback is set.
+			// A completion that fires before SetCallback has run invokes the callback from SetCallback.
 			context.SetCallback(callback, result);
 			return result;
 		}
@@ -309,6 +328,7 @@ namespace MelmeNix.Runtime.Utilities.Fdt3.Ui
 		/// <param name="data">Addition params context</param>
 		protected void LogDtmEvent(LogEventTypeEnum type, string context, string message, params object[] data)
 		{
+			loggingAspectProvider?.EventLoggingAspect?.LogEvent(new LogEvent { Type = type, Source = context, Message = message, Data = data });
 		}
 	}
 }
