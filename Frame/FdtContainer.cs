@@ -209,6 +209,16 @@ namespace Frame
             get { return null; }
         }
 
+        public IIocContainer IocContainer
+        {
+            get { return Program.Aspects.IocContainer; }
+        }
+
+        public ISettings Settings
+        {
+            get { return Program.Aspects.Settings; }
+        }
+
         public void StartNewDtm(IDtmData dtmData)
         {
             StartNewDtm(dtmData, DtmState, null);
