@@ -38,6 +38,17 @@ namespace Frame
             }
         }
 
+        public static IEnumerable<FdtContainer> All
+        {
+            get
+            {
+                lock (s_Containers)
+                {
+                    return s_Containers.ToList();
+                }
+            }
+        }
+
         public static IEnumerable<FdtContainer> Children(FdtContainer parent)
         {
             lock (s_Containers)
