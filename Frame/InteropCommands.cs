@@ -1,10 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using Fdt.Transformers;
+using Jigfdt.Fdt100;
 using MelmeNix.DtmInterop;
+using MelmeNix.DtmRuntime;
 using MelmeNix.Runtime;
 
 namespace Frame
@@ -20,6 +25,7 @@ namespace Frame
         {
             var aspects = new BaseAspects(new IocContainer(), new EnvironmentSettings(), new ConsoleEventLog());
             aspects.IocContainer.RegisterInstance<IFdtTransformerManager>(new ScanSchemaTransformers(), false);
+            aspects.IocContainer.RegisterInstance<IDtmRuntimeProject>(new RuntimeProject(), false);
             try
             {
                 DtmInteropFactory.RegisterTypeInModule(aspects);
@@ -29,6 +35,43 @@ namespace Frame
                 s_InteropStartError = ex;
             }
             return aspects;
+        }
+
+        /// <summary>A manager of the interop module; when the module could not register, the reason.</summary>
+        private static T Interop<T>()
+        {
+            if (s_InteropStartError != null)
+            {
+                MethodBase failed = s_InteropStartError.TargetSite;
+                throw new InvalidOperationException(String.Format("the interop module did not register: {0} in {1}.{2}", s_InteropStartError.GetType().Name, failed.DeclaringType, failed.Name));
+            }
+            return Aspects.IocContainer.Resolve<T>(false);
+        }
+
+        [Command("interop", "<systemTag> <1|2|3>  the loaded DTM seen as a DTM of FDT generation 1, 2 or 3 (I2)")]
+        private static void InteropView(string[] args)
+        {
+            FdtContainer container = FdtProject.Find(args[0]);
+            object view = args[1] == "1" ? Interop<IDtmInteropManagerFdt1>().GetFdt1Dtm(container, Guid.Empty)
+                : args[1] == "2" ? Interop<IDtmInteropManagerFdt2>().GetFdt2Dtm(container, Guid.Empty)
+                : (object)Interop<IDtmInteropManagerFdt3>().GetFdt3Dtm(container, Guid.Empty);
+            Console.WriteLine("{0} forwards to {1}", view.GetType().FullName, ((view as IInteropView)?.Source ?? view).GetType().FullName);
+        }
+
+        [Command("typeinfo", "<systemTag> <2|3>  FDT 2 or FDT 3 type info of a DTM of the project (I3)")]
+        private static void TypeInfo(string[] args)
+        {
+            Guid id = RuntimeProject.Item(FdtProject.Find(args[0])).Id;
+            Fdt.Dtm.TypeInfo typeInfo = args[1] == "2" ? Interop<IDtmInteropManagerFdt2>().GetFdt2TypeInfo(id) : Interop<IDtmInteropManagerFdt3>().GetFdt3TypeInfo(id);
+            Console.WriteLine("{0} {1}", typeInfo.GetType().FullName, typeInfo.Id);
+        }
+
+        [Command("replace-format", "<tagOld> <tagNew>  can the old DTM's data set be replaced by the new DTM's format (I4)")]
+        private static void ReplaceFormat(string[] args)
+        {
+            string info;
+            bool valid = Interop<IDtmInteropManager>().ValidateReplaceOnDatasetFormat(RuntimeProject.Item(FdtProject.Find(args[0])), RuntimeProject.Item(FdtProject.Find(args[1])), out info);
+            Console.WriteLine("{0} {1}", valid ? "replaceable" : "not replaceable", info);
         }
 
         [Command("match", "<scan-response.xml>  matches each scanned device to the DTM catalogue named by FDT_DTM_CATALOG (I5)")]
@@ -54,6 +97,52 @@ namespace Frame
             public void LogEvent(LogEvent logEvent)
             {
                 Console.WriteLine("log {0} {1}: {2}", logEvent.Type, logEvent.Source, logEvent.Message);
+            }
+        }
+
+        /// <summary>The project's DTMs as runtime list items; each is its own FDT 1.x type info.</summary>
+        private sealed class RuntimeProject : IDtmRuntimeProject
+        {
+            private static readonly ConditionalWeakTable<FdtContainer, ListItem> s_Items = new ConditionalWeakTable<FdtContainer, ListItem>();
+
+            public static ListItem Item(FdtContainer container)
+            {
+                return s_Items.GetValue(container, c => new ListItem(c));
+            }
+
+            public IReadOnlyDictionary<Guid, IDtmRuntimeListItem> RuntimeDtmList
+            {
+                get { return FdtProject.All.Select(Item).ToDictionary(i => i.Id, i => (IDtmRuntimeListItem)i); }
+            }
+        }
+
+        private sealed class ListItem : IDtmRuntimeListItemFdt1, ITypeInfoProviderFdt1
+        {
+            private readonly FdtContainer container;
+
+            public ListItem(FdtContainer container)
+            {
+                this.container = container;
+            }
+
+            public Guid Id { get; } = Guid.NewGuid();
+
+            public IEventLoggingAspect EventLoggingAspect => Aspects.EventLoggingAspect;
+
+            public ITypeInfoProvider DTMTypeInfo => this;
+
+            public string DtmProgId => container.Fdt12XDtmObject.GetType().GetCustomAttribute<ProgIdAttribute>().Value;
+
+            public string XmlDeviceTypeInfo => ((IDtmInformation)container.Fdt12XDtmObject).GetInformation("");
+
+            public void RequestTagFromDtm()
+            {
+                container.SetDtmTag(container.GetDtmTag(), true);
+            }
+
+            public void RequestBusAddressFromDtm()
+            {
+                container.GetBusAddress(false, true);
             }
         }
 
