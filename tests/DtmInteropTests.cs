@@ -51,9 +51,9 @@ namespace Tests
             Environment.SetEnvironmentVariable("FDT_DTM_CATALOG", Example("dtm-catalog.xml"));
             string output = FrameRun.Commands("match " + Example("scan-response.xml"));
             string[] devices = output.Replace("\r", "").Split(new[] { "device 7:" }, StringSplitOptions.None);
-            Assert.Contains("  Good Example.IoModule.Dtm\n", devices[0]);
-            Assert.Contains("  Perfect Example.IoModule.GenericDtm\n", devices[0]);
-            Assert.Equal("\n  Perfect Example.IoModule.GenericDtm\n", devices[1]);
+            Assert.Contains("  Good CanOpenDevice.DeviceDtm\n", devices[0]);
+            Assert.Contains("  Perfect Example.GenericCanOpen.Dtm\n", devices[0]);
+            Assert.Equal("\n  Perfect Example.GenericCanOpen.Dtm\n", devices[1]);
         }
     }
 }
