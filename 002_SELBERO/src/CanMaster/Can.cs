@@ -674,7 +674,8 @@ namespace CanMaster
         /// <summary>
         /// Polls every 10 ms for up to twice the given timeout. A null service accepts any
         /// completed LSS service; otherwise the loop waits for the named one. It throws if nothing
-        /// arrives, or if the stack reports its own timeout with error code 0xFFFF.
+        /// arrives, if the stack reports its own timeout with error code 0xFFFF, or if the node
+        /// answers with any other error code.
         /// </summary>
         private void LSSWaitService(ushort timeout, CO_LSS_MASTER_SERVICE_T? service)
         {
@@ -695,6 +696,7 @@ namespace CanMaster
             // not throw here, so callers may go on with an unexpected service result.
             if (m_LSSService == null) throw new ExceptionCommTimeout("CANOpen LSS timeout (CAN)");
             if (m_LSSErrorCode == 0xFFFF) throw new ExceptionCommTimeout("CANOpen LSS timeout (STACK)");
+            if (m_LSSErrorCode != 0) throw new ExceptionCanError("LSS error code " + m_LSSErrorCode.ToString() + " spec " + m_LSSErrorSpec.ToString());
         }
 
         public Exception LSSFindUnconfiguredNodes(out List<CanDeviceInfo> list)

@@ -1,0 +1,195 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using CanMaster;
+using SELBERO.DTM.Exceptions;
+using SELBERO.PF.CANJ1939.DTM.Communication.CanMaster.Exceptions;
+using Xunit;
+using static nCANopen.CANopen;
+
+namespace Tests
+{
+    /// <summary>
+    /// Drives CanMaster.Can against the native canopen stand-in on a bus file written here.
+    /// </summary>
+    public class CanMasterTests : IDisposable
+    {
+        private const string Bus =
+            "adapter SIM-0001\n" +
+            "adapter SIM-0002\n" +
+            "node 3 0xAB 0x1234 0x00010002 1001\n" +
+            "obj 0x1800 1 u32 0x183\n" +
+            "obj 0x2100 0 u16 500\n" +
+            "node 255 0xAB 0x5678 7 2002\n";
+
+        private readonly string m_BusFile;
+        private readonly List<string> m_Events = new List<string>();
+        private readonly Can m_Can;
+
+        public CanMasterTests()
+        {
+            m_BusFile = Path.Combine(Path.GetTempPath(), "canopen-sim-" + Guid.NewGuid().ToString("N") + ".txt");
+            File.WriteAllText(m_BusFile, Bus);
+            Environment.SetEnvironmentVariable("CANOPEN_SIM", m_BusFile);
+            m_Can = new Can(
+                (node, state, nmt) => { lock (m_Events) m_Events.Add(node + " " + state + " " + nmt); },
+                bus => { lock (m_Events) m_Events.Add("bus " + bus); },
+                emcy => { },
+                log => { });
+        }
+
+        public void Dispose()
+        {
+            File.Delete(m_BusFile);
+        }
+
+        private void Connect()
+        {
+            Assert.Null(m_Can.CanHardwareConnect("SIM-0002", 250, 300, 1));
+        }
+
+        private bool WaitFor(string text)
+        {
+            for (var x = 0; x < 200; x++)
+            {
+                lock (m_Events)
+                    if (m_Events.Contains(text)) return true;
+                Thread.Sleep(10);
+            }
+            return false;
+        }
+
+        [Fact]
+        public void C11_AdapterEnumerationListsTheSimulatedSerials()
+        {
+            string[] ids;
+            Assert.Equal(2, m_Can.GetHardwareIds(out ids));
+            Assert.Equal(new[] { "SIM-0001", "SIM-0002" }, ids);
+        }
+
+        [Fact]
+        public void C3_ConnectAndDisconnectTwiceReportsBusOnAndBootUp()
+        {
+            for (var x = 0; x < 2; x++)
+            {
+                lock (m_Events) m_Events.Clear();
+                Connect();
+                try
+                {
+                    Assert.True(WaitFor("bus CO_CAN_STATE_BUS_ON"));
+                    Assert.True(WaitFor("3 CO_ERRCTRL_BOOTUP CO_NMT_STATE_PREOP"));
+                }
+                finally
+                {
+                    m_Can.CanHardwareDisconnect();
+                }
+            }
+            Assert.IsType<ExceptionCanConnectError>(m_Can.CanHardwareConnect("NO-SUCH", 250, 300, 1));
+        }
+
+        [Fact]
+        public void C4_SdoReadsIdentityAndReportsAbortAndMissingNode()
+        {
+            Connect();
+            try
+            {
+                byte[] data;
+                Assert.Null(m_Can.SDOReadData(3, 0x1018, 1, out data));
+                Assert.Equal(0xABu, Can.ByteArrayToU32(data));
+                Assert.Null(m_Can.SDOReadData(3, 0x1018, 2, out data));
+                Assert.Equal(0x1234u, Can.ByteArrayToU32(data));
+
+                var abort = m_Can.SDOReadData(3, 0x6000, 1, out data);
+                Assert.IsType<ExceptionCanSDOError>(abort);
+                Assert.Contains("Object does not exist", abort.Message);
+
+                Assert.IsType<ExceptionCommTimeout>(m_Can.SDOReadData(9, 0x1018, 1, out data));
+            }
+            finally
+            {
+                m_Can.CanHardwareDisconnect();
+            }
+        }
+
+        [Fact]
+        public void C4_SdoWriteIsReadBack()
+        {
+            Connect();
+            try
+            {
+                byte[] data;
+                Assert.Null(m_Can.SDOWriteData(3, 0x2100, 0, new byte[] { 0x34, 0x12 }));
+                Assert.Null(m_Can.SDOReadData(3, 0x2100, 0, out data));
+                Assert.Equal(new byte[] { 0x34, 0x12 }, data);
+                Assert.IsType<ExceptionCanSDOError>(m_Can.SDOWriteData(3, 0x1018, 1, new byte[] { 1, 0, 0, 0 }));
+            }
+            finally
+            {
+                m_Can.CanHardwareDisconnect();
+            }
+        }
+
+        [Fact]
+        public void C4_NmtStateRequestChangesTheNodeState()
+        {
+            Connect();
+            try
+            {
+                Assert.Null(m_Can.NMTStateRequest(3, CO_NMT_STATE_T.CO_NMT_STATE_STOPPED));
+                Assert.True(WaitFor("3 CO_ERRCTRL_NEW_STATE CO_NMT_STATE_STOPPED"));
+                byte[] data;
+                Assert.IsType<ExceptionCommTimeout>(m_Can.SDOReadData(3, 0x1018, 1, out data));
+                Assert.Null(m_Can.NMTStateRequest(3, CO_NMT_STATE_T.CO_NMT_STATE_OPERATIONAL));
+                Assert.True(WaitFor("3 CO_ERRCTRL_NEW_STATE CO_NMT_STATE_OPERATIONAL"));
+            }
+            finally
+            {
+                m_Can.CanHardwareDisconnect();
+            }
+        }
+
+        [Fact]
+        public void C10_LssScanFindsTheUnconfiguredNodeAndGivesItANodeId()
+        {
+            Connect();
+            try
+            {
+                List<SELBERO.PF.CanOpen.Dtm.Communication.CanDeviceInfo> found;
+                Assert.Null(m_Can.LSSFindUnconfiguredNodes(out found));
+                var device = Assert.Single(found);
+                Assert.Equal(new[] { "171", "22136", "7", "2002" },
+                    new[] { device.VendorId, device.Productcode, device.RevisionId, device.Serial });
+
+                Assert.Null(m_Can.LSSSetNodeId(5, 0xAB, 0x5678, 7, 2002));
+                Assert.True(WaitFor("5 CO_ERRCTRL_BOOTUP CO_NMT_STATE_PREOP"));
+                byte[] data;
+                Assert.Null(m_Can.SDOReadData(5, 0x1018, 4, out data));
+                Assert.Equal(2002u, Can.ByteArrayToU32(data));
+
+                Assert.IsType<ExceptionCommTimeout>(m_Can.LSSSetNodeId(6, 0xAB, 0x5678, 7, 9999));
+            }
+            finally
+            {
+                m_Can.CanHardwareDisconnect();
+            }
+        }
+
+        [Fact]
+        public void C10_LssSetNodeIdRefusedByTheNodeIsAnError()
+        {
+            Connect();
+            try
+            {
+                Assert.IsType<ExceptionCanError>(m_Can.LSSSetNodeId(200, 0xAB, 0x5678, 7, 2002));
+                byte[] data;
+                Assert.IsType<ExceptionCommTimeout>(m_Can.SDOReadData(200, 0x1018, 4, out data));
+            }
+            finally
+            {
+                m_Can.CanHardwareDisconnect();
+            }
+        }
+    }
+}
