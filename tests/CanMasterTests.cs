@@ -22,6 +22,17 @@ namespace Tests
             "node 3 0xAB 0x1234 0x00010002 1001\n" +
             "obj 0x1800 1 u32 0x183\n" +
             "obj 0x2100 0 u16 500\n" +
+            "obj 0x1014 0 u32 0x83\n" +
+            "obj 0x1A00 0 u8 1\n" +
+            "obj 0x1A00 1 u32 0x21000010\n" +
+            "node 4 0xAB 0x1234 0x00010002 1002\n" +
+            "obj 0x1800 1 u32 0x184\n" +
+            "obj 0x1014 0 u32 0x84\n" +
+            "obj 0x1A00 0 u8 2\n" +
+            "obj 0x1A00 1 u32 0x60000108\n" +
+            "obj 0x1A00 2 u32 0x60010108\n" +
+            "obj 0x6000 1 u8 0x11\n" +
+            "obj 0x6001 1 u8 0x22\n" +
             "node 255 0xAB 0x5678 7 2002\n";
 
         private readonly string m_BusFile;
@@ -143,6 +154,27 @@ namespace Tests
                 Assert.IsType<ExceptionCommTimeout>(m_Can.SDOReadData(3, 0x1018, 1, out data));
                 Assert.Null(m_Can.NMTStateRequest(3, CO_NMT_STATE_T.CO_NMT_STATE_OPERATIONAL));
                 Assert.True(WaitFor("3 CO_ERRCTRL_NEW_STATE CO_NMT_STATE_OPERATIONAL"));
+            }
+            finally
+            {
+                m_Can.CanHardwareDisconnect();
+            }
+        }
+
+        [Fact]
+        public void C4_PdoDataOfEachConnectedNode()
+        {
+            Connect();
+            try
+            {
+                Assert.Null(m_Can.NodeConnect(3));
+                Assert.Null(m_Can.NodeConnect(4));
+                Thread.Sleep(400);
+                byte[] data;
+                Assert.Null(m_Can.PDOReadData(3, out data));
+                Assert.Equal(new byte[] { 0xF4, 0x01 }, data);
+                Assert.Null(m_Can.PDOReadData(4, out data));
+                Assert.Equal(new byte[] { 0x11, 0x22 }, data);
             }
             finally
             {

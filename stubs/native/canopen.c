@@ -2,7 +2,8 @@
  * Stand-in for the USB-CAN adapter's native CANopen library ("canopen"): only the 32 entry points
  * that 002's CanMaster.Can calls, acting on a simulated bus read from the text file named by the
  * environment variable CANOPEN_SIM (format in README.md). Callbacks run on the thread that calls
- * coLibCommTask; SDO data is written into the caller's buffer before coLibSdoRead returns.
+ * coLibCommTask; SDO data is written into the caller's buffer before coLibSdoRead returns. An
+ * operational node sends its first transmit PDO (0x1800/0x1A00 of its objects) every 100 ms.
  */
 #include <pthread.h>
 #include <stdint.h>
@@ -47,6 +48,7 @@
 #define MAX_DATA 64
 #define MAX_LOCAL 512
 #define MAX_EVENTS 512
+#define PDO_CYCLE_MS 100
 
 typedef struct { uint16_t idx; uint8_t sub; uint32_t len; uint8_t data[MAX_DATA]; } obj_t;
 
@@ -65,8 +67,8 @@ typedef struct
 
 typedef struct { uint16_t idx; uint8_t sub; uint32_t val; } local_t;
 
-enum { EV_CAN_STATE, EV_ERRCTRL, EV_SDO_READ, EV_SDO_WRITE, EV_LSS };
-typedef struct { int kind; uint64_t due; uint32_t a[5]; uint8_t buf[32]; } event_t;
+enum { EV_CAN_STATE, EV_ERRCTRL, EV_SDO_READ, EV_SDO_WRITE, EV_LSS, EV_PDO };
+typedef struct { int kind; uint64_t due; uint32_t a[5]; uint8_t buf[MAX_DATA]; } event_t;
 
 typedef void (*errctrl_fn)(uint8_t, int, int);
 typedef void (*emcy_fn)(uint8_t, uint16_t, uint8_t, const uint8_t *);
@@ -95,6 +97,7 @@ static uint16_t g_hbTime[128];
 
 static event_t g_events[MAX_EVENTS];
 static int g_nevents;
+static uint64_t g_nextPdo;
 
 static errctrl_fn g_errctrl;
 static emcy_fn g_emcy;
@@ -232,7 +235,7 @@ static void queue_event(int kind, uint64_t delay, uint32_t a0, uint32_t a1, uint
     e->a[0] = a0; e->a[1] = a1; e->a[2] = a2; e->a[3] = a3; e->a[4] = a4;
     memset(e->buf, 0, sizeof(e->buf));
     if (buf)
-        memcpy(e->buf, buf, 16);
+        memcpy(e->buf, buf, kind == EV_PDO ? a1 : 16);
     pthread_cond_broadcast(&g_cond);
 }
 
@@ -351,6 +354,83 @@ static int lss_selected(node_t **list)
         if (g_nodes[i].lss == LSS_CONFIGURATION)
             list[count++] = &g_nodes[i];
     return count;
+}
+
+static obj_t *node_obj(node_t *n, uint16_t idx, uint8_t sub)
+{
+    int i;
+    for (i = 0; i < n->nobj; i++)
+        if (n->obj[i].idx == idx && n->obj[i].sub == sub)
+            return &n->obj[i];
+    return NULL;
+}
+
+/* Builds each operational node's first transmit PDO from its mapping 0x1A00 over its own objects
+   and puts it on the bus (a1 = length, buf = bytes). */
+static void send_pdos(void)
+{
+    int i, k;
+    for (i = 0; i < g_nnodes; i++)
+    {
+        node_t *n = &g_nodes[i];
+        obj_t *cob = node_obj(n, 0x1800, 1), *count = node_obj(n, 0x1A00, 0);
+        uint8_t frame[8];
+        uint32_t len = 0, cobid;
+        if (n->id == 255 || n->nmt != NMT_OPERATIONAL || cob == NULL || count == NULL)
+            continue;
+        cobid = cob->data[0] | cob->data[1] << 8 | cob->data[2] << 16 | (uint32_t)cob->data[3] << 24;
+        if (cobid & 0x80000000u)
+            continue;
+        for (k = 1; k <= count->data[0]; k++)
+        {
+            obj_t *entry = node_obj(n, 0x1A00, (uint8_t)k), *value;
+            uint32_t bytes;
+            if (entry == NULL)
+                break;
+            value = node_obj(n, (uint16_t)(entry->data[2] | entry->data[3] << 8), entry->data[1]);
+            bytes = entry->data[0] / 8;
+            if (len + bytes > 8)
+                break;
+            memset(frame + len, 0, bytes);
+            if (value)
+                memcpy(frame + len, value->data, value->len < bytes ? value->len : bytes);
+            len += bytes;
+        }
+        queue_event(EV_PDO, 0, cobid, len, 0, 0, 0, frame);
+    }
+}
+
+/* A received PDO goes to the receive PDO n whose 0x1400+n sub 1 holds its COB-ID; the bytes are
+   stored through that PDO's mapping 0x1600+n. Returns the 1-based PDO number, or 0. */
+static int receive_pdo(const event_t *e)
+{
+    int n, k, off = 0;
+    for (n = 0; n < 16; n++)
+    {
+        local_t *cob = local_entry((uint16_t)(0x1400 + n), 1, 0), *count;
+        if (cob == NULL || cob->val != e->a[0])
+            continue;
+        count = local_entry((uint16_t)(0x1600 + n), 0, 0);
+        for (k = 1; count && k <= (int)count->val; k++)
+        {
+            local_t *entry = local_entry((uint16_t)(0x1600 + n), (uint8_t)k, 0), *target;
+            int bytes, b;
+            uint32_t v = 0;
+            if (entry == NULL)
+                break;
+            bytes = (int)(entry->val & 0xFF) / 8;
+            if (off + bytes > (int)e->a[1] || bytes > 4)
+                break;
+            for (b = 0; b < bytes; b++)
+                v |= (uint32_t)e->buf[off + b] << (8 * b);
+            off += bytes;
+            target = local_entry((uint16_t)(entry->val >> 16), (uint8_t)(entry->val >> 8), 1);
+            if (target)
+                target->val = v;
+        }
+        return n + 1;
+    }
+    return 0;
 }
 
 void coLibdrvHardwareInit(void)
@@ -657,8 +737,13 @@ int coLibLssStoreConfig(uint16_t timeOut)
 int coLibCommTask(void)
 {
     event_t e;
-    int i, more;
+    int i, more, pdoNr = 0;
     pthread_mutex_lock(&g_lock);
+    if (g_enabled && now_ms() >= g_nextPdo)
+    {
+        g_nextPdo = now_ms() + PDO_CYCLE_MS;
+        send_pdos();
+    }
     i = next_due(now_ms());
     if (i < 0)
     {
@@ -668,6 +753,8 @@ int coLibCommTask(void)
     e = g_events[i];
     memmove(&g_events[i], &g_events[i + 1], (size_t)(g_nevents - i - 1) * sizeof(event_t));
     g_nevents--;
+    if (e.kind == EV_PDO)
+        pdoNr = receive_pdo(&e);
     pthread_mutex_unlock(&g_lock);
 
     switch (e.kind)
@@ -686,6 +773,9 @@ int coLibCommTask(void)
         break;
     case EV_LSS:
         if (g_lss) g_lss((int)e.a[0], (uint16_t)e.a[1], 0, e.buf);
+        break;
+    case EV_PDO:
+        if (g_pdo && pdoNr) g_pdo((uint16_t)pdoNr);
         break;
     }
 

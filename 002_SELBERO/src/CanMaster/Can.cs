@@ -70,7 +70,7 @@ namespace CanMaster
             m_CanStateCallback = CanOpen_CAN_STATE;
 
             m_PDOItemList = new List<PDOItem>();
-            // Sixteen PDO slots; PDOIndex runs from 0 to 15 and selects 0x1400/0x1A00/0x2000 plus
+            // Sixteen PDO slots; PDOIndex runs from 0 to 15 and selects 0x1400/0x1600/0x2000 plus
             // the index.
             for (var x = 0; x < 16; x++)
                 m_PDOItemList.Add(new PDOItem(x));
@@ -972,29 +972,29 @@ namespace CanMaster
                 //0x1400,1 PDO's CanId must be the same, but valid flag must by set
                 exception = PutObjectU32((ushort)(0x1400 + pdoitem.PDOIndex), 1, (uint)(node1adr | 0x80000000));
                 if (exception != null) throw exception;
-                //0x1A00 PDO mapping count set to 0
-                exception = PutObjectU8((ushort)(0x1A00 + pdoitem.PDOIndex), 0, 0);
+                //0x1600 PDO mapping count set to 0
+                exception = PutObjectU8((ushort)(0x1600 + pdoitem.PDOIndex), 0, 0);
                 if (exception != null) throw exception;
                 //Map PDO1 tx to T4X4P1 registers
                 byte count = 0;
-                // Each entry maps one byte (length 0x08) into index 0x2000; the sub-index starts
-                // at 1 and goes up by 0x100 per byte. For example, 0x20000108 is followed by
+                // Each entry maps one byte (length 0x08) into index 0x2000 + PDOIndex; the sub-index
+                // starts at 1 and goes up by 0x100 per byte. For example, 0x20000108 is followed by
                 // 0x20000208. CanOpen_PDO reads the values back from 0x2000 + PDOIndex, sub 1..n.
-                uint canaddr = 0x20000108;
+                uint canaddr = 0x20000108 + ((uint)pdoitem.PDOIndex << 16);
                 foreach (var item in fieldlist)
                 {
                     for (var x = 0; x < item; x++)
                     {
                         count++;
-                        //0x1A00
-                        exception = PutObjectU32((ushort)(0x1A00 + pdoitem.PDOIndex), count, canaddr);
+                        //0x1600
+                        exception = PutObjectU32((ushort)(0x1600 + pdoitem.PDOIndex), count, canaddr);
                         if (exception != null) throw exception;
                         canaddr += 0x00000100;
                     }
 
                 }
-                //0x1A00 PDO mappings count set to found count
-                exception = PutObjectU8((ushort)(0x1A00 + pdoitem.PDOIndex), 0, count);
+                //0x1600 PDO mappings count set to found count
+                exception = PutObjectU8((ushort)(0x1600 + pdoitem.PDOIndex), 0, count);
                 if (exception != null) throw exception;
                 //0x1400,1 PDO could be started
                 exception = PutObjectU32((ushort)(0x1400 + pdoitem.PDOIndex), 1, node1adr);
