@@ -33,6 +33,7 @@ namespace Tests
             "obj 0x1A00 2 u32 0x60010108\n" +
             "obj 0x6000 1 u8 0x11\n" +
             "obj 0x6001 1 u8 0x22\n" +
+            "emcy 0x8130 0x11 0102030405\n" +
             "node 255 0xAB 0x5678 7 2002\n";
 
         private readonly string m_BusFile;
@@ -47,7 +48,7 @@ namespace Tests
             m_Can = new Can(
                 (node, state, nmt) => { lock (m_Events) m_Events.Add(node + " " + state + " " + nmt); },
                 bus => { lock (m_Events) m_Events.Add("bus " + bus); },
-                emcy => { },
+                emcy => { lock (m_Events) m_Events.Add("emcy " + emcy.NodeId + " " + emcy.ErrorCode.ToString("X") + " " + BitConverter.ToString(emcy.AdditionalErrorBytes)); },
                 log => { });
         }
 
@@ -162,7 +163,7 @@ namespace Tests
         }
 
         [Fact]
-        public void C4_PdoDataOfEachConnectedNode()
+        public void C4_ConnectedNodesDeliverPdoDataAndEmcy()
         {
             Connect();
             try
@@ -175,6 +176,7 @@ namespace Tests
                 Assert.Equal(new byte[] { 0xF4, 0x01 }, data);
                 Assert.Null(m_Can.PDOReadData(4, out data));
                 Assert.Equal(new byte[] { 0x11, 0x22 }, data);
+                Assert.True(WaitFor("emcy 4 8130 01-02-03-04-05-00-00-00"));
             }
             finally
             {

@@ -3,7 +3,8 @@
  * that 002's CanMaster.Can calls, acting on a simulated bus read from the text file named by the
  * environment variable CANOPEN_SIM (format in README.md). Callbacks run on the thread that calls
  * coLibCommTask; SDO data is written into the caller's buffer before coLibSdoRead returns. An
- * operational node sends its first transmit PDO (0x1800/0x1A00 of its objects) every 100 ms.
+ * operational node sends its first transmit PDO (0x1800/0x1A00 of its objects) every 100 ms, and
+ * its emergency message, if the file gives one, 200 ms after it becomes operational.
  */
 #include <pthread.h>
 #include <stdint.h>
@@ -49,6 +50,7 @@
 #define MAX_LOCAL 512
 #define MAX_EVENTS 512
 #define PDO_CYCLE_MS 100
+#define EMCY_DELAY_MS 200
 
 typedef struct { uint16_t idx; uint8_t sub; uint32_t len; uint8_t data[MAX_DATA]; } obj_t;
 
@@ -61,13 +63,17 @@ typedef struct
     int lss;
     int stored;
     uint16_t bitrate;
+    int hasEmcy;
+    uint16_t emcyCode;
+    uint8_t emcyReg;
+    uint8_t emcyData[8];
     int nobj;
     obj_t obj[MAX_OBJS];
 } node_t;
 
 typedef struct { uint16_t idx; uint8_t sub; uint32_t val; } local_t;
 
-enum { EV_CAN_STATE, EV_ERRCTRL, EV_SDO_READ, EV_SDO_WRITE, EV_LSS, EV_PDO };
+enum { EV_CAN_STATE, EV_ERRCTRL, EV_SDO_READ, EV_SDO_WRITE, EV_LSS, EV_PDO, EV_EMCY };
 typedef struct { int kind; uint64_t due; uint32_t a[5]; uint8_t buf[MAX_DATA]; } event_t;
 
 typedef void (*errctrl_fn)(uint8_t, int, int);
@@ -203,6 +209,23 @@ static void load_sim(void)
             n->nmt = NMT_PREOP;
             n->lss = LSS_WAITING;
         }
+        else if (strcmp(key, "emcy") == 0 && g_nnodes > 0)
+        {
+            node_t *n = &g_nodes[g_nnodes - 1];
+            char *code = strtok_r(NULL, " \t", &save);
+            char *reg = strtok_r(NULL, " \t", &save);
+            char *data = strtok_r(NULL, " \t", &save);
+            obj_t bytes;
+            if (code && reg)
+            {
+                n->hasEmcy = 1;
+                n->emcyCode = (uint16_t)strtoul(code, NULL, 0);
+                n->emcyReg = (uint8_t)strtoul(reg, NULL, 0);
+                memset(n->emcyData, 0, sizeof(n->emcyData));
+                if (data && parse_value("hex", data, &bytes))
+                    memcpy(n->emcyData, bytes.data, bytes.len < 8 ? bytes.len : 8);
+            }
+        }
         else if (strcmp(key, "obj") == 0 && g_nnodes > 0)
         {
             node_t *n = &g_nodes[g_nnodes - 1];
@@ -235,7 +258,7 @@ static void queue_event(int kind, uint64_t delay, uint32_t a0, uint32_t a1, uint
     e->a[0] = a0; e->a[1] = a1; e->a[2] = a2; e->a[3] = a3; e->a[4] = a4;
     memset(e->buf, 0, sizeof(e->buf));
     if (buf)
-        memcpy(e->buf, buf, kind == EV_PDO ? a1 : 16);
+        memcpy(e->buf, buf, kind == EV_PDO ? a1 : kind == EV_EMCY ? 8 : 16);
     pthread_cond_broadcast(&g_cond);
 }
 
@@ -400,6 +423,18 @@ static void send_pdos(void)
     }
 }
 
+/* An emergency message is received when the consumer entry 0x1028 sub node holds the node's EMCY
+   COB-ID (its object 0x1014, else 0x80 + node id). */
+static int receive_emcy(const event_t *e)
+{
+    node_t *n = find_node((uint8_t)e->a[0]);
+    obj_t *cob = n ? node_obj(n, 0x1014, 0) : NULL;
+    local_t *consumer = local_entry(0x1028, (uint8_t)e->a[0], 0);
+    uint32_t cobid = cob ? (cob->data[0] | cob->data[1] << 8 | cob->data[2] << 16 | (uint32_t)cob->data[3] << 24)
+        : 0x80u + e->a[0];
+    return consumer != NULL && !(consumer->val & 0x80000000u) && consumer->val == cobid;
+}
+
 /* A received PDO goes to the receive PDO n whose 0x1400+n sub 1 holds its COB-ID; the bytes are
    stored through that PDO's mapping 0x1600+n. Returns the 1-based PDO number, or 0. */
 static int receive_pdo(const event_t *e)
@@ -545,6 +580,8 @@ int coLibNmtStateReq(uint8_t node, int state, int master)
             n->nmt = state;
             if (n->id != 255)
                 queue_event(EV_ERRCTRL, 0, n->id, ERRCTRL_NEW_STATE, (uint32_t)state, 0, 0, NULL);
+            if (n->id != 255 && n->hasEmcy && state == NMT_OPERATIONAL)
+                queue_event(EV_EMCY, EMCY_DELAY_MS, n->id, n->emcyCode, n->emcyReg, 0, 0, n->emcyData);
         }
     }
     pthread_mutex_unlock(&g_lock);
@@ -737,7 +774,7 @@ int coLibLssStoreConfig(uint16_t timeOut)
 int coLibCommTask(void)
 {
     event_t e;
-    int i, more, pdoNr = 0;
+    int i, more, receiver = 0;
     pthread_mutex_lock(&g_lock);
     if (g_enabled && now_ms() >= g_nextPdo)
     {
@@ -754,7 +791,9 @@ int coLibCommTask(void)
     memmove(&g_events[i], &g_events[i + 1], (size_t)(g_nevents - i - 1) * sizeof(event_t));
     g_nevents--;
     if (e.kind == EV_PDO)
-        pdoNr = receive_pdo(&e);
+        receiver = receive_pdo(&e);
+    if (e.kind == EV_EMCY)
+        receiver = receive_emcy(&e);
     pthread_mutex_unlock(&g_lock);
 
     switch (e.kind)
@@ -775,7 +814,10 @@ int coLibCommTask(void)
         if (g_lss) g_lss((int)e.a[0], (uint16_t)e.a[1], 0, e.buf);
         break;
     case EV_PDO:
-        if (g_pdo && pdoNr) g_pdo((uint16_t)pdoNr);
+        if (g_pdo && receiver) g_pdo((uint16_t)receiver);
+        break;
+    case EV_EMCY:
+        if (g_emcy && receiver) g_emcy((uint8_t)e.a[0], (uint16_t)e.a[1], (uint8_t)e.a[2], e.buf);
         break;
     }
 
