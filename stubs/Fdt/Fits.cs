@@ -1,6 +1,6 @@
 // Stands in for the FDT3 web UI (FITS) common types of the FDT group's .NET libraries (namespace Fdt.Fits):
-// the web UI function, its callbacks, the page messaging and trace contracts, and the request/response
-// records that the web UI host passes between the page and the frame.
+// the web UI function, its callbacks, the page messaging and trace contracts, and the records
+// that it passes are in Fdt3Utilities.cs.
 namespace Fdt.Fits
 {
     public interface IDtmWebUiFunction
@@ -81,30 +81,5 @@ namespace Fdt.Fits
         public string AsyncId { get; set; }
 
         public bool ShowIdentificationArea { get; set; }
-    }
-
-    public class DtmWebUiMessage
-    {
-        public int messageIndex;
-        public string messageType;
-        public string messageData;
-    }
-
-    public class FdtFitsRequest
-    {
-        public string id;
-        public string functionInvokeId;
-        public string systemTag;
-        public DtmWebUiMessage[] serviceData;
-    }
-
-    public class FdtFitsResponse
-    {
-        public string id;
-        public DtmWebUiMessage[] responseData;
-    }
-
-    public class FdtFitsDataSubSetInfo
-    {
     }
 }
