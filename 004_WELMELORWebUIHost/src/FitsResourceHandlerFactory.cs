@@ -36,7 +36,7 @@ namespace WELMELOR.WebUIHost
             }
             
             var localFilePath = _webFileRootFolder + urlPath;
-            var mimeType = GetMimeTypeFromUri(request.Url);
+            var mimeType = GetMimeTypeFromUri(urlPath);
             if (!File.Exists(localFilePath))
             {
                 return CreateNotFound();

@@ -38,7 +38,8 @@
     };
 
     // request: { id, functionInvokeId, systemTag, serviceData: [{ messageIndex, messageType, messageData }] };
-    // resolves with the frame's response { id, responseData, error }.
+    // resolves with the frame's response { id, responseData, error }. The host drops requests sent before
+    // initAsync has answered.
     FdtWebDataConnector.prototype.sendMessagesAsync = function (request) {
         return new Promise(function (resolve) {
             global.PrivateFdtWebDataConnector.SendMessagesAsync(request, function (response) {
