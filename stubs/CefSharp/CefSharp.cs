@@ -99,14 +99,6 @@ namespace CefSharp
             }
         }
 
-        public bool IsBound(string name)
-        {
-            lock (m_Objects)
-            {
-                return m_Objects.ContainsKey(name);
-            }
-        }
-
         /// <summary>
         /// The page calls objectName.methodName(args): numbers become enums, JS functions (delegates here)
         /// become IJavascriptCallback, as the binder does.
