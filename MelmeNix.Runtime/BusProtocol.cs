@@ -5,6 +5,7 @@ namespace MelmeNix.Runtime
 	/// <summary>
 	/// A bus protocol by id and name; two protocols are equal when id and name are equal.
 	/// </summary>
+	[Serializable]
 	public sealed class BusProtocol : IEquatable<BusProtocol>
 	{
 		public BusProtocol(Guid protocolId, string protocolName)

@@ -1,11 +1,62 @@
 namespace MelmeNix.Runtime
 {
+	/// <summary>
+	/// The FDT version a DTM supports: major, minor, release and build.
+	/// </summary>
+	[System.Serializable]
 	public class FDTVersion
 	{
+		public static readonly FDTVersion FdtVersion12 = new FDTVersion(1, 2, 0, 0);
+
+		public FDTVersion(int major, int minor, int release, int build)
+		{
+			Major = major;
+			Minor = minor;
+			Release = release;
+			Build = build;
+		}
+
+		public int Major { get; }
+
+		public int Minor { get; }
+
+		public int Release { get; }
+
+		public int Build { get; }
+
+		public bool IsFdt12X
+		{
+			get { return Major == 1 && Minor == 2; }
+		}
+
+		public bool IsFdt2X
+		{
+			get { return Major == 2; }
+		}
+
+		public override string ToString()
+		{
+			return Major + "." + Minor + "." + Release + "." + Build;
+		}
 	}
 
+	/// <summary>
+	/// An FDT 1.x bus address of a DTM: the bus information XML and the address string.
+	/// </summary>
+	[System.Serializable]
 	public class BusAddress
 	{
+		public BusAddress(string busInformationXml, string busAddressString)
+		{
+			BusInformationXml = busInformationXml;
+			BusAddressString = busAddressString;
+		}
+
+		public string BusInformationXml { get; }
+
+		public string BusAddressString { get; }
+
+		public bool IsActiveBusAddress { get; set; }
 	}
 
 	public interface ITypeInfoProvider
@@ -35,8 +86,16 @@ namespace MelmeNix.Runtime
 	{
 	}
 
+	public enum DTMType
+	{
+		Device,
+		Communication,
+		Gateway
+	}
+
 	public interface IRuntimeFactoryFdt1
 	{
+		ITypeInfoProvider CreateTypeInfoProvider(DTMType dtmType, string progId, string fdtDtmXmlInfo, FDTVersion supportedVersion);
 	}
 
 	public interface IRuntimeFactoryFdt3

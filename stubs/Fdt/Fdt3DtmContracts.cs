@@ -6,7 +6,7 @@ namespace Fdt
     {
     }
 
-    public delegate void ProgressCallback();
+    public delegate void ProgressCallback(ProgressInfo progressInfo, object state);
 }
 
 namespace Fdt.Frame

@@ -20,10 +20,12 @@ namespace Fdt
         }
     }
 
+    [Serializable]
     public abstract class FdtDatatype<T> where T : FdtDatatype<T>
     {
     }
 
+    [Serializable]
     public class BusCategory : FdtDatatype<BusCategory>
     {
         public enum CategoryType
@@ -45,6 +47,11 @@ namespace Fdt
         public string ProtocolName { get; set; }
 
         public CategoryType Category { get; set; }
+
+        public BusCategory Transform(CategoryType category)
+        {
+            return new BusCategory(ProtocolId, ProtocolName, category);
+        }
     }
 
     public class IdReference : FdtDatatype<IdReference>
