@@ -338,7 +338,7 @@ internal sealed class ProjectConverter : IDbAdapterConverter
     void Log(LogEventTypeEnum logType, string message)
     {
         // If the frame does not implement IBaseAspects, logging is silently skipped.
-        m_aspectProvider?.EventLoggingAspect.LogEvent(logType, m_aspectProvider.GetType().Name, message);
+        m_aspectProvider?.EventLoggingAspect.LogEvent(new LogEvent { Type = logType, Source = m_aspectProvider.GetType().Name, Message = message });
     }
 
     // handle finish of asynchoronous operation

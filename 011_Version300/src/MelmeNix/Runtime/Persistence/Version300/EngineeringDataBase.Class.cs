@@ -73,7 +73,7 @@ namespace MelmeNix.Runtime.Persistence.Version300
             get => 
                 this.addressInfoList;
             set => 
-                (this.addressInfoList = value);
+                this.addressInfoList = value;
         }
 
         public DtmCategory Type
