@@ -254,9 +254,9 @@ internal sealed class ProjectConverter : IDbAdapterConverter
             m_calcCounter = 0;
             HandleProgress(m_calcCounter);
 
-            // The progress total here is one unit per project id, incremented after each project
-            // is processed. With an empty id list this is zero and the loop is skipped, so no
-            // division by zero can happen.
+            // The progress total is one unit per project id, to which each opened project adds its
+            // DTMs and topology nodes. With an empty id list this is zero and the loop is skipped,
+            // so no division by zero can happen.
             m_countAll = m_orgProjectIds.Count;
 
             foreach (var orgProjectId in m_orgProjectIds)
@@ -264,6 +264,7 @@ internal sealed class ProjectConverter : IDbAdapterConverter
                 // Load the project record
                 using (var orgProjectRecord = m_orgCallBackAdapter.GetProjectRecord(orgProjectId, userIdent, DataAccessModeEnum.Modify, out _))
                 {
+                    m_countAll += orgProjectRecord.DTMTable.Count() + orgProjectRecord.TopologyTable.Count();
                     //Create a new project record in the destination database
                     using (var destinationProjectRecord = m_destinationCallbackAdapter.CreateNewProjectRecord(m_destinationProjectId, userIdent))
                     {
