@@ -1,8 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Text.RegularExpressions;
 using Fdt;
 using Fdt.Dtm;
@@ -36,6 +38,18 @@ namespace Tests
         private static int[] Progress(string output)
         {
             return Regex.Matches(output, @"progress (\d+)").Cast<Match>().Select(m => int.Parse(m.Groups[1].Value)).ToArray();
+        }
+
+        private static byte[] Version300ProjectBlob(string rootNode)
+        {
+            var formatter = new BinaryFormatter();
+            using (var stream = new MemoryStream())
+            {
+                formatter.Serialize(stream, 1);
+                formatter.Serialize(stream, 1);
+                formatter.Serialize(stream, new StringCollection { rootNode });
+                return stream.ToArray();
+            }
         }
 
         [Fact]
@@ -98,7 +112,7 @@ namespace Tests
             var store = new ProjectStore(source, ProjectStoreKind.Fdt1);
             using (IProjectRecord2 project = store.CreateNewProjectRecord("old", new UserInformation()))
             {
-                project.SaveEngineeringData(new byte[] { 0 });
+                project.SaveEngineeringData(Version300ProjectBlob("Channel 1 (CAN)"));
                 IDTMRecord2 dtm = project.DTMTable.Add("dtm1");
                 dtm.SaveEngineeringData(new V2x.DtmEngineeringData { DtmId = "dtm1", ProgId = "Vendor.Dtm.1", FdtDtmXmlInfo = "<DtmInfo/>", SupportedFdtVersion = new FDTVersion(1, 2, 0, 0), DeviceBusAddress = new BusAddress[0] }.Serialize());
                 dtm.InstanceData.AddRecord("DTM").WriteData(new byte[] { 1, 2, 3 });
