@@ -59,7 +59,7 @@ namespace Tests
             File.WriteAllBytes(file, new V310.ProjectEngineeringData { RootNodes = new List<string> { "n1" }, DeviceIcons = new SortedList() }.Serialize());
             string output = FrameRun.Commands("blob-version " + file);
             Assert.Contains("project VostEdit_310", output);
-            Assert.Contains("topology-node unknown", output);
+            Assert.Contains("topology-node unknown: Unknown topology node engineering data version.", output);
             Assert.Contains("dtm unknown", output);
 
             File.WriteAllBytes(file, new V320.DtmEngineeringData { DtmId = "d" }.Serialize());

@@ -142,8 +142,7 @@ namespace MelmeNix.Runtime.Persistence.ProjectConversion
             if ( ResolveTopologyNodeEngineeringDataVersion320 ( topologyNodeEngineeringData ) )
                 return EngineeringDataVersions.VostEdit_320;
 
-            // The message names project data although this method checks topology node data.
-            throw new NotSupportedException ( "Unknown project engineering data version." );
+            throw new NotSupportedException ( "Unknown topology node engineering data version." );
         }
 
 
@@ -164,8 +163,7 @@ namespace MelmeNix.Runtime.Persistence.ProjectConversion
             if ( ResolveDtmEngineeringDataVersion320 ( dtmEngineeringData ) )
                 return EngineeringDataVersions.VostEdit_320;
 
-            // The message names project data although this method checks dtm data.
-            throw new NotSupportedException ( "Unknown project engineering data version." );
+            throw new NotSupportedException ( "Unknown dtm engineering data version." );
         }
 
 
