@@ -6,12 +6,15 @@ using System.IO;
 using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Text.RegularExpressions;
+using System.Threading;
 using Fdt;
 using Fdt.Dtm;
 using MelmeNix.DtmRuntime.Data;
 using MelmeNix.Runtime;
+using MelmeNix.Runtime.BackwardCompatible;
 using MelmeNix.Runtime.Callbacks;
 using MelmeNix.Runtime.Persistence;
+using MelmeNix.Runtime.Persistence.ProjectConversion;
 using Xunit;
 using V2x = MelmeNix.Runtime.Persistence.Version2x;
 using V310 = MelmeNix.Runtime.Persistence.Version310;
@@ -126,6 +129,28 @@ namespace Tests
             Assert.Matches("4.00 Channel node '[^']+' channel 'Channel 1 \\(CAN\\)' caption 'Channel 1 \\(CAN\\)'.*protocols \\[CANopen\\]", output);
             Assert.Contains("The project engineering data could not be read.", output);
             Assert.Contains("result False", output);
+        }
+
+        private sealed class NoFrame : IRuntimeFrame
+        {
+        }
+
+        [Fact]
+        public void P2_CancelledConversionIsNoSuccess()
+        {
+            string source = Path.Combine(Path.GetTempPath(), "pc-" + Guid.NewGuid().ToString("N"));
+            var store = new ProjectStore(source, ProjectStoreKind.Callback);
+            using (IProjectRecord2 project = store.CreateNewProjectRecord("p", new UserInformation()))
+            {
+                project.SaveEngineeringData(new V310.ProjectEngineeringData { RootNodes = new List<string>() }.Serialize());
+            }
+            IDbAdapterConverter converter = new DbAdapterConverterFactory().CreateDbAdapterConverter(new NoFrame());
+            converter.Initialize("p", new ProjectStore(source + "-out", ProjectStoreKind.Callback));
+            var cancelled = new ManualResetEvent(false);
+            IAsyncResult result = converter.BeginConvertFdt2DbAdapter(new[] { "p" }, store, (info, state) => cancelled.WaitOne(), null, null);
+            converter.CancelConvert(result);
+            cancelled.Set();
+            Assert.False(converter.EndConvert(result));
         }
     }
 }

@@ -291,9 +291,9 @@ internal sealed class ProjectConverter : IDbAdapterConverter
                 }
             }
 
-            // This is set even when the loop ran with the cancel flag raised, because the cancel
-            // checks only skip the conversion steps and do not leave the loop.
-            m_IsSuccess = true;
+            // The cancel checks only skip the conversion steps and do not leave the loop, so a
+            // cancelled run ends here too and must not count as a success.
+            m_IsSuccess = !m_conversionResult.GetCancelFlag();
 
             if (m_calcCounter != m_countAll)
             {
