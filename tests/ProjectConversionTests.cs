@@ -31,11 +31,9 @@ namespace Tests
             return Path.Combine(Path.GetTempPath(), "pc-" + Guid.NewGuid().ToString("N"));
         }
 
-        private static ITopologyNodeRecord2 AddNode(IProjectRecord2 project, string id, byte[] data)
+        private static void AddNode(IProjectRecord2 project, string id, byte[] data)
         {
-            ITopologyNodeRecord2 node = project.TopologyTable.Add(id);
-            node.SaveEngineeringData(data);
-            return node;
+            project.TopologyTable.Add(id).SaveEngineeringData(data);
         }
 
         private static int[] Progress(string output)
@@ -138,14 +136,13 @@ namespace Tests
         [Fact]
         public void P2_CancelledConversionIsNoSuccess()
         {
-            string source = Path.Combine(Path.GetTempPath(), "pc-" + Guid.NewGuid().ToString("N"));
-            var store = new ProjectStore(source, ProjectStoreKind.Callback);
+            var store = new ProjectStore(NewFolder(), ProjectStoreKind.Callback);
             using (IProjectRecord2 project = store.CreateNewProjectRecord("p", new UserInformation()))
             {
                 project.SaveEngineeringData(new V310.ProjectEngineeringData { RootNodes = new List<string>() }.Serialize());
             }
             IDbAdapterConverter converter = new DbAdapterConverterFactory().CreateDbAdapterConverter(new NoFrame());
-            converter.Initialize("p", new ProjectStore(source + "-out", ProjectStoreKind.Callback));
+            converter.Initialize("p", new ProjectStore(NewFolder(), ProjectStoreKind.Callback));
             var cancelled = new ManualResetEvent(false);
             IAsyncResult result = converter.BeginConvertFdt2DbAdapter(new[] { "p" }, store, (info, state) => cancelled.WaitOne(), null, null);
             converter.CancelConvert(result);
