@@ -254,9 +254,9 @@ internal sealed class ProjectConverter : IDbAdapterConverter
             m_calcCounter = 0;
             HandleProgress(m_calcCounter);
 
-            // The progress total here is one unit per project id, incremented after each project
-            // is processed. With an empty id list this is zero and the loop is skipped, so no
-            // division by zero can happen.
+            // The progress total is one unit per project id, to which each opened project adds its
+            // DTMs and topology nodes. With an empty id list this is zero and the loop is skipped,
+            // so no division by zero can happen.
             m_countAll = m_orgProjectIds.Count;
 
             foreach (var orgProjectId in m_orgProjectIds)
@@ -264,6 +264,7 @@ internal sealed class ProjectConverter : IDbAdapterConverter
                 // Load the project record
                 using (var orgProjectRecord = m_orgCallBackAdapter.GetProjectRecord(orgProjectId, userIdent, DataAccessModeEnum.Modify, out _))
                 {
+                    m_countAll += orgProjectRecord.DTMTable.Count() + orgProjectRecord.TopologyTable.Count();
                     //Create a new project record in the destination database
                     using (var destinationProjectRecord = m_destinationCallbackAdapter.CreateNewProjectRecord(m_destinationProjectId, userIdent))
                     {
@@ -290,9 +291,9 @@ internal sealed class ProjectConverter : IDbAdapterConverter
                 }
             }
 
-            // This is set even when the loop ran with the cancel flag raised, because the cancel
-            // checks only skip the conversion steps and do not leave the loop.
-            m_IsSuccess = true;
+            // The cancel checks only skip the conversion steps and do not leave the loop, so a
+            // cancelled run ends here too and must not count as a success.
+            m_IsSuccess = !m_conversionResult.GetCancelFlag();
 
             if (m_calcCounter != m_countAll)
             {
@@ -338,7 +339,7 @@ internal sealed class ProjectConverter : IDbAdapterConverter
     void Log(LogEventTypeEnum logType, string message)
     {
         // If the frame does not implement IBaseAspects, logging is silently skipped.
-        m_aspectProvider?.EventLoggingAspect.LogEvent(logType, m_aspectProvider.GetType().Name, message);
+        m_aspectProvider?.EventLoggingAspect.LogEvent(new LogEvent { Type = logType, Source = m_aspectProvider.GetType().Name, Message = message });
     }
 
     // handle finish of asynchoronous operation
