@@ -107,6 +107,16 @@ namespace Frame
                 get { return this; }
             }
 
+            public IIocContainer IocContainer
+            {
+                get { return Aspects.IocContainer; }
+            }
+
+            public ISettings Settings
+            {
+                get { return Aspects.Settings; }
+            }
+
             public void LogEvent(LogEvent logEvent)
             {
                 string[] lines = logEvent.Message.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
