@@ -131,9 +131,11 @@ namespace Frame
 
             public ITypeInfoProvider DTMTypeInfo => this;
 
-            public string DtmProgId => container.Fdt12XDtmObject.GetType().GetCustomAttribute<ProgIdAttribute>().Value;
+            public string DtmProgId => ProgId;
 
-            public string XmlDeviceTypeInfo => ((IDtmInformation)container.Fdt12XDtmObject).GetInformation("");
+            public string ProgId => container.Fdt12XDtmObject.GetType().GetCustomAttribute<ProgIdAttribute>().Value;
+
+            public string FdtDtmXmlInfo => ((IDtmInformation)container.Fdt12XDtmObject).GetInformation("");
 
             public void RequestTagFromDtm()
             {

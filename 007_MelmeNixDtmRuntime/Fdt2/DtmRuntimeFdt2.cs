@@ -54,14 +54,6 @@ namespace MelmeNix.DtmRuntime
 		List<MatchingDeviceResult> MatchDeviceScanInfo(DeviceScanInfo deviceScanInfo);
 	}
 
-	/// <summary>Type of an FDT 1.x DTM: its ProgId and the device type XML it declares.</summary>
-	public interface ITypeInfoProviderFdt1 : ITypeInfoProvider
-	{
-		string DtmProgId { get; }
-
-		string XmlDeviceTypeInfo { get; }
-	}
-
 	public interface ITypeInfoProviderFdt2 : ITypeInfoProvider
 	{
 		TypeInfo TypeInfo { get; }

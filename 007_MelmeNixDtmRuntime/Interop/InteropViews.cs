@@ -38,7 +38,7 @@ namespace MelmeNix.DtmRuntime
 		{
 			if (typeInfoProvider is ITypeInfoProviderFdt1 fdt1)
 			{
-				return fdt1.DtmProgId;
+				return fdt1.ProgId;
 			}
 			if (typeInfoProvider is ITypeInfoProviderFdt2 fdt2)
 			{
