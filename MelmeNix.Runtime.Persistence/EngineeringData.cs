@@ -226,7 +226,7 @@ namespace MelmeNix.Runtime.Persistence.Version400
 	/// The device type of an FDT 1.x DTM.
 	/// </summary>
 	[Serializable]
-	public sealed class Fdt1TypeInfoProvider : ITypeInfoProvider
+	public sealed class Fdt1TypeInfoProvider : ITypeInfoProviderFdt1
 	{
 		public Fdt1TypeInfoProvider(DTMType dtmType, string progId, string fdtDtmXmlInfo, FDTVersion supportedFdtVersion)
 		{
