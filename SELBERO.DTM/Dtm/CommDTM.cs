@@ -179,7 +179,7 @@ namespace SELBERO.DTM.Dtm
             if (activeX != null)
             {
                 activeX.OpenDialogActiveXControlRequest(SystemTag, new XElement("FDT", new XElement("FunctionCall",
-                    new XAttribute("functionId", function.Id), new XAttribute("progId", function.GuiProgId ?? ""))).ToString());
+                    new XAttribute("functionId", function.Id), new XAttribute("progId", function.GuiProgId ?? ""))).ToString(SaveOptions.DisableFormatting));
             }
         }
         #endregion

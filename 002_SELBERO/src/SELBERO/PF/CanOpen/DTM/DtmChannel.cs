@@ -157,9 +157,8 @@ namespace SELBERO.PF.CanOpen.DTM
             {
                 foreach (XmlElement devicenode in list)
                 {
-                    // The XPath starts with "//" so it searches the whole document, not just
-                    // devicenode; every device therefore reads the first bus address found.
-                    XmlElement semareit = dtmDevice.SelectSingleNode("//x:Device/x:BusAddressList/x:BusAddress", devicenode) as XmlElement;
+                    // The XPath is relative, so each device reads its own bus address.
+                    XmlElement semareit = dtmDevice.SelectSingleNode("x:BusAddressList/x:BusAddress", devicenode) as XmlElement;
                     if (semareit != null)
                     {
                         string address = XmlFdtDocument.GetAttributeValue(semareit, "fdt:busAddress", "");
