@@ -98,6 +98,14 @@ namespace Tests
         }
 
         [Fact]
+        public void C4_TransactionWhileOfflineIsRefused()
+        {
+            string text = FrameRun.Commands("load PFCanOpenDtm.DtmMain c4off", "online c4off", "addchild c4off c4offnode 7", "child c4offnode connect",
+                "offline c4off", "child c4offnode read 0x1018 1");
+            Assert.EndsWith("request refused" + Environment.NewLine, text);
+        }
+
+        [Fact]
         public void C5_ScanListsBothConfiguredNodes()
         {
             string text = FrameRun.Commands("load PFCanOpenDtm.DtmMain c5", "online c5", "scan c5 5ACF9421-8950-4d76-845D-0DBA019A4944", "offline c5");
