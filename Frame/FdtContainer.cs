@@ -55,6 +55,22 @@ namespace Frame
             }
         }
 
+        /// <summary>
+        /// Releases every DTM of the project (the frame closes).
+        /// </summary>
+        public static void ReleaseAll()
+        {
+            FdtContainer[] containers;
+            lock (s_Containers)
+            {
+                containers = s_Containers.ToArray();
+            }
+            foreach (FdtContainer container in containers)
+            {
+                container.DisposeRequest(true, true);
+            }
+        }
+
         internal static void Remove(FdtContainer container)
         {
             lock (s_Containers)

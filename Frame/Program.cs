@@ -41,6 +41,7 @@ namespace Frame
                     break;
                 }
             }
+            FdtProject.ReleaseAll();
             return 0;
         }
 
