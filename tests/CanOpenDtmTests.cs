@@ -50,7 +50,6 @@ namespace Tests
             FrameRun.Commands("load PFCanOpenDtm.DtmMain c2save");
             FdtContainer saved = FdtProject.Find("c2save");
             Dtm("c2save").BOModule.WriteGUIValue(DATASET.Offline, (int)VAR.VarCanMasterNodeID, "3");
-            saved.SaveRequest(saved.SystemTag);
             var loaded = new FdtContainer("PFCanOpenDtm.DtmMain", "c2load") { DtmParameterXml = saved.DtmParameterXml };
             loaded.LoadDtm(null);
             Assert.Equal(3, ((CommDTM)loaded.Fdt12XDtmObject).BOModule.GetDataItem<int>(VAR.VarCanMasterNodeID).Value);

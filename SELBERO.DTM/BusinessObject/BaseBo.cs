@@ -245,9 +245,13 @@ namespace SELBERO.DTM.BusinessObject
             }
         }
 
-        internal void NotifyDataItemChanged(DataItem item)
+        internal void NotifyDataItemChanged(DataItem item, bool save)
         {
             DataItemChanged?.Invoke(item);
+            if (save && DTMModule.FdtContainer != null)
+            {
+                DTMModule.FdtContainer.SaveRequest(DTMModule.SystemTag);
+            }
         }
         #endregion
 

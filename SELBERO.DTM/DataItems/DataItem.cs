@@ -123,12 +123,16 @@ namespace SELBERO.DTM.DataItems
 
         internal abstract void ResetToDefault();
 
-        protected void NotifyValueChanged()
+        /// <summary>
+        /// Tells the bound UI and the business object; a saved value changed by the user or the DTM
+        /// asks the frame to save the data set.
+        /// </summary>
+        protected void NotifyValueChanged(bool frompersistentdata)
         {
             ValueChanged?.Invoke(this, EventArgs.Empty);
             if (BOModule != null)
             {
-                BOModule.NotifyDataItemChanged(this);
+                BOModule.NotifyDataItemChanged(this, IsPersistent && !frompersistentdata);
             }
         }
 
@@ -196,7 +200,7 @@ namespace SELBERO.DTM.DataItems
                 m_Value = value;
             }
             OnItemChanged(frompersistentdata);
-            NotifyValueChanged();
+            NotifyValueChanged(frompersistentdata);
             return true;
         }
     }

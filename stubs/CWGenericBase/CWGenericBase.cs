@@ -43,7 +43,7 @@ namespace CWGenericBase
     public enum TRACE_MODULE
     {
         BASE_DTM,
-        TraceDtm
+        TraceDtm = BASE_DTM
     }
 
     /// <summary>
