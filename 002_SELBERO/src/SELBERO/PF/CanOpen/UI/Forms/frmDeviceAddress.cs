@@ -156,6 +156,7 @@ namespace SELBERO.PF.CanOpen.UI.Forms {
       cmbBaudrate.Name = "cmbBaudrate";
       cmbBaudrate.Size = new Size(192, 24);
       cmbBaudrate.TabIndex = 159;
+      cmbBaudrate.SelectedIndexChanged += new EventHandler(cmbBaudrate_SelectedIndexChanged);
       // lblBaudrate
       lblBaudrate.Location = new Point(19, 49);
       lblBaudrate.Margin = new Padding(4, 0, 4, 0);
