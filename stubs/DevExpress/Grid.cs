@@ -248,7 +248,7 @@ namespace DevExpress.XtraGrid.Columns
         }
     }
 
-    public class GridColumnCollection : IEnumerable<GridColumn>
+    public class GridColumnCollection : IEnumerable<GridColumn>, ICollection
     {
         private readonly List<GridColumn> m_Columns = new List<GridColumn>();
         private readonly GridView m_View;
@@ -259,6 +259,15 @@ namespace DevExpress.XtraGrid.Columns
         }
 
         public int Count => m_Columns.Count;
+
+        bool ICollection.IsSynchronized => false;
+
+        object ICollection.SyncRoot => m_Columns;
+
+        void ICollection.CopyTo(Array array, int index)
+        {
+            ((ICollection)m_Columns).CopyTo(array, index);
+        }
 
         public GridColumn this[int index] => m_Columns[index];
 
