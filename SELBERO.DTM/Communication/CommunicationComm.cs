@@ -15,6 +15,9 @@ namespace SELBERO.DTM.Communication
             Configuration = new CommConfiguration();
         }
 
+        /// <summary>The online state changed (the DTM's open GUIs follow it).</summary>
+        public event Action<enumOnlineState> OnlineStateChanged;
+
         public CommConfiguration Configuration { get; private set; }
 
         public BaseBo BOModule { get; internal set; }
@@ -49,6 +52,7 @@ namespace SELBERO.DTM.Communication
                 BOModule.ResetOfflineValues();
             }
             DTMModule.OnOnlineStateChanged(state);
+            OnlineStateChanged?.Invoke(state);
         }
 
         internal void Release()
