@@ -57,5 +57,18 @@ namespace SELBERO.DTM.General
             return ulong.TryParse(value, NumberStyles.None, CultureInfo.InvariantCulture, out result);
         }
         #endregion
+
+        #region Registry
+        /// <summary>
+        /// The text value under the key path below root, or the default when the key or value is missing.
+        /// </summary>
+        public static string GetRegValue(Microsoft.Win32.RegistryKey root, string path, string name, string defaultvalue)
+        {
+            using (Microsoft.Win32.RegistryKey key = root.OpenSubKey(path))
+            {
+                return key == null ? defaultvalue : Convert.ToString(key.GetValue(name, defaultvalue), CultureInfo.InvariantCulture);
+            }
+        }
+        #endregion
     }
 }
