@@ -230,7 +230,7 @@ namespace SELBERO.BaseUI.GenericControl
             }
             else if (!(m_Editor is Button))
             {
-                m_Editor.Text = value;
+                m_Editor.Text = m_Items.FirstOrDefault(i => i.Key == value)?.Text ?? value;
             }
             m_State.Apply(m_Manager, VariableName, v => Visible = v, r =>
             {
