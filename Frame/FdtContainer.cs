@@ -405,6 +405,7 @@ namespace Frame
         {
             LastDialogRequest = uiFunctionCall;
             Print("dialog requested: " + uiFunctionCall);
+            Program.OpenGui(Fdt12XDtmObject as CommDTM, uiFunctionCall);
             return true;
         }
 
