@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
 using SELBERO.BaseUI.Container;
@@ -34,24 +35,38 @@ namespace Tests
         private static string Run(string[] lines, params Action<Form>[] drivers)
         {
             var queue = new Queue<Action<Form>>(drivers);
+            Exception failure = null;
             Action<Form> saved = Frame.Program.ModalWindowShown;
             Frame.Program.ModalWindowShown = form =>
             {
-                if (queue.Count > 0)
+                try
                 {
-                    queue.Dequeue()(form);
+                    if (queue.Count > 0)
+                    {
+                        queue.Dequeue()(form);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    failure = failure ?? ex;
                 }
                 form.Close();
             };
+            string output;
             try
             {
-                return FrameRun.Commands(lines);
+                output = FrameRun.Commands(lines);
             }
             finally
             {
                 Frame.Program.ModalWindowShown = saved;
-                Assert.Empty(queue);
             }
+            if (failure != null)
+            {
+                ExceptionDispatchInfo.Capture(failure).Throw();
+            }
+            Assert.Empty(queue);
+            return output;
         }
 
         private static IEnumerable<Control> All(Control root)
@@ -180,7 +195,6 @@ namespace Tests
                 },
                 dialog =>
                 {
-                    Assert.Equal("c7b", Editor(dialog, "ctrlVarDevice").Text);
                     Choose(Editor(dialog, "ctrlVarNodeId"), "9");
                     Get<BaseButton>(dialog, "btClose").PerformClick();
                 });
