@@ -83,7 +83,7 @@ namespace Tests
 
         private static T Get<T>(Control root, string name) where T : Control
         {
-            return All(root).OfType<T>().First(c => c.Name == name && c.Visible);
+            return All(root).OfType<T>().First(c => c.Name == name && c.Parent.Visible);
         }
 
         private static void WaitFor(Func<bool> condition)
