@@ -60,11 +60,12 @@ namespace Frame
                 return;
             }
             var gui = (FDTGuiContainerControl)Activator.CreateInstance(type);
+            using (var source = new DtmVariableSource(dtm.BOModule))
             using (var form = new Form { Text = dtm.SystemGuiLabel ?? dtm.SystemTag, ClientSize = gui.Size })
             {
                 gui.Dock = DockStyle.Fill;
                 form.Controls.Add(gui);
-                gui.Init(new DtmVariableSource(dtm.BOModule));
+                gui.Init(source);
                 form.Shown += (s, e) => ModalWindowShown?.Invoke(form);
                 Console.WriteLine("function {0} shows {1}", functionId, type.FullName);
                 form.ShowDialog();

@@ -13,26 +13,42 @@ namespace SELBERO.BaseUI.GenericControl.BaseData
     /// The data items of a DTM's business object as the displays see them: labels and enumeration items
     /// from the DTM's language table ("&lt;name&gt;.EnumItems" = "key=text|..."), writes through WriteGUIValue.
     /// </summary>
-    public class DtmVariableSource : VariableSource
+    public class DtmVariableSource : VariableSource, IDisposable
     {
         private readonly BaseBo m_Bo;
+        private readonly EventHandler m_ItemChanged;
 
         public DtmVariableSource(BaseBo bo)
         {
             m_Bo = bo;
+            m_ItemChanged = (s, e) => OnVariableChanged(((DataItem)s).Name);
             foreach (DataItem item in bo.DataItems)
             {
-                string name = item.Name;
-                item.ValueChanged += (s, e) => OnVariableChanged(name);
-                item.AttributeChanged += (s, e) => OnVariableChanged(name);
+                item.ValueChanged += m_ItemChanged;
+                item.AttributeChanged += m_ItemChanged;
             }
-            bo.CommModule.OnlineStateChanged += state =>
+            bo.CommModule.OnlineStateChanged += CommModule_OnlineStateChanged;
+        }
+
+        /// <summary>
+        /// Stops following the DTM once its GUI is closed.
+        /// </summary>
+        public void Dispose()
+        {
+            foreach (DataItem item in m_Bo.DataItems)
             {
-                if (state == enumOnlineState.DeviceReady || state == enumOnlineState.DeviceOffline)
-                {
-                    OnConnectionChanged(state == enumOnlineState.DeviceReady);
-                }
-            };
+                item.ValueChanged -= m_ItemChanged;
+                item.AttributeChanged -= m_ItemChanged;
+            }
+            m_Bo.CommModule.OnlineStateChanged -= CommModule_OnlineStateChanged;
+        }
+
+        private void CommModule_OnlineStateChanged(enumOnlineState state)
+        {
+            if (state == enumOnlineState.DeviceReady || state == enumOnlineState.DeviceOffline)
+            {
+                OnConnectionChanged(state == enumOnlineState.DeviceReady);
+            }
         }
 
         public override bool Connected => m_Bo.IsCommunicationSet;
