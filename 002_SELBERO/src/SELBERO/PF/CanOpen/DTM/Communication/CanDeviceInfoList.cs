@@ -197,20 +197,4 @@ namespace SELBERO.PF.CanOpen.Dtm.Communication
 
         public ushort Timeout{get;private set;}
     }
-
-    /// <summary>
-    /// Name and serial of a USB-to-CAN adapter; the serial is the value that is stored and matched,
-    /// and the name is used only for display.
-    /// </summary>
-    internal class CanUSBDeviceInfo
-    {
-        public CanUSBDeviceInfo(string name, string serial)
-        {
-            Name = name;
-            Serial = serial;
-        }
-
-        public string Name { get; private set; }
-        public string Serial { get; private set; }
-    }
 }

@@ -13,6 +13,7 @@ using nCANopen.CANopen;
 using System;
 using System.Collections.Generic;
 using System.Threading;
+using SELBERO.PF.CANJ1939.DTM.Communication.CanMaster;
 
 namespace SELBERO.PF.CanOpen.Dtm.Communication
 {

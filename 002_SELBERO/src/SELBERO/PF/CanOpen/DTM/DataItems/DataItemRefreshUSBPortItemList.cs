@@ -4,6 +4,7 @@ using CodeWrights.CanOpenMaster;
 using SELBERO.PF.CanOpen.DTM;
 using SELBERO.PF.CanOpen.Dtm.Communication;
 using System.Windows.Forms;
+using SELBERO.PF.CANJ1939.DTM.Communication.CanMaster;
 
 namespace SELBERO.PF.CanOpen.Dtm.DataItems
 {

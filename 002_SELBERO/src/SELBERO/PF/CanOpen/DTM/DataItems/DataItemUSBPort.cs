@@ -3,6 +3,7 @@ using SELBERO.DTM.DataItems;
 using System.Windows.Forms;
 using SELBERO.PF.CanOpen.DTM;
 using SELBERO.PF.CanOpen.Dtm.Communication;
+using SELBERO.PF.CANJ1939.DTM.Communication.CanMaster;
 
 namespace SELBERO.PF.CanOpen.Dtm.DataItems
 {
