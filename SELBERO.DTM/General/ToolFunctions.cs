@@ -38,6 +38,21 @@ namespace SELBERO.DTM.General
             return ParseNumber(value, out result) && result <= int.MaxValue ? (int)result : defaultvalue;
         }
 
+        public static ushort ToUShort(string value, ushort defaultvalue = 0)
+        {
+            ulong result;
+            return ParseNumber(value, out result) && result <= ushort.MaxValue ? (ushort)result : defaultvalue;
+        }
+
+        /// <summary>
+        /// The enum member named by the text (case ignored), or the default when no member has that name.
+        /// </summary>
+        public static T ParseEnum<T>(string value, T defaultvalue) where T : struct
+        {
+            T result;
+            return Enum.TryParse(value, true, out result) && Enum.IsDefined(typeof(T), result) ? result : defaultvalue;
+        }
+
         public static byte ToByte(string value, byte defaultvalue = 0)
         {
             ulong result;
@@ -67,6 +82,17 @@ namespace SELBERO.DTM.General
             using (Microsoft.Win32.RegistryKey key = root.OpenSubKey(path))
             {
                 return key == null ? defaultvalue : Convert.ToString(key.GetValue(name, defaultvalue), CultureInfo.InvariantCulture);
+            }
+        }
+
+        /// <summary>
+        /// Stores the text value under the key path below root, creating the key when missing.
+        /// </summary>
+        public static void SetRegValue(Microsoft.Win32.RegistryKey root, string path, string name, string value)
+        {
+            using (Microsoft.Win32.RegistryKey key = root.CreateSubKey(path))
+            {
+                key.SetValue(name, value);
             }
         }
         #endregion
