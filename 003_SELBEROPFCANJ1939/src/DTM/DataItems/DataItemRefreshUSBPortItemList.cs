@@ -3,7 +3,6 @@ using SELBERO.DTM.General;
 using SELBERO.DTM.DataItems;
 using SELBERO.PF.CANJ1939.DTM.Communication;
 
-using CodeWrights.Logger;
 using SELBERO.PF.CANJ1939.DTM.Communication.CanMaster;
 
 namespace SELBERO.PF.CANJ1939.DTM.DataItems

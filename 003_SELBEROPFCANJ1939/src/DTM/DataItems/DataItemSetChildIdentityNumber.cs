@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 using SELBERO.DTM.DataItems;
 using SELBERO.DTM;
+using SELBERO.DTM.Dtm;
 using CWGenericBase;
 
 using Jigfdt;

@@ -6,6 +6,8 @@ using SELBERO.DTM.General;
 using SELBERO.PF.BaseUi.UI.Container;
 using SELBERO.PF.CANJ1939.DTM;
 using SELBERO.PF.CANJ1939.UI.Display;
+using ctrlDisplayDeviceInformation = SELBERO.PF.CanOpen.UI.Display.ctrlDisplayDeviceInformation;
+using ctrlDisplayConfiguration = SELBERO.PF.CanOpen.UI.Display.ctrlDisplayConfiguration;
 
 using Microsoft.Win32;
 
