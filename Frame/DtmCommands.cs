@@ -14,6 +14,8 @@ namespace Frame
     public static partial class Program
     {
         private const string CDEVICE_DTM = "CanOpenDevice.DeviceDtm";
+        private const string CJ1939_DEVICE_DTM = "J1939Device.DeviceDtm";
+        private const string CJ1939 = "DFD23F87-1FFD-445E-90E0-E0BDB6E480D2";
 
         [Command("register", "<ProgId>  runs the COM registration functions of the DTM's assembly on HKCU\\Software\\Classes\\CLSID (C1)")]
         private static void Register(string[] args)
@@ -78,7 +80,7 @@ namespace Frame
         private static void AddChild(string[] args)
         {
             FdtContainer parent = FdtProject.Find(args[0]);
-            var child = new FdtContainer(CDEVICE_DTM, args[1]);
+            var child = new FdtContainer(((IFdtCommunication)parent.Channel).GetSupportedProtocols().Contains(CJ1939) ? CJ1939_DEVICE_DTM : CDEVICE_DTM, args[1]);
             FdtProject.Add(child);
             child.StartNewDtm(null);
             ((CanOpenDeviceDtm)child.Fdt12XDtmObject).NodeId = byte.Parse(args[2]);

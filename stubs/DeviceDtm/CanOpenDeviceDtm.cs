@@ -34,7 +34,7 @@ namespace DeviceDtm
             return Environment(systemTag, container);
         }
 
-        public bool InitNew(string deviceType)
+        public virtual bool InitNew(string deviceType)
         {
             m_Parameters.LoadXml("<FDT xmlns=\"x-schema:FDTParameterSchema.xml\" xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\" xmlns:cop=\"x-schema:FDTCANopenParameterSchema.xml\">"
                 + "<fdt:DtmDeviceType><fdt:VersionInformation name=\"" + deviceType + "\" vendor=\"Device vendor\" version=\"1.0\"/></fdt:DtmDeviceType>"
@@ -75,10 +75,15 @@ namespace DeviceDtm
         }
 
         /// <summary>The canNodeID of the parameters.</summary>
-        public byte NodeId
+        public virtual byte NodeId
         {
             get { return byte.Parse(NetworkManagement.GetAttribute("canNodeID")); }
             set { NetworkManagement.SetAttribute("canNodeID", value.ToString()); }
+        }
+
+        protected virtual string ProtocolId
+        {
+            get { return CCANOPEN; }
         }
 
         private XmlElement NetworkManagement
@@ -100,7 +105,7 @@ namespace DeviceDtm
         #region Communication through the parent channel
         public string Connect()
         {
-            string response = Request(id => m_Channel.ConnectRequest(this, id, CCANOPEN, Message("ConnectRequest", "nodeID=\"" + NodeId + "\"")));
+            string response = Request(id => m_Channel.ConnectRequest(this, id, ProtocolId, Message("ConnectRequest", "nodeID=\"" + NodeId + "\"")));
             int pos = response.IndexOf("communicationReference=\"");
             if (pos >= 0 && response.Contains("result=\"true\""))
             {
