@@ -125,7 +125,7 @@ namespace SELBERO.PF.CANJ1939.DTM
 				foreach (System.Xml.XmlElement DeviceElem in deviceElements)
 				{
 					// The XPath is evaluated in the context of the current device element.
-					System.Xml.XmlElement AddressList = doc.SelectSingleNode("//x:Device/x:BusAddressList/x:BusAddress", DeviceElem) as System.Xml.XmlElement;
+					System.Xml.XmlElement AddressList = doc.SelectSingleNode("x:BusAddressList/x:BusAddress", DeviceElem) as System.Xml.XmlElement;
 
 					if (AddressList != null)
 					{
