@@ -228,6 +228,7 @@ namespace SELBERO.PF.CANJ1939.DTM
 			AddDataItem(dataitemSystemTag);
 			AddDataItem(dataitemName);
 			AddDataItem(dataitemIdNum);
+			AddDataItem(new DataItem<string>(VAR.VarChildNodeEnumItems, "", false));
 
 			#region Device List
 

@@ -370,5 +370,10 @@ namespace SELBERO.PF.CANJ1939.DTM {
         /// Text: MsgResetDtmToDefaults
         /// </summary>
         MsgResetDtmToDefaults = 73,
+        
+        /// <summary>
+        /// Text: VarChildNodeEnumItems
+        /// </summary>
+        VarChildNodeEnumItems = 74,
     }
 }

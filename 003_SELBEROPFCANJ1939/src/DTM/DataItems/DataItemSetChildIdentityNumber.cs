@@ -136,6 +136,15 @@ namespace SELBERO.PF.CANJ1939.DTM.DataItems
             DtmInfo info=DataItemDtmList.GetDtmInfo(m_Dtm, m_NewChildSystemTag.Value);
             m_NewChildDevicename.Value=info.Device;
             m_NewChildNodeid.Value=info.IdentityNumber.ToString();
+            string enumitems = info.IdentityNumber.ToString() + "=" + info.IdentityNumber.ToString();
+            for (uint idnum = DtmConsts.CMIN_ADDRESS; idnum <= DtmConsts.CMAX_ADDRESS; idnum++)
+            {
+                if (idnum != info.IdentityNumber && !alldtms.ContainsKey(idnum.ToString()))
+                {
+                    enumitems += "|" + idnum.ToString() + "=" + idnum.ToString();
+                }
+            }
+            m_Dtm.BOModule.GetDataItem<string>(VAR.VarChildNodeEnumItems).Value = enumitems;
 
             m_Dtm.BOModule.OpenModalDialog(DtmConsts.CFUNCID_SETADDRESS);
         }

@@ -18,6 +18,7 @@ namespace SELBERO.PF.CANJ1939.UI.Display
         {
             InitializeComponent();
             ctrlVarChildIdentityNumber.VariableName = VAR.VarChildIdentityNumber.ToString();
+            ctrlVarChildIdentityNumber.ComboBoxItemVariable = VAR.VarChildNodeEnumItems.ToString();
             ctrlVarChildName.VariableName = VAR.VarChildName.ToString();
             btClose.VariableName = VAR.ButtonClose.ToString();
             btClose.Click += new System.EventHandler(this.btClose_Click);
