@@ -116,6 +116,11 @@ namespace SELBERO.BaseUI.GenericControl
             {
                 return;
             }
+            if (!manager.Source.Exists(VariableName))
+            {
+                Visible = false;
+                return;
+            }
             m_Manager = manager;
             manager.Register(this);
             m_Label.Text = manager.GetLabel(VariableName, m_Label.Text);
