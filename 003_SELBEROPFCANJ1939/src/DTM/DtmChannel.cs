@@ -144,7 +144,8 @@ namespace SELBERO.PF.CANJ1939.DTM
 			CanDeviceInfoList infolist;
 			// Scan results arrive through Scan_Callback. Success means only that starting returned
 			// no exception.
-			Exception er = ((DtmComm)CommModule).CanComm.StartGetDeviceList(invokeid, protid, this.Scan_Callback, out infolist);
+			J1939Communication cancomm = ((DtmComm)CommModule).CanComm;
+			Exception er = (cancomm == null) ? new SELBERO.DTM.Exceptions.ExceptionCommNoConnection() : cancomm.StartGetDeviceList(invokeid, protid, this.Scan_Callback, out infolist);
 
 			return (er == null);
 		}
