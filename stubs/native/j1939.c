@@ -75,6 +75,7 @@ static node_t g_nodes[MAX_NODES];
 static int g_nnodes;
 static char g_loadedPath[512];
 static time_t g_loadedMtime;
+static off_t g_loadedSize;
 
 static int g_enabled;
 static int g_claimTries;
@@ -145,7 +146,7 @@ static int parse_value(char *type, char *rest, obj_t *o)
     return 0;
 }
 
-/* Reads the bus file again only when its name or modification time changed, so written values
+/* Reads the bus file again only when its name, modification time or size changed, so written values
    last across reconnects while the file stays as it is. */
 static void load_sim(void)
 {
@@ -161,7 +162,7 @@ static void load_sim(void)
         g_loadedPath[0] = 0;
         return;
     }
-    if (strcmp(path, g_loadedPath) == 0 && st.st_mtime == g_loadedMtime)
+    if (strcmp(path, g_loadedPath) == 0 && st.st_mtime == g_loadedMtime && st.st_size == g_loadedSize)
         return;
 
     g_nadapters = 0;
@@ -171,6 +172,7 @@ static void load_sim(void)
         return;
     snprintf(g_loadedPath, sizeof(g_loadedPath), "%s", path);
     g_loadedMtime = st.st_mtime;
+    g_loadedSize = st.st_size;
 
     while (fgets(line, sizeof(line), f))
     {
