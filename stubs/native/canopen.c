@@ -4,21 +4,14 @@
  * environment variable CANOPEN_SIM (format in README.md). Callbacks run on the thread that calls
  * coLibCommTask; SDO data is written into the caller's buffer before coLibSdoRead returns. An
  * operational node sends its first transmit PDO (0x1800/0x1A00 of its objects) every 100 ms, and
- * its emergency message, if the file gives one, 200 ms after it becomes operational.
+ * its emergency message, if the file gives one, 200 ms after it becomes operational. The bus file
+ * reading, the event queue and the adapter entry points it shares with j1939.c are in simbus.c.
  */
-#include <pthread.h>
-#include <stdint.h>
-#include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
-#include <sys/stat.h>
-#include <time.h>
+#include "simbus.h"
 
-#define RET_OK 0
-#define RET_INVALID_PARAMETER 10
-#define RET_NOT_INITIALIZED 12
 #define RET_IDX_NOT_FOUND 20
-#define RET_DRV_ERROR 61
 
 #define NMT_OPERATIONAL 0x05
 #define NMT_STOPPED 0x04
@@ -40,19 +33,11 @@
 
 #define SDO_TIMEOUT 0xFFFF
 #define ABORT_READ_ONLY 0x06010002u
-#define ABORT_NO_OBJECT 0x06020000u
-#define ABORT_NO_SUB 0x06090011u
 
-#define MAX_ADAPTERS 16
-#define MAX_NODES 64
-#define MAX_OBJS 64
 #define MAX_DATA 64
 #define MAX_LOCAL 512
-#define MAX_EVENTS 512
 #define PDO_CYCLE_MS 100
 #define EMCY_DELAY_MS 200
-
-typedef struct { uint16_t idx; uint8_t sub; uint32_t len; uint8_t data[MAX_DATA]; } obj_t;
 
 typedef struct
 {
@@ -74,7 +59,6 @@ typedef struct
 typedef struct { uint16_t idx; uint8_t sub; uint32_t val; } local_t;
 
 enum { EV_CAN_STATE, EV_ERRCTRL, EV_SDO_READ, EV_SDO_WRITE, EV_LSS, EV_PDO, EV_EMCY };
-typedef struct { int kind; uint64_t due; uint32_t a[5]; uint8_t buf[MAX_DATA]; } event_t;
 
 typedef void (*errctrl_fn)(uint8_t, int, int);
 typedef void (*emcy_fn)(uint8_t, uint16_t, uint8_t, const uint8_t *);
@@ -84,25 +68,14 @@ typedef void (*pdo_fn)(uint16_t);
 typedef void (*lss_fn)(int, uint16_t, uint8_t, const uint8_t *);
 typedef void (*can_state_fn)(int);
 
-static pthread_mutex_t g_lock = PTHREAD_MUTEX_INITIALIZER;
-static pthread_cond_t g_cond = PTHREAD_COND_INITIALIZER;
-
-static char g_adapters[MAX_ADAPTERS][64];
-static int g_nadapters, g_nextAdapter;
 static node_t g_nodes[MAX_NODES];
-static int g_nnodes;
-static char g_loadedPath[512];
-static time_t g_loadedMtime;
 
 static uint8_t g_masterId;
-static int g_enabled;
 static uint8_t g_sdoNode;
 static local_t g_local[MAX_LOCAL];
 static int g_nlocal;
 static uint16_t g_hbTime[128];
 
-static event_t g_events[MAX_EVENTS];
-static int g_nevents;
 static uint64_t g_nextPdo;
 
 static errctrl_fn g_errctrl;
@@ -113,162 +86,40 @@ static pdo_fn g_pdo;
 static lss_fn g_lss;
 static can_state_fn g_canState;
 
-static uint64_t now_ms(void)
+/* The lines the CANopen bus file adds: "node", "emcy" and "obj". */
+static void sim_line(char *key, char **save)
 {
-    struct timespec ts;
-    clock_gettime(CLOCK_MONOTONIC, &ts);
-    return (uint64_t)ts.tv_sec * 1000u + (uint64_t)ts.tv_nsec / 1000000u;
-}
-
-static void put_u32(uint8_t *p, uint32_t v)
-{
-    p[0] = (uint8_t)v; p[1] = (uint8_t)(v >> 8); p[2] = (uint8_t)(v >> 16); p[3] = (uint8_t)(v >> 24);
-}
-
-/* Object values: "u8|u16|u32 <number>", "hex <bytes as hex digits>" or "str <text>". */
-static int parse_value(char *type, char *rest, obj_t *o)
-{
-    uint32_t n;
-    if (strcmp(type, "u8") == 0 || strcmp(type, "u16") == 0 || strcmp(type, "u32") == 0)
+    if (strcmp(key, "node") == 0 && g_nnodes < MAX_NODES)
     {
-        n = (uint32_t)strtoul(rest, NULL, 0);
-        o->len = type[1] == '8' ? 1 : type[1] == '1' ? 2 : 4;
-        put_u32(o->data, n);
-        return 1;
+        node_t *n = &g_nodes[g_nnodes++];
+        int i;
+        memset(n, 0, sizeof(*n));
+        n->id = (uint8_t)strtoul(strtok_r(NULL, " \t", save) ?: "255", NULL, 0);
+        for (i = 0; i < 4; i++)
+            n->identity[i] = (uint32_t)strtoul(strtok_r(NULL, " \t", save) ?: "0", NULL, 0);
+        n->pendingId = -1;
+        n->nmt = NMT_PREOP;
+        n->lss = LSS_WAITING;
     }
-    if (strcmp(type, "hex") == 0)
+    else if (strcmp(key, "emcy") == 0 && g_nnodes > 0)
     {
-        o->len = 0;
-        while (rest[0] && rest[1] && o->len < MAX_DATA)
+        node_t *n = &g_nodes[g_nnodes - 1];
+        char *code = strtok_r(NULL, " \t", save);
+        char *reg = strtok_r(NULL, " \t", save);
+        char *data = strtok_r(NULL, " \t", save);
+        uint32_t len;
+        if (code && reg)
         {
-            char two[3] = { rest[0], rest[1], 0 };
-            o->data[o->len++] = (uint8_t)strtoul(two, NULL, 16);
-            rest += 2;
-        }
-        return 1;
-    }
-    if (strcmp(type, "str") == 0)
-    {
-        o->len = (uint32_t)strlen(rest);
-        if (o->len > MAX_DATA) o->len = MAX_DATA;
-        memcpy(o->data, rest, o->len);
-        return 1;
-    }
-    return 0;
-}
-
-/* Reads the bus file again only when its name or modification time changed, so LSS changes last
-   across reconnects while the file stays as it is. */
-static void load_sim(void)
-{
-    const char *path = getenv("CANOPEN_SIM");
-    struct stat st;
-    FILE *f;
-    char line[512];
-
-    if (path == NULL || stat(path, &st) != 0)
-    {
-        g_nadapters = 0;
-        g_nnodes = 0;
-        g_loadedPath[0] = 0;
-        return;
-    }
-    if (strcmp(path, g_loadedPath) == 0 && st.st_mtime == g_loadedMtime)
-        return;
-
-    g_nadapters = 0;
-    g_nnodes = 0;
-    f = fopen(path, "r");
-    if (f == NULL)
-        return;
-    snprintf(g_loadedPath, sizeof(g_loadedPath), "%s", path);
-    g_loadedMtime = st.st_mtime;
-
-    while (fgets(line, sizeof(line), f))
-    {
-        char *key, *save = NULL;
-        line[strcspn(line, "\r\n#")] = 0;
-        key = strtok_r(line, " \t", &save);
-        if (key == NULL)
-            continue;
-        if (strcmp(key, "adapter") == 0 && g_nadapters < MAX_ADAPTERS)
-        {
-            char *serial = strtok_r(NULL, " \t", &save);
-            if (serial)
-                snprintf(g_adapters[g_nadapters++], 64, "%s", serial);
-        }
-        else if (strcmp(key, "node") == 0 && g_nnodes < MAX_NODES)
-        {
-            node_t *n = &g_nodes[g_nnodes++];
-            int i;
-            memset(n, 0, sizeof(*n));
-            n->id = (uint8_t)strtoul(strtok_r(NULL, " \t", &save) ?: "255", NULL, 0);
-            for (i = 0; i < 4; i++)
-                n->identity[i] = (uint32_t)strtoul(strtok_r(NULL, " \t", &save) ?: "0", NULL, 0);
-            n->pendingId = -1;
-            n->nmt = NMT_PREOP;
-            n->lss = LSS_WAITING;
-        }
-        else if (strcmp(key, "emcy") == 0 && g_nnodes > 0)
-        {
-            node_t *n = &g_nodes[g_nnodes - 1];
-            char *code = strtok_r(NULL, " \t", &save);
-            char *reg = strtok_r(NULL, " \t", &save);
-            char *data = strtok_r(NULL, " \t", &save);
-            obj_t bytes;
-            if (code && reg)
-            {
-                n->hasEmcy = 1;
-                n->emcyCode = (uint16_t)strtoul(code, NULL, 0);
-                n->emcyReg = (uint8_t)strtoul(reg, NULL, 0);
-                memset(n->emcyData, 0, sizeof(n->emcyData));
-                if (data && parse_value("hex", data, &bytes))
-                    memcpy(n->emcyData, bytes.data, bytes.len < 8 ? bytes.len : 8);
-            }
-        }
-        else if (strcmp(key, "obj") == 0 && g_nnodes > 0)
-        {
-            node_t *n = &g_nodes[g_nnodes - 1];
-            char *idx = strtok_r(NULL, " \t", &save);
-            char *sub = strtok_r(NULL, " \t", &save);
-            char *type = strtok_r(NULL, " \t", &save);
-            char *rest = save ? save + strspn(save, " \t") : (char *)"";
-            if (idx && sub && type && n->nobj < MAX_OBJS)
-            {
-                obj_t *o = &n->obj[n->nobj];
-                o->idx = (uint16_t)strtoul(idx, NULL, 0);
-                o->sub = (uint8_t)strtoul(sub, NULL, 0);
-                if (parse_value(type, rest, o))
-                    n->nobj++;
-            }
+            n->hasEmcy = 1;
+            n->emcyCode = (uint16_t)strtoul(code, NULL, 0);
+            n->emcyReg = (uint8_t)strtoul(reg, NULL, 0);
+            memset(n->emcyData, 0, sizeof(n->emcyData));
+            if (data)
+                parse_value("hex", data, n->emcyData, &len, sizeof(n->emcyData));
         }
     }
-    fclose(f);
-}
-
-static void queue_event(int kind, uint64_t delay, uint32_t a0, uint32_t a1, uint32_t a2, uint32_t a3, uint32_t a4,
-    const uint8_t *buf)
-{
-    event_t *e;
-    if (!g_enabled || g_nevents >= MAX_EVENTS)
-        return;
-    e = &g_events[g_nevents++];
-    e->kind = kind;
-    e->due = now_ms() + delay;
-    e->a[0] = a0; e->a[1] = a1; e->a[2] = a2; e->a[3] = a3; e->a[4] = a4;
-    memset(e->buf, 0, sizeof(e->buf));
-    if (buf)
-        memcpy(e->buf, buf, kind == EV_PDO ? a1 : kind == EV_EMCY ? 8 : 16);
-    pthread_cond_broadcast(&g_cond);
-}
-
-static int next_due(uint64_t t)
-{
-    int i;
-    for (i = 0; i < g_nevents; i++)
-        if (g_events[i].due <= t)
-            return i;
-    return -1;
+    else if (strcmp(key, "obj") == 0 && g_nnodes > 0)
+        add_obj(save, g_nodes[g_nnodes - 1].obj, &g_nodes[g_nnodes - 1].nobj, MAX_DATA);
 }
 
 static node_t *find_node(uint8_t id)
@@ -293,30 +144,17 @@ static node_t *sdo_server(void)
    lists them. Returns 0 or the SDO abort code. */
 static uint32_t find_obj(node_t *n, uint16_t idx, uint8_t sub, obj_t **found, obj_t *identity)
 {
-    int i, indexKnown = 0;
-    for (i = 0; i < n->nobj; i++)
-    {
-        if (n->obj[i].idx != idx)
-            continue;
-        indexKnown = 1;
-        if (n->obj[i].sub == sub)
-        {
-            *found = &n->obj[i];
-            return 0;
-        }
-    }
-    if (idx == 0x1018 && sub <= 4)
-    {
-        identity->idx = idx;
-        identity->sub = sub;
-        identity->len = sub == 0 ? 1 : 4;
-        put_u32(identity->data, sub == 0 ? 4 : n->identity[sub - 1]);
-        *found = identity;
-        return 0;
-    }
-    if (indexKnown || idx == 0x1018)
+    uint32_t abort = find_value(n->obj, n->nobj, idx, sub, found);
+    if (abort == 0 || idx != 0x1018)
+        return abort;
+    if (sub > 4)
         return ABORT_NO_SUB;
-    return ABORT_NO_OBJECT;
+    identity->idx = idx;
+    identity->sub = sub;
+    identity->len = sub == 0 ? 1 : 4;
+    put_u32(identity->data, sub == 0 ? 4 : n->identity[sub - 1]);
+    *found = identity;
+    return 0;
 }
 
 static void boot_node(node_t *n)
@@ -329,7 +167,7 @@ static void boot_node(node_t *n)
     n->nmt = NMT_PREOP;
     n->lss = LSS_WAITING;
     if (n->id != 255)
-        queue_event(EV_ERRCTRL, 0, n->id, ERRCTRL_BOOTUP, NMT_PREOP, 0, 0, NULL);
+        queue_event(EV_ERRCTRL, 0, n->id, ERRCTRL_BOOTUP, NMT_PREOP, 0, 0, NULL, 0);
 }
 
 static local_t *local_entry(uint16_t idx, uint8_t sub, int create)
@@ -381,11 +219,8 @@ static int lss_selected(node_t **list)
 
 static obj_t *node_obj(node_t *n, uint16_t idx, uint8_t sub)
 {
-    int i;
-    for (i = 0; i < n->nobj; i++)
-        if (n->obj[i].idx == idx && n->obj[i].sub == sub)
-            return &n->obj[i];
-    return NULL;
+    obj_t *o;
+    return find_value(n->obj, n->nobj, idx, sub, &o) == 0 ? o : NULL;
 }
 
 /* Builds each operational node's first transmit PDO from its mapping 0x1A00 over its own objects
@@ -419,7 +254,7 @@ static void send_pdos(void)
                 memcpy(frame + len, value->data, value->len < bytes ? value->len : bytes);
             len += bytes;
         }
-        queue_event(EV_PDO, 0, cobid, len, 0, 0, 0, frame);
+        queue_event(EV_PDO, 0, cobid, len, 0, 0, 0, frame, len);
     }
 }
 
@@ -470,45 +305,12 @@ static int receive_pdo(const event_t *e)
 
 void coLibdrvHardwareInit(void)
 {
-    pthread_mutex_lock(&g_lock);
-    load_sim();
-    g_nextAdapter = 0;
-    pthread_mutex_unlock(&g_lock);
-}
-
-const char *coLibdrvgetNextHardwareID(void)
-{
-    const char *id = "";
-    pthread_mutex_lock(&g_lock);
-    if (g_nextAdapter < g_nadapters)
-        id = g_adapters[g_nextAdapter++];
-    pthread_mutex_unlock(&g_lock);
-    return id;
-}
-
-int coLibdrvCanDeinit(void)
-{
-    pthread_mutex_lock(&g_lock);
-    g_enabled = 0;
-    g_nevents = 0;
-    pthread_mutex_unlock(&g_lock);
-    return RET_OK;
+    hardware_init("CANOPEN_SIM", sim_line);
 }
 
 void coLibSetNodeID(uint8_t id)
 {
     g_masterId = id;
-}
-
-int coLibdrvCanInitWithDev(const char *dev, uint16_t bitRate)
-{
-    int i, ret = RET_DRV_ERROR;
-    pthread_mutex_lock(&g_lock);
-    for (i = 0; i < g_nadapters && dev != NULL; i++)
-        if (strcmp(g_adapters[i], dev) == 0)
-            ret = RET_OK;
-    pthread_mutex_unlock(&g_lock);
-    return bitRate == 0 ? RET_INVALID_PARAMETER : ret;
 }
 
 int coLibCanOpenStackInit(void *loadParameter)
@@ -547,16 +349,7 @@ int coLibdrvCanEnable(void)
 {
     pthread_mutex_lock(&g_lock);
     g_enabled = 1;
-    queue_event(EV_CAN_STATE, 0, 1, 0, 0, 0, 0, NULL);
-    pthread_mutex_unlock(&g_lock);
-    return RET_OK;
-}
-
-int coLibdrvCanDisable(void)
-{
-    pthread_mutex_lock(&g_lock);
-    g_enabled = 0;
-    g_nevents = 0;
+    queue_event(EV_CAN_STATE, 0, 1, 0, 0, 0, 0, NULL, 0);
     pthread_mutex_unlock(&g_lock);
     return RET_OK;
 }
@@ -579,9 +372,10 @@ int coLibNmtStateReq(uint8_t node, int state, int master)
         {
             n->nmt = state;
             if (n->id != 255)
-                queue_event(EV_ERRCTRL, 0, n->id, ERRCTRL_NEW_STATE, (uint32_t)state, 0, 0, NULL);
+                queue_event(EV_ERRCTRL, 0, n->id, ERRCTRL_NEW_STATE, (uint32_t)state, 0, 0, NULL, 0);
             if (n->id != 255 && n->hasEmcy && state == NMT_OPERATIONAL)
-                queue_event(EV_EMCY, EMCY_DELAY_MS, n->id, n->emcyCode, n->emcyReg, 0, 0, n->emcyData);
+                queue_event(EV_EMCY, EMCY_DELAY_MS, n->id, n->emcyCode, n->emcyReg, 0, 0, n->emcyData,
+                    sizeof(n->emcyData));
         }
     }
     pthread_mutex_unlock(&g_lock);
@@ -621,15 +415,11 @@ int coLibSdoRead(uint8_t sdoNr, uint16_t idx, uint8_t sub, uint8_t *buf, uint32_
     uint32_t abort, len;
     if (sdoNr != 1 || buf == NULL)
         return RET_INVALID_PARAMETER;
-    pthread_mutex_lock(&g_lock);
-    if (!g_enabled)
-    {
-        pthread_mutex_unlock(&g_lock);
+    if (!lock_enabled())
         return RET_NOT_INITIALIZED;
-    }
     n = sdo_server();
     if (n == NULL)
-        queue_event(EV_SDO_READ, timeout, sdoNr, idx, sub, 0, SDO_TIMEOUT, NULL);
+        queue_event(EV_SDO_READ, timeout, sdoNr, idx, sub, 0, SDO_TIMEOUT, NULL, 0);
     else
     {
         abort = find_obj(n, idx, sub, &o, &identity);
@@ -639,7 +429,7 @@ int coLibSdoRead(uint8_t sdoNr, uint16_t idx, uint8_t sub, uint8_t *buf, uint32_
             len = o->len < bufLen ? o->len : bufLen;
             memcpy(buf, o->data, len);
         }
-        queue_event(EV_SDO_READ, 0, sdoNr, idx, sub, len, abort, NULL);
+        queue_event(EV_SDO_READ, 0, sdoNr, idx, sub, len, abort, NULL, 0);
     }
     pthread_mutex_unlock(&g_lock);
     return RET_OK;
@@ -653,15 +443,11 @@ int coLibSdoWrite(uint8_t sdoNr, uint16_t idx, uint8_t sub, const uint8_t *data,
     uint32_t abort;
     if (sdoNr != 1 || (data == NULL && len > 0))
         return RET_INVALID_PARAMETER;
-    pthread_mutex_lock(&g_lock);
-    if (!g_enabled)
-    {
-        pthread_mutex_unlock(&g_lock);
+    if (!lock_enabled())
         return RET_NOT_INITIALIZED;
-    }
     n = sdo_server();
     if (n == NULL)
-        queue_event(EV_SDO_WRITE, timeout, sdoNr, idx, sub, 0, SDO_TIMEOUT, NULL);
+        queue_event(EV_SDO_WRITE, timeout, sdoNr, idx, sub, 0, SDO_TIMEOUT, NULL, 0);
     else
     {
         abort = find_obj(n, idx, sub, &o, &identity);
@@ -672,7 +458,7 @@ int coLibSdoWrite(uint8_t sdoNr, uint16_t idx, uint8_t sub, const uint8_t *data,
             o->len = len < MAX_DATA ? len : MAX_DATA;
             memcpy(o->data, data, o->len);
         }
-        queue_event(EV_SDO_WRITE, 0, sdoNr, idx, sub, 0, abort, NULL);
+        queue_event(EV_SDO_WRITE, 0, sdoNr, idx, sub, 0, abort, NULL, 0);
     }
     pthread_mutex_unlock(&g_lock);
     return RET_OK;
@@ -692,12 +478,12 @@ int coLibLssFastScan(uint16_t timeOut)
             n->lss = LSS_CONFIGURATION;
             for (k = 0; k < 4; k++)
                 put_u32(ident + 4 * k, n->identity[k]);
-            queue_event(EV_LSS, 0, LSS_FASTSCAN, 0, 0, 0, 0, ident);
+            queue_event(EV_LSS, 0, LSS_FASTSCAN, 0, 0, 0, 0, ident, sizeof(ident));
             pthread_mutex_unlock(&g_lock);
             return RET_OK;
         }
     }
-    queue_event(EV_LSS, timeOut, LSS_FASTSCAN, LSS_NO_ANSWER, 0, 0, 0, NULL);
+    queue_event(EV_LSS, timeOut, LSS_FASTSCAN, LSS_NO_ANSWER, 0, 0, 0, NULL, 0);
     pthread_mutex_unlock(&g_lock);
     return RET_OK;
 }
@@ -725,7 +511,7 @@ int coLibLssSwitchSelective(uint32_t vendor, uint32_t product, uint32_t rev, uin
             found = 1;
         }
     }
-    queue_event(EV_LSS, found ? 0 : timeOut, LSS_SWITCH_SELECTIVE, found ? 0 : LSS_NO_ANSWER, 0, 0, 0, NULL);
+    queue_event(EV_LSS, found ? 0 : timeOut, LSS_SWITCH_SELECTIVE, found ? 0 : LSS_NO_ANSWER, 0, 0, 0, NULL, 0);
     pthread_mutex_unlock(&g_lock);
     return RET_OK;
 }
@@ -739,7 +525,7 @@ int coLibLssSetNodeId(uint8_t nodeId, uint16_t timeOut)
     count = lss_selected(sel);
     for (i = 0; i < count && valid; i++)
         sel[i]->pendingId = nodeId;
-    queue_event(EV_LSS, count ? 0 : timeOut, LSS_SET_NODEID, count ? (valid ? 0 : 1) : LSS_NO_ANSWER, 0, 0, 0, NULL);
+    queue_event(EV_LSS, count ? 0 : timeOut, LSS_SET_NODEID, count ? (valid ? 0 : 1) : LSS_NO_ANSWER, 0, 0, 0, NULL, 0);
     pthread_mutex_unlock(&g_lock);
     return RET_OK;
 }
@@ -752,7 +538,7 @@ int coLibLssSetBitrate(uint16_t bitRate, uint16_t timeOut)
     count = lss_selected(sel);
     for (i = 0; i < count; i++)
         sel[i]->bitrate = bitRate;
-    queue_event(EV_LSS, count ? 0 : timeOut, LSS_SET_BITRATE, count ? 0 : LSS_NO_ANSWER, 0, 0, 0, NULL);
+    queue_event(EV_LSS, count ? 0 : timeOut, LSS_SET_BITRATE, count ? 0 : LSS_NO_ANSWER, 0, 0, 0, NULL, 0);
     pthread_mutex_unlock(&g_lock);
     return RET_OK;
 }
@@ -765,7 +551,7 @@ int coLibLssStoreConfig(uint16_t timeOut)
     count = lss_selected(sel);
     for (i = 0; i < count; i++)
         sel[i]->stored = 1;
-    queue_event(EV_LSS, count ? 0 : timeOut, LSS_STORE, count ? 0 : LSS_NO_ANSWER, 0, 0, 0, NULL);
+    queue_event(EV_LSS, count ? 0 : timeOut, LSS_STORE, count ? 0 : LSS_NO_ANSWER, 0, 0, 0, NULL, 0);
     pthread_mutex_unlock(&g_lock);
     return RET_OK;
 }
@@ -774,22 +560,18 @@ int coLibLssStoreConfig(uint16_t timeOut)
 int coLibCommTask(void)
 {
     event_t e;
-    int i, more, receiver = 0;
+    int receiver = 0;
     pthread_mutex_lock(&g_lock);
     if (g_enabled && now_ms() >= g_nextPdo)
     {
         g_nextPdo = now_ms() + PDO_CYCLE_MS;
         send_pdos();
     }
-    i = next_due(now_ms());
-    if (i < 0)
+    if (!take_event(&e))
     {
         pthread_mutex_unlock(&g_lock);
         return 0;
     }
-    e = g_events[i];
-    memmove(&g_events[i], &g_events[i + 1], (size_t)(g_nevents - i - 1) * sizeof(event_t));
-    g_nevents--;
     if (e.kind == EV_PDO)
         receiver = receive_pdo(&e);
     if (e.kind == EV_EMCY)
@@ -820,24 +602,5 @@ int coLibCommTask(void)
         if (g_emcy && receiver) g_emcy((uint8_t)e.a[0], (uint16_t)e.a[1], (uint8_t)e.a[2], e.buf);
         break;
     }
-
-    pthread_mutex_lock(&g_lock);
-    more = next_due(now_ms()) >= 0;
-    pthread_mutex_unlock(&g_lock);
-    return more;
-}
-
-void coLibdrvWaitForEvent(uint32_t ms)
-{
-    struct timespec ts;
-    pthread_mutex_lock(&g_lock);
-    if (next_due(now_ms()) < 0)
-    {
-        clock_gettime(CLOCK_REALTIME, &ts);
-        ts.tv_nsec += (long)(ms % 1000) * 1000000L;
-        ts.tv_sec += ms / 1000 + ts.tv_nsec / 1000000000L;
-        ts.tv_nsec %= 1000000000L;
-        pthread_cond_timedwait(&g_cond, &g_lock, &ts);
-    }
-    pthread_mutex_unlock(&g_lock);
+    return events_due();
 }
