@@ -324,11 +324,6 @@ int coLibCanOpenStackInit(void *loadParameter)
     return g_masterId >= 1 && g_masterId <= 127 ? RET_OK : RET_INVALID_PARAMETER;
 }
 
-int coLibdrvTimerSetup(uint32_t interval)
-{
-    return RET_OK;
-}
-
 int coLibEventRegister_ERRCTRL(errctrl_fn f) { g_errctrl = f; return RET_OK; }
 int coLibEventRegister_EMCY_CONSUMER(emcy_fn f) { g_emcy = f; return RET_OK; }
 int coLibEventRegister_SDO_CLIENT_READ(sdo_read_fn f) { g_sdoRead = f; return RET_OK; }

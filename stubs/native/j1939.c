@@ -110,11 +110,6 @@ void j1939LibdrvHardwareInit(void)
     hardware_init("J1939_SIM", sim_line);
 }
 
-int coLibdrvTimerSetup(uint32_t interval)
-{
-    return interval == 0 ? RET_INVALID_PARAMETER : RET_OK;
-}
-
 int j1939LibStackInit(void)
 {
     pthread_mutex_lock(&g_lock);

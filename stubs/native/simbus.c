@@ -245,6 +245,11 @@ int coLibdrvCanInitWithDev(const char *dev, uint16_t bitRate)
     return bitRate == 0 ? RET_INVALID_PARAMETER : ret;
 }
 
+int coLibdrvTimerSetup(uint32_t interval)
+{
+    return interval == 0 ? RET_INVALID_PARAMETER : RET_OK;
+}
+
 int coLibdrvCanDeinit(void)
 {
     return disable_bus();
