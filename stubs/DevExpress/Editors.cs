@@ -9,11 +9,11 @@ using DevExpress.XtraEditors.Controls;
 
 namespace DevExpress.XtraEditors.Controls
 {
-    public enum ButtonPredefines { Ellipsis, Glyph }
+    public enum ButtonPredefines { Glyph }
 
-    public enum TextEditStyles { Standard, DisableTextEditor, HideTextEditor }
+    public enum TextEditStyles { Standard }
 
-    public enum BorderStyles { Default, NoBorder, Simple, Flat }
+    public enum BorderStyles { NoBorder }
 
     public class EditorButton
     {
@@ -87,9 +87,9 @@ namespace DevExpress.XtraEditors.Repository
 
         public event ButtonPressedEventHandler ButtonClick;
 
-        internal void RaiseButtonClick(object tag)
+        internal void RaiseButtonClick()
         {
-            ButtonClick?.Invoke(new ButtonEdit { Tag = tag }, new ButtonPressedEventArgs(Buttons[0]));
+            ButtonClick?.Invoke(new ButtonEdit(), new ButtonPressedEventArgs(Buttons[0]));
         }
     }
 

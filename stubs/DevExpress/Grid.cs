@@ -45,7 +45,7 @@ namespace DevExpress.XtraGrid
     /// </summary>
     public class GridControl : UserControl, ISupportInitialize
     {
-        public const int InvalidRowHandle = int.MinValue;
+        internal const int InvalidRowHandle = int.MinValue;
 
         private BaseView m_MainView;
         private object m_DataSource;
@@ -67,10 +67,7 @@ namespace DevExpress.XtraGrid
             Controls.Add(Grid);
         }
 
-        /// <summary>
-        /// The DataGridView that shows the rows.
-        /// </summary>
-        public DataGridView Grid { get; }
+        internal DataGridView Grid { get; }
 
         public BaseView MainView
         {
@@ -271,23 +268,17 @@ namespace DevExpress.XtraGrid.Columns
 
         public GridColumn this[int index] => m_Columns[index];
 
-        public int IndexOf(GridColumn column)
+        internal int IndexOf(GridColumn column)
         {
             return m_Columns.IndexOf(column);
         }
 
         public GridColumn Add()
         {
-            var column = new GridColumn();
-            Add(column);
-            return column;
-        }
-
-        public void Add(GridColumn column)
-        {
-            column.View = m_View;
+            var column = new GridColumn { View = m_View };
             m_Columns.Add(column);
             m_View.BuildColumns();
+            return column;
         }
 
         public void AddRange(GridColumn[] columns)
@@ -314,9 +305,9 @@ namespace DevExpress.XtraGrid.Columns
 
 namespace DevExpress.XtraGrid.Views.Base
 {
-    public enum ShowButtonModeEnum { Default, ShowAlways, ShowForFocusedRow, ShowForFocusedCell, ShowOnlyInEditor }
+    public enum ShowButtonModeEnum { ShowAlways }
 
-    public enum ScrollVisibility { Never, Always, Auto }
+    public enum ScrollVisibility { Never }
 
     public class BaseView : Component, ISupportInitialize
     {
@@ -338,21 +329,12 @@ namespace DevExpress.XtraGrid.Views.Base
 
     public class CustomColumnDataEventArgs : EventArgs
     {
-        public CustomColumnDataEventArgs(GridColumn column, int listSourceRowIndex, object row, bool isGetData)
+        public CustomColumnDataEventArgs(GridColumn column)
         {
             Column = column;
-            ListSourceRowIndex = listSourceRowIndex;
-            Row = row;
-            IsGetData = isGetData;
         }
 
         public GridColumn Column { get; }
-
-        public int ListSourceRowIndex { get; }
-
-        public object Row { get; }
-
-        public bool IsGetData { get; }
 
         public object Value { get; set; }
     }
@@ -361,31 +343,16 @@ namespace DevExpress.XtraGrid.Views.Base
 
     public class CellValueChangedEventArgs : EventArgs
     {
-        public CellValueChangedEventArgs(int rowHandle, GridColumn column, object value)
-        {
-            RowHandle = rowHandle;
-            Column = column;
-            Value = value;
-        }
-
-        public int RowHandle { get; }
-
-        public GridColumn Column { get; }
-
-        public object Value { get; }
     }
 
     public delegate void CellValueChangedEventHandler(object sender, CellValueChangedEventArgs e);
 
     public class FocusedRowChangedEventArgs : EventArgs
     {
-        public FocusedRowChangedEventArgs(int prevFocusedRowHandle, int focusedRowHandle)
+        public FocusedRowChangedEventArgs(int focusedRowHandle)
         {
-            PrevFocusedRowHandle = prevFocusedRowHandle;
             FocusedRowHandle = focusedRowHandle;
         }
-
-        public int PrevFocusedRowHandle { get; }
 
         public int FocusedRowHandle { get; }
     }

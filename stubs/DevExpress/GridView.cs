@@ -17,10 +17,9 @@ using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 
 namespace DevExpress.XtraGrid.Views.Grid
 {
-    public enum DrawFocusRectStyle { None, CellFocus, RowFocus, RowFullFocus }
+    public enum DrawFocusRectStyle { RowFocus }
 
-    [Flags]
-    public enum ScrollStyleFlags { None = 0, LiveVertScroll = 1, LiveHorzScroll = 2 }
+    public enum ScrollStyleFlags { LiveHorzScroll }
 
     public class GridOptionsBehavior
     {
@@ -97,14 +96,11 @@ namespace DevExpress.XtraGrid.Views.Grid
 
     public class RowCellClickEventArgs : MouseEventArgs
     {
-        public RowCellClickEventArgs(int rowHandle, GridColumn column)
+        public RowCellClickEventArgs(GridColumn column)
             : base(MouseButtons.Left, 1, 0, 0, 0)
         {
-            RowHandle = rowHandle;
             Column = column;
         }
-
-        public int RowHandle { get; }
 
         public GridColumn Column { get; }
     }
@@ -286,10 +282,6 @@ namespace DevExpress.XtraGrid.Views.Grid
                 {
                     gridColumn.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
                 }
-                else if (column.AppearanceCell.TextOptions.HAlignment == HorzAlignment.Far)
-                {
-                    gridColumn.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
-                }
                 column.GridViewColumn = gridColumn;
                 grid.Columns.Add(gridColumn);
             }
@@ -442,14 +434,13 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         private object GetCellValue(int rowHandle, GridColumn column)
         {
-            object row = GetRow(rowHandle);
             if (column.UnboundType != UnboundColumnType.Bound)
             {
-                var e = new CustomColumnDataEventArgs(column, rowHandle, row, true);
+                var e = new CustomColumnDataEventArgs(column);
                 CustomUnboundColumnData?.Invoke(this, e);
                 return e.Value;
             }
-            object value = GetFieldValue(row, column);
+            object value = GetFieldValue(GetRow(rowHandle), column);
             if (value == null && column.ColumnEdit is RepositoryItemPictureEdit picture)
             {
                 return picture.InitialImage;
@@ -478,7 +469,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             }
             if (previous != rowHandle)
             {
-                FocusedRowChanged?.Invoke(this, new FocusedRowChangedEventArgs(previous, rowHandle));
+                FocusedRowChanged?.Invoke(this, new FocusedRowChangedEventArgs(rowHandle));
                 grid?.Invalidate();
             }
         }
@@ -506,7 +497,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             {
                 return;
             }
-            CellValueChanging?.Invoke(this, new CellValueChangedEventArgs(e.RowIndex, column, e.Value));
+            CellValueChanging?.Invoke(this, new CellValueChangedEventArgs());
             PropertyDescriptor property = TypeDescriptor.GetProperties(row).Find(column.FieldName, false);
             if (property != null && !property.IsReadOnly)
             {
@@ -535,7 +526,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             if (e.RowIndex >= 0 && e.ColumnIndex >= 0)
             {
                 SetFocusedRow(e.RowIndex, true);
-                RowCellClick?.Invoke(this, new RowCellClickEventArgs(e.RowIndex, Grid.Columns[e.ColumnIndex].Tag as GridColumn));
+                RowCellClick?.Invoke(this, new RowCellClickEventArgs(Grid.Columns[e.ColumnIndex].Tag as GridColumn));
             }
         }
 
@@ -554,7 +545,7 @@ namespace DevExpress.XtraGrid.Views.Grid
                 && column.ColumnEdit is RepositoryItemButtonEdit button)
             {
                 SetFocusedRow(e.RowIndex, true);
-                button.RaiseButtonClick(null);
+                button.RaiseButtonClick();
             }
         }
 

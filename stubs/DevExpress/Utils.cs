@@ -7,16 +7,16 @@ using System.Windows.Forms;
 
 namespace DevExpress.Data
 {
-    public enum UnboundColumnType { Bound, Integer, Decimal, DateTime, String, Boolean, Object }
+    public enum UnboundColumnType { Bound, Object }
 
     public enum ColumnSortOrder { None, Ascending, Descending }
 }
 
 namespace DevExpress.Utils
 {
-    public enum HorzAlignment { Default, Near, Center, Far }
+    public enum HorzAlignment { Near, Center }
 
-    public enum WordWrap { Default, Wrap, NoWrap }
+    public enum WordWrap { Wrap }
 
     public class TextOptions
     {
@@ -53,11 +53,8 @@ namespace DevExpress.Utils
     {
         public ToolTipControlInfo(object obj, string text)
         {
-            Object = obj;
             Text = text;
         }
-
-        public object Object { get; }
 
         public string Text { get; }
     }
@@ -84,10 +81,6 @@ namespace DevExpress.Utils
     /// </summary>
     public class ToolTipController : Component
     {
-        public ToolTipController()
-        {
-        }
-
         public ToolTipController(IContainer container)
         {
             container?.Add(this);
