@@ -129,26 +129,16 @@ namespace SELBERO.PF.BaseUi.Classes
     }
 
     /// <summary>
-    /// A value shown with a tree entry of the configuration container.
+    /// A value shown with a tree entry of the configuration container; the tree shows none.
     /// </summary>
     public class clsTileDescriptionItem
     {
         public clsTileDescriptionItem(SELBERO.BaseUI.enumDataset dataset, string variableName)
-            : this(dataset, variableName, enumTileItemValueType.DISPLAY, true)
         {
         }
 
         public clsTileDescriptionItem(SELBERO.BaseUI.enumDataset dataset, string variableName, enumTileItemValueType valueType, bool visible)
         {
-            Dataset = dataset;
-            VariableName = variableName;
-            Visible = visible;
         }
-
-        public SELBERO.BaseUI.enumDataset Dataset { get; }
-
-        public string VariableName { get; }
-
-        public bool Visible { get; }
     }
 }

@@ -68,7 +68,7 @@ namespace SELBERO.BaseUI.Container
         /// <summary>
         /// Connects the GUI with the DTM's variables and sets its displays going.
         /// </summary>
-        public void Init(VariableSource source)
+        public void Init(DtmVariableSource source)
         {
             var manager = new DisplayManager(source);
             manager.CloseRequested += (s, e) => OnUiThread(this, CloseForm);
@@ -93,10 +93,8 @@ namespace SELBERO.BaseUI.Container
         }
 
         /// <summary>
-        /// The display whose help page the help button opens.
+        /// The display shown, whose help page the help button opens.
         /// </summary>
-        protected virtual ctrlBaseDisplayControl ActiveDisplay => FindDisplay(this);
-
         private static ctrlBaseDisplayControl FindDisplay(Control control)
         {
             foreach (Control child in control.Controls)
@@ -132,7 +130,7 @@ namespace SELBERO.BaseUI.Container
         private void ShowHelp()
         {
             string file = Convert.ToString(DisplayManager.Source.Exists(VariableHelpfile) ? DisplayManager.Source.GetValue(VariableHelpfile) : "");
-            string topic = ActiveDisplay?.HelpContextId ?? "";
+            string topic = FindDisplay(this)?.HelpContextId ?? "";
             LastHelpTopic = file + "#" + topic;
             Help.ShowHelp(this, file, HelpNavigator.Topic, topic);
         }

@@ -35,7 +35,7 @@ namespace SELBERO.BaseUI.GenericControl
 
         public void WriteVariable(enumDataset dataset, string displayName, string variableName, object value)
         {
-            DisplayManager?.WriteVariable(dataset, variableName, value);
+            DisplayManager?.WriteVariable(variableName, value);
         }
 
         internal void SetDisplayManager(DisplayManager manager)

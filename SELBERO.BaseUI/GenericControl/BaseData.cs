@@ -7,58 +7,6 @@ using SELBERO.Language;
 namespace SELBERO.BaseUI.GenericControl.BaseData
 {
     /// <summary>
-    /// The DTM side a display manager reads and writes: the DTM's variables by name.
-    /// </summary>
-    public abstract class VariableSource
-    {
-        /// <summary>
-        /// Raised (on any thread) when a variable's value or state changed.
-        /// </summary>
-        public event Action<string> VariableChanged;
-
-        /// <summary>
-        /// Raised when the DTM goes online (true) or offline.
-        /// </summary>
-        public event Action<bool> ConnectionChanged;
-
-        public abstract bool Connected { get; }
-
-        public abstract string LanguageId { get; }
-
-        public abstract bool Exists(string name);
-
-        public abstract object GetValue(string name);
-
-        public abstract void SetValue(enumDataset dataset, string name, object value);
-
-        /// <summary>
-        /// The label text of a variable, or null when the language table has none.
-        /// </summary>
-        public abstract string GetLabel(string name);
-
-        /// <summary>
-        /// The enumeration items of a variable, or an empty list.
-        /// </summary>
-        public abstract List<EnumItem> GetEnumItems(string name);
-
-        public abstract bool IsVisible(string name);
-
-        public abstract bool IsReadOnly(string name);
-
-        public abstract string GetUnit(string name);
-
-        protected void OnVariableChanged(string name)
-        {
-            VariableChanged?.Invoke(name);
-        }
-
-        protected void OnConnectionChanged(bool connected)
-        {
-            ConnectionChanged?.Invoke(connected);
-        }
-    }
-
-    /// <summary>
     /// A control that shows a DTM variable and is told when it changes.
     /// </summary>
     internal interface IBoundControl
@@ -79,7 +27,7 @@ namespace SELBERO.BaseUI.GenericControl.BaseData
         private readonly List<IBoundControl> m_Controls = new List<IBoundControl>();
         private readonly object m_Lock = new object();
 
-        public DisplayManager(VariableSource source)
+        public DisplayManager(DtmVariableSource source)
         {
             Source = source;
             DianavLoc = new DianavLoc(source.GetLabel);
@@ -87,7 +35,7 @@ namespace SELBERO.BaseUI.GenericControl.BaseData
             source.ConnectionChanged += Source_ConnectionChanged;
         }
 
-        public VariableSource Source { get; }
+        public DtmVariableSource Source { get; }
 
         public DianavLoc DianavLoc { get; }
 
@@ -129,9 +77,9 @@ namespace SELBERO.BaseUI.GenericControl.BaseData
             return item;
         }
 
-        public void WriteVariable(enumDataset dataset, string variableName, object value)
+        public void WriteVariable(string variableName, object value)
         {
-            Source.SetValue(dataset, variableName, value);
+            Source.SetValue(variableName, value);
         }
 
         public void CloseUI()

@@ -13,15 +13,25 @@ namespace SELBERO.BaseUI.GenericControl.BaseData
     /// The data items of a DTM's business object as the displays see them: labels and enumeration items
     /// from the DTM's language table ("&lt;name&gt;.EnumItems" = "key=text|..."), writes through WriteGUIValue.
     /// </summary>
-    public class DtmVariableSource : VariableSource, IDisposable
+    public class DtmVariableSource : IDisposable
     {
         private readonly BaseBo m_Bo;
         private readonly EventHandler m_ItemChanged;
 
+        /// <summary>
+        /// Raised (on any thread) when a variable's value or state changed.
+        /// </summary>
+        public event Action<string> VariableChanged;
+
+        /// <summary>
+        /// Raised when the DTM goes online (true) or offline.
+        /// </summary>
+        public event Action<bool> ConnectionChanged;
+
         public DtmVariableSource(BaseBo bo)
         {
             m_Bo = bo;
-            m_ItemChanged = (s, e) => OnVariableChanged(((DataItem)s).Name);
+            m_ItemChanged = (s, e) => VariableChanged?.Invoke(((DataItem)s).Name);
             foreach (DataItem item in bo.DataItems)
             {
                 item.ValueChanged += m_ItemChanged;
@@ -47,25 +57,25 @@ namespace SELBERO.BaseUI.GenericControl.BaseData
         {
             if (state == enumOnlineState.DeviceReady || state == enumOnlineState.DeviceOffline)
             {
-                OnConnectionChanged(state == enumOnlineState.DeviceReady);
+                ConnectionChanged?.Invoke(state == enumOnlineState.DeviceReady);
             }
         }
 
-        public override bool Connected => m_Bo.IsCommunicationSet;
+        public bool Connected => m_Bo.IsCommunicationSet;
 
-        public override string LanguageId => m_Bo.DTMModule.LanguageId.ToString(CultureInfo.InvariantCulture);
+        public string LanguageId => m_Bo.DTMModule.LanguageId.ToString(CultureInfo.InvariantCulture);
 
-        public override bool Exists(string name)
+        public bool Exists(string name)
         {
             return !string.IsNullOrEmpty(name) && m_Bo.GetDataItem(name) != null;
         }
 
-        public override object GetValue(string name)
+        public object GetValue(string name)
         {
             return m_Bo.GetDataItem(name).ObjectValue;
         }
 
-        public override void SetValue(enumDataset dataset, string name, object value)
+        public void SetValue(string name, object value)
         {
             DataItem item = m_Bo.GetDataItem(name);
             if (item != null)
@@ -74,18 +84,21 @@ namespace SELBERO.BaseUI.GenericControl.BaseData
             }
         }
 
-        public override string GetLabel(string name)
+        /// <summary>
+        /// The label text of a variable, or null when the language table has none.
+        /// </summary>
+        public string GetLabel(string name)
         {
             string text = m_Bo.GetLangString(name, "");
             return text.Length == 0 ? null : text;
         }
 
-        public override List<EnumItem> GetEnumItems(string name)
+        public List<EnumItem> GetEnumItems(string name)
         {
             return EnumItem.Parse(m_Bo.GetLangString(name + ".EnumItems", ""));
         }
 
-        public override bool IsVisible(string name)
+        public bool IsVisible(string name)
         {
             return m_Bo.GetDataItem(name).IsVisible;
         }
@@ -93,7 +106,7 @@ namespace SELBERO.BaseUI.GenericControl.BaseData
         /// <summary>
         /// Settings of the offline dataset are read-only while connected; bus actions only work connected.
         /// </summary>
-        public override bool IsReadOnly(string name)
+        public bool IsReadOnly(string name)
         {
             DataItem item = m_Bo.GetDataItem(name);
             switch (item.ReadOnlyOffline)
@@ -107,7 +120,7 @@ namespace SELBERO.BaseUI.GenericControl.BaseData
             }
         }
 
-        public override string GetUnit(string name)
+        public string GetUnit(string name)
         {
             return m_Bo.GetDataItem(name).Unit;
         }

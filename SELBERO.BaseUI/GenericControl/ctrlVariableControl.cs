@@ -258,7 +258,7 @@ namespace SELBERO.BaseUI.GenericControl
             {
                 return;
             }
-            m_Manager.WriteVariable(enumDataset.DefaultDataSet, VariableName, value);
+            m_Manager.WriteVariable(VariableName, value);
         }
 
         private void WriteText()

@@ -37,13 +37,6 @@ namespace SELBERO.PF.BaseUi.UI.Container
 
         public bool SupportDifferentStateIcon { get; set; }
 
-        /// <summary>
-        /// The page shown.
-        /// </summary>
-        public ctrlBaseDisplayControl ActivePage { get; private set; }
-
-        protected override ctrlBaseDisplayControl ActiveDisplay => ActivePage;
-
         public void SetHeaderVariables(string nameVariable, string familyVariable)
         {
             m_Header.VariableDeviceName = nameVariable;
@@ -124,7 +117,6 @@ namespace SELBERO.PF.BaseUi.UI.Container
             {
                 other.Visible = other == page;
             }
-            ActivePage = page;
         }
 
         private class TreeItem

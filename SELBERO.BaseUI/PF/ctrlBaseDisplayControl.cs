@@ -11,17 +11,9 @@ namespace SELBERO.PF.BaseUi.UI.Display
     {
         private bool m_ShowBorder;
 
-        public ctrlBaseDisplayControl()
-            : this("")
-        {
-        }
-
         public ctrlBaseDisplayControl(string displayName)
         {
-            DisplayName = displayName;
         }
-
-        public string DisplayName { get; }
 
         public string HelpContextId { get; set; } = "";
 
