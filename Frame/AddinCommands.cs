@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using PWBaseAddin.BaseClasses;
 using PWID;
@@ -110,9 +110,10 @@ namespace Frame
             IQuaneVelProjectNode node, AsyncCallback callback, object state)
         {
             ShowModal(windowKey, m_Addin.GetUserInterface(typ, typinfo));
-            var result = new ShownWindow(state);
-            callback?.Invoke(result);
-            return result;
+            var shown = new TaskCompletionSource<object>(state);
+            shown.SetResult(null);
+            callback?.Invoke(shown.Task);
+            return shown.Task;
         }
 
         /// <summary>
@@ -134,22 +135,6 @@ namespace Frame
                 Console.WriteLine("{0} window '{1}' shows {2}", ui.DisplayTyp, title, ui.ControlTypeName ?? "no control");
                 form.ShowDialog();
             }
-        }
-
-        private sealed class ShownWindow : IAsyncResult
-        {
-            public ShownWindow(object state)
-            {
-                AsyncState = state;
-            }
-
-            public object AsyncState { get; }
-
-            public WaitHandle AsyncWaitHandle { get; } = new ManualResetEvent(true);
-
-            public bool CompletedSynchronously => true;
-
-            public bool IsCompleted => true;
         }
     }
 }

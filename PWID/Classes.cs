@@ -13,18 +13,12 @@ namespace PWID.Classes
         public QuaneVelMenuItem(bool enabled, string caption, bool isChecked, bool visible, Image image, IQuaneVelProjectNode node,
             QuaneVelEnumUserinterfaceType userinterfaceType, string typinfo)
         {
-            Enabled = enabled;
             Caption = caption;
-            Visible = visible;
             UserinterfaceType = userinterfaceType;
             Typinfo = typinfo;
         }
 
-        public bool Enabled { get; }
-
         public string Caption { get; }
-
-        public bool Visible { get; }
 
         public QuaneVelEnumUserinterfaceType UserinterfaceType { get; }
 
