@@ -83,7 +83,7 @@ namespace SELBERO.Language
 
         public string GetLabel(string name, string languageId, string defaultText, string context)
         {
-            string text = m_Lookup?.Invoke(context + "." + name) ?? m_Lookup?.Invoke(name);
+            string text = m_Lookup(name);
             return string.IsNullOrEmpty(text) ? defaultText : text;
         }
     }

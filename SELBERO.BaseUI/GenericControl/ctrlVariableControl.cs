@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
@@ -94,7 +93,6 @@ namespace SELBERO.BaseUI.GenericControl
             set { m_Label.TextAlign = value; }
         }
 
-        [Browsable(true)]
         public override string Text
         {
             get { return m_Label.Text; }
