@@ -91,7 +91,7 @@ namespace DevExpress.Utils
         /// <summary>
         /// The tooltip text for the point of the control, or null when no handler gives one.
         /// </summary>
-        public string GetToolTipText(Control control, Point position)
+        internal string GetToolTipText(Control control, Point position)
         {
             var e = new ToolTipControllerGetActiveObjectInfoEventArgs(control, position);
             GetActiveObjectInfo?.Invoke(this, e);
