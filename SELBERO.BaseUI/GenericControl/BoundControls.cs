@@ -90,25 +90,12 @@ namespace SELBERO.BaseUI.GenericControl
     {
         private readonly BoundState m_State = new BoundState();
         private DisplayManager m_Manager;
-        private EnumBaseLabelType m_LabelType;
 
         public string VariableName { get; set; } = "";
 
         public enumWriteValueMode WriteValueMode { get; set; }
 
-        public EnumBaseLabelType LabelType
-        {
-            get { return m_LabelType; }
-            set
-            {
-                m_LabelType = value;
-                if (value == EnumBaseLabelType.LABEL_LEFTALIGN_BOLD)
-                {
-                    Font = new Font(Font, FontStyle.Bold);
-                    TextAlign = ContentAlignment.MiddleLeft;
-                }
-            }
-        }
+        public EnumBaseLabelType LabelType { get; set; }
 
         IEnumerable<string> IBoundControl.BoundVariables => new[] { VariableName };
 
