@@ -16,7 +16,6 @@ namespace SELBERO.PF.BaseUi.UI.Controls
         private readonly Label m_Name;
         private readonly Label m_Family;
         private DisplayManager m_Manager;
-        private bool m_ShowBorder;
 
         public ctrlHeaderControl()
         {
@@ -33,12 +32,8 @@ namespace SELBERO.PF.BaseUi.UI.Controls
 
         public bool ShowBorder
         {
-            get { return m_ShowBorder; }
-            set
-            {
-                m_ShowBorder = value;
-                BorderStyle = value ? BorderStyle.FixedSingle : BorderStyle.None;
-            }
+            get { return BorderStyle == BorderStyle.FixedSingle; }
+            set { BorderStyle = value ? BorderStyle.FixedSingle : BorderStyle.None; }
         }
 
         IEnumerable<string> IBoundControl.BoundVariables => new[] { VariableDeviceName, VariableDeviceFamily };

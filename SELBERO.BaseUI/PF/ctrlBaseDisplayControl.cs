@@ -9,8 +9,6 @@ namespace SELBERO.PF.BaseUi.UI.Display
     /// </summary>
     public class ctrlBaseDisplayControl : BaseControl
     {
-        private bool m_ShowBorder;
-
         public ctrlBaseDisplayControl(string displayName)
         {
         }
@@ -21,12 +19,8 @@ namespace SELBERO.PF.BaseUi.UI.Display
 
         public bool ShowBorder
         {
-            get { return m_ShowBorder; }
-            set
-            {
-                m_ShowBorder = value;
-                BorderStyle = value ? BorderStyle.FixedSingle : BorderStyle.None;
-            }
+            get { return BorderStyle == BorderStyle.FixedSingle; }
+            set { BorderStyle = value ? BorderStyle.FixedSingle : BorderStyle.None; }
         }
 
         public enumDataset Dataset => enumDataset.DefaultDataSet;
