@@ -123,12 +123,10 @@ namespace FSCanCommunication
     {
         public static CanEMCYTransactionInfo MakeTransaction(string commref, ushort errorcode, byte errorregister, byte[] additionalbytes)
         {
-            return new CanEMCYTransactionInfo { CommRef = commref, ErrorCode = errorcode, ErrorRegister = errorregister, AdditionalBytes = additionalbytes };
+            return new CanEMCYTransactionInfo { CommRef = commref, ErrorCode = errorcode, AdditionalBytes = additionalbytes };
         }
 
         public ushort ErrorCode { get; private set; }
-
-        public byte ErrorRegister { get; private set; }
 
         public byte[] AdditionalBytes { get; private set; }
     }

@@ -161,6 +161,7 @@ namespace Frame
         private string m_Tag;
         private int m_Locks;
         private bool m_SaveRequested;
+        private DateTime m_LastEvent;
 
         public FdtContainer(string progId, string tag)
         {
@@ -181,11 +182,6 @@ namespace Frame
 
         public string ChannelPath { get; set; }
 
-        /// <summary>The last dialog the DTM asked the frame to open.</summary>
-        public string LastDialogRequest { get; private set; }
-
-        public DateTime LastEvent { get; private set; }
-
         /// <summary>
         /// The first channel of the DTM.
         /// </summary>
@@ -196,7 +192,7 @@ namespace Frame
 
         private void Print(string text)
         {
-            LastEvent = DateTime.Now;
+            m_LastEvent = DateTime.Now;
             Console.WriteLine("  [{0}] {1}", m_Tag, text);
         }
 
@@ -214,8 +210,8 @@ namespace Frame
         public void WaitQuiet(int quiet, int max)
         {
             DateTime end = DateTime.Now.AddMilliseconds(max);
-            LastEvent = DateTime.Now;
-            while (DateTime.Now < end && (DateTime.Now - LastEvent).TotalMilliseconds < quiet)
+            m_LastEvent = DateTime.Now;
+            while (DateTime.Now < end && (DateTime.Now - m_LastEvent).TotalMilliseconds < quiet)
             {
                 Thread.Sleep(20);
             }
@@ -390,7 +386,6 @@ namespace Frame
 
         public void CloseAllOpenedUserInterfaces(bool forced)
         {
-            LastDialogRequest = null;
         }
 
         /// <summary>
@@ -433,14 +428,8 @@ namespace Frame
             Print("online state: " + onlineState);
         }
 
-        public void OnParameterChanged(string systemTag, string parameter)
-        {
-            Print("parameter changed: " + parameter);
-        }
-
         public bool OpenDialogActiveXControlRequest(string systemTag, string uiFunctionCall)
         {
-            LastDialogRequest = uiFunctionCall;
             Print("dialog requested: " + uiFunctionCall);
             Program.OpenGui(Fdt12XDtmObject as CommDTM, uiFunctionCall);
             return true;

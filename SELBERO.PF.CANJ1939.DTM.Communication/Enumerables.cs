@@ -14,7 +14,7 @@ namespace SELBERO.PF.CANJ1939.DTM.Communication
     /// <summary>
     /// Reading state of a single device entry; Error and Active are the end states of a read.
     /// </summary>
-    public enum enumDeviceInfoState
+    enum enumDeviceInfoState
     {
         Init,
         Reading,

@@ -129,10 +129,6 @@ namespace SELBERO.DTM.BusinessObject
             get { return m_Functions; }
         }
 
-        public int ValidateVariable { get; private set; }
-
-        public int LastValidationFailVariable { get; private set; }
-
         protected abstract string DtmDescription { get; }
 
         protected abstract string DtmName { get; }
@@ -200,12 +196,11 @@ namespace SELBERO.DTM.BusinessObject
         }
 
         /// <summary>
-        /// Names the data items that hold the variable being validated and the last one that failed.
+        /// Names the data items that hold the variable being validated and the last one that failed;
+        /// no variable is validated here.
         /// </summary>
         protected void SetValidationVariables(int validateVariable, int lastValidationFailVariable)
         {
-            ValidateVariable = validateVariable;
-            LastValidationFailVariable = lastValidationFailVariable;
         }
 
         public DataItem GetDataItem(Enum variable)

@@ -41,7 +41,6 @@ namespace SELBERO.DTM.DataItems
 
         protected DataItem(Enum variable, bool persistent)
         {
-            Variable = variable;
             Name = variable.ToString();
             ObjectId = Convert.ToInt32(variable, CultureInfo.InvariantCulture);
             IsPersistent = persistent;
@@ -56,8 +55,6 @@ namespace SELBERO.DTM.DataItems
         #endregion
 
         #region Properties
-        public Enum Variable { get; private set; }
-
         public string Name { get; private set; }
 
         public int ObjectId { get; private set; }

@@ -16,7 +16,7 @@ namespace SELBERO.DTM.Dtm
     /// Base of a communication DTM: serves the FDT 1.x calls of the frame and joins the business object,
     /// the communication module and the channels.
     /// </summary>
-    public abstract class CommDTM : CWBaseDTM, IDtm2, IDtmInformation2, IDtmParameter, IDtmChannel, IDtmActiveXInformation
+    public abstract class CommDTM : CWBaseDTM, IDtm2, IDtmInformation2, IDtmParameter, IDtmChannel
     {
         #region Fields
         private readonly List<BaseChannel> m_Channels = new List<BaseChannel>();
@@ -184,7 +184,7 @@ namespace SELBERO.DTM.Dtm
         }
         #endregion
 
-        #region IDtmInformation, IDtmParameter, IDtmActiveXInformation
+        #region IDtmInformation, IDtmParameter
         public string GetInformation(string request)
         {
             return BOModule.GetInformationXml();
@@ -209,16 +209,6 @@ namespace SELBERO.DTM.Dtm
         public bool SetParameters(string parameterPath, string xmlDocument)
         {
             return BOModule.SetParameterXml(xmlDocument);
-        }
-
-        /// <summary>
-        /// ProgId of the GUI of the function named in the call (FunctionCall functionId).
-        /// </summary>
-        public string GetActiveXProgId(string functionCall)
-        {
-            int id = (int)XElement.Parse(functionCall).DescendantsAndSelf("FunctionCall").Attributes("functionId").First();
-            BaseFunction function = BOModule.Functions.FirstOrDefault(f => f.Id == id);
-            return function == null ? null : function.GuiProgId;
         }
         #endregion
     }

@@ -52,10 +52,7 @@ namespace SELBERO.DTM.Functions
         public UIStandardFunction(int id, string guiProgId, enumUIStandardType type)
             : base(id, guiProgId, null)
         {
-            StandardType = type;
         }
-
-        public enumUIStandardType StandardType { get; private set; }
     }
 
     /// <summary>

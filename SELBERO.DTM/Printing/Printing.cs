@@ -68,43 +68,35 @@ namespace SELBERO.DTM.Printing
         private readonly string m_EnumItemsVariable;
 
         public PrintVariable(CWTracer tracer, string name)
-            : this(tracer, name, DATASET.Offline, null)
+            : this(tracer, name, null)
         {
         }
 
         public PrintVariable(CWTracer tracer, string name, string enumItemsVariable)
-            : this(tracer, name, DATASET.Offline, enumItemsVariable)
+            : base(tracer, name)
         {
+            m_EnumItemsVariable = enumItemsVariable;
         }
 
         public PrintVariable(CWTracer tracer, string name, DATASET dataset)
-            : this(tracer, name, dataset, null)
+            : this(tracer, name, null)
         {
         }
 
         public PrintVariable(CWTracer tracer, string name, string label, bool bold, object converter)
-            : this(tracer, name, DATASET.Offline, null)
+            : this(tracer, name, null)
         {
         }
 
         public PrintVariable(CWTracer tracer, string name, string label, bool bold, object converter, string enumItemsVariable)
-            : this(tracer, name, DATASET.Offline, enumItemsVariable)
+            : this(tracer, name, enumItemsVariable)
         {
         }
 
         public PrintVariable(CWTracer tracer, string name, DATASET dataset, string label, bool bold, object converter)
-            : this(tracer, name, dataset, null)
+            : this(tracer, name, null)
         {
         }
-
-        private PrintVariable(CWTracer tracer, string name, DATASET dataset, string enumItemsVariable)
-            : base(tracer, name)
-        {
-            Dataset = dataset;
-            m_EnumItemsVariable = enumItemsVariable;
-        }
-
-        public DATASET Dataset { get; private set; }
 
         internal override void Print(BaseBo bo, StringBuilder text, string indent)
         {

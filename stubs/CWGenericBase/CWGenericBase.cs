@@ -58,8 +58,6 @@ namespace CWGenericBase
             m_Name = name;
         }
 
-        public Exception LastException { get; private set; }
-
         public void TraceIn()
         {
             Trace.WriteLine(m_Name + " > " + new StackFrame(1).GetMethod().Name);
@@ -72,7 +70,6 @@ namespace CWGenericBase
 
         public void Exception(TRACE_MODULE module, Exception ex)
         {
-            LastException = ex;
             Trace.WriteLine(m_Name + " " + module + " exception: " + ex);
         }
     }
@@ -86,10 +83,7 @@ namespace CWGenericBase
 
         public BaseClass(CWTracer tracer)
         {
-            Tracer = tracer;
         }
-
-        protected CWTracer Tracer { get; private set; }
 
         public void Dispose()
         {
@@ -115,12 +109,6 @@ namespace CWGenericBase
         public void AddComponent(string name, object component)
         {
             m_Components[name] = component;
-        }
-
-        public object GetComponent(string name)
-        {
-            object component;
-            return m_Components.TryGetValue(name, out component) ? component : null;
         }
     }
 

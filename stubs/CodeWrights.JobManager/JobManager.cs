@@ -2,18 +2,6 @@
 // DTM base: a queue whose worker thread runs the queued asynchronous jobs one after another.
 using System.Collections.Generic;
 using System.Threading;
-using CWJobManager.Jobs;
-
-namespace CWJobManager.Jobs
-{
-    public enum enumJobState
-    {
-        Queued,
-        Running,
-        Done,
-        Failed
-    }
-}
 
 namespace CodeWrights.JobManager
 {
@@ -29,27 +17,19 @@ namespace CodeWrights.JobManager
         public clsAsyncJob(int priority, string name, delAsyncJobExecute executor)
         {
             Priority = priority;
-            Name = name;
             m_Executor = executor;
-            State = enumJobState.Queued;
         }
 
         public int Priority { get; private set; }
 
-        public string Name { get; private set; }
-
-        public enumJobState State { get; private set; }
-
         internal void Execute(bool synchronous)
         {
-            State = enumJobState.Running;
             try
             {
-                State = m_Executor(this, synchronous) ? enumJobState.Done : enumJobState.Failed;
+                m_Executor(this, synchronous);
             }
             catch
             {
-                State = enumJobState.Failed;
             }
         }
     }

@@ -21,11 +21,8 @@ namespace DeviceDtm
         private string m_CommRef = "";
         private string m_Tag = "";
 
-        public string SystemTag { get; private set; }
-
         public bool Environment(string systemTag, IFdtContainer container)
         {
-            SystemTag = systemTag;
             return true;
         }
 

@@ -14,8 +14,6 @@ namespace Jigfdt.Fdt100
         void OnErrorMessage(string systemTag, string errorMessage);
 
         void OnOnlineStateChanged(string systemTag, string onlineState);
-
-        void OnParameterChanged(string systemTag, string parameter);
     }
 
     /// <summary>The frame's project topology (implemented by the container).</summary>
@@ -78,11 +76,6 @@ namespace Jigfdt.Fdt100
         string GetParameters(string parameterPath);
 
         bool SetParameters(string parameterPath, string xmlDocument);
-    }
-
-    public interface IDtmActiveXInformation
-    {
-        string GetActiveXProgId(string functionCall);
     }
 
     public interface IDtmChannel

@@ -1,9 +1,8 @@
 // Stands in for the add-on component library XPComponent (CustomSDK1Manager) that a DTM adds to its
-// component list; it only records the name it was added under.
+// component list; the DTM only holds it there.
 namespace XPComponent.CustomSDK1Manager
 {
     public class XPCustomManager
     {
-        public string ComponentName { get; set; }
     }
 }

@@ -38,7 +38,6 @@ namespace SELBERO.PF.CANJ1939.DTM.Communication
         private int m_SelectedBitrate = 250;
         private int m_Timeout = 1000;
 
-        private List<J1939NodeInfo> m_NodeList = new List<J1939NodeInfo>();
         private Dictionary<string, CanDeviceInfoList> m_DeviceInfoList = new Dictionary<string, CanDeviceInfoList>();
         private ICommCallback m_Comm;
         private DataItemDeviceList m_VarDeviceList;
@@ -208,7 +207,6 @@ namespace SELBERO.PF.CANJ1939.DTM.Communication
                 lock (m_CommLock)
                 {
                     m_TransactionCol.Clear();
-                    m_NodeList.Clear();
                 }
                 AnswerDeviceLists(new List<J1939NodeInfo>());
                 m_VarDeviceList.RefreshVariable(new List<J1939NodeInfo>());
@@ -274,10 +272,6 @@ namespace SELBERO.PF.CANJ1939.DTM.Communication
         /// </summary>
         private void Can_LifeList(List<J1939NodeInfo> list)
         {
-            lock (m_CommLock)
-            {
-                m_NodeList = list;
-            }
             m_VarDeviceList.RefreshVariable(list);
             m_Comm.ScanLog("");
             m_VarStartScan.Value = 0;

@@ -9,3 +9,7 @@ namespace CodeWrights.CanOpenMaster
 namespace DevExpress.XtraEditors
 {
 }
+
+namespace CWJobManager.Jobs
+{
+}
