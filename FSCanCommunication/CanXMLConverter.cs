@@ -13,15 +13,15 @@ namespace FSCanCommunication
     /// </summary>
     public class CanXMLConverter : BaseXMLConverter
     {
-        public static readonly XNamespace Namespace = "x-schema:FDTCANopenCommunicationSchema.xml";
+        private static readonly XNamespace m_Namespace = "x-schema:FDTCANopenCommunicationSchema.xml";
+
+        /// <summary>System tag of the communication DTM that answers.</summary>
+        private readonly string m_SystemTag;
 
         public CanXMLConverter(string systemTag)
         {
-            SystemTag = systemTag;
+            m_SystemTag = systemTag;
         }
-
-        /// <summary>System tag of the communication DTM that answers.</summary>
-        public string SystemTag { get; private set; }
 
         public override BaseConnectInfo ToConnectInfo(string connectRequest)
         {
@@ -113,8 +113,8 @@ namespace FSCanCommunication
 
         private string Response(string name, string commref, params object[] content)
         {
-            return new XElement(Namespace + "FDT", new XElement(Namespace + name, new XAttribute("communicationReference", commref ?? ""),
-                new XAttribute("systemTag", SystemTag), content)).ToString();
+            return new XElement(m_Namespace + "FDT", new XElement(m_Namespace + name, new XAttribute("communicationReference", commref ?? ""),
+                new XAttribute("systemTag", m_SystemTag), content)).ToString();
         }
 
         private static byte[] ToBytes(string hex)

@@ -24,18 +24,13 @@ namespace SELBERO.DTM.Communication
 
         protected BaseChannel(string name, CommDTM dtm, string[] protocolIds)
         {
-            Name = name;
+            ChannelPath = name;
             DTMModule = dtm;
             m_ProtocolIds = protocolIds;
         }
 
         #region Properties
-        public string Name { get; private set; }
-
-        public string ChannelPath
-        {
-            get { return Name; }
-        }
+        public string ChannelPath { get; private set; }
 
         public CommDTM DTMModule { get; private set; }
 
