@@ -1,5 +1,5 @@
-// Stands in for the third-party job manager library (CodeWrights.JobManager, CWJobManager.Jobs) under the
-// DTM base: a queue whose worker thread runs the queued asynchronous jobs one after another.
+// Stands in for the third-party job manager library (CodeWrights.JobManager) under the DTM
+// base: a queue whose worker thread runs the queued asynchronous jobs one after another.
 using System.Collections.Generic;
 using System.Threading;
 

@@ -6,10 +6,6 @@ namespace CodeWrights.CanOpenMaster
 {
 }
 
-namespace DevExpress.XtraEditors
-{
-}
-
 namespace CWJobManager.Jobs
 {
 }
