@@ -7,7 +7,6 @@ using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using Fdt.Transformers;
-using Jigfdt.Fdt100;
 using MelmeNix.DtmInterop;
 using MelmeNix.DtmRuntime;
 using MelmeNix.Runtime;
@@ -134,8 +133,6 @@ namespace Frame
             public string DtmProgId => ProgId;
 
             public string ProgId => container.Fdt12XDtmObject.GetType().GetCustomAttribute<ProgIdAttribute>().Value;
-
-            public string FdtDtmXmlInfo => ((IDtmInformation)container.Fdt12XDtmObject).GetInformation("");
 
             public void RequestTagFromDtm()
             {

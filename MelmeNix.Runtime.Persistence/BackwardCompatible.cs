@@ -24,8 +24,6 @@ namespace MelmeNix.Runtime.BackwardCompatible
 
 	public interface IEngineeringDataConverter
 	{
-		TypeBindingPolicy BindingPolicy { get; }
-
 		byte[] ConvertDtmEngineeringData(byte[] encodedEngineeringData);
 
 		byte[] ConvertTopologyNodeEngineeringData(byte[] encodedEngineeringData);
@@ -68,16 +66,7 @@ namespace MelmeNix.Runtime.BackwardCompatible
 	{
 		protected NamedTypeBinding(string serializedTypeName, Type boundType, TypeBindingPolicy bindingPolicy)
 		{
-			SerializedTypeName = serializedTypeName;
-			BoundType = boundType;
-			BindingPolicy = bindingPolicy;
 		}
-
-		public string SerializedTypeName { get; }
-
-		public Type BoundType { get; }
-
-		public TypeBindingPolicy BindingPolicy { get; }
 	}
 
 	/// <summary>
@@ -87,10 +76,7 @@ namespace MelmeNix.Runtime.BackwardCompatible
 	{
 		protected TypeBinderBase(TypeBindingPolicy bindingPolicy)
 		{
-			BindingPolicy = bindingPolicy;
 		}
-
-		public TypeBindingPolicy BindingPolicy { get; }
 
 		protected abstract Type BindToType(string assemblyName, string typeName);
 	}

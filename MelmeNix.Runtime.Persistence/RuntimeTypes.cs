@@ -30,7 +30,6 @@ namespace MelmeNix.Runtime.Exceptions
 		public EngineeringDataReadException(ILoggingAspectProvider loggingAspectProvider, string message, Exception innerException = null)
 			: base(message, innerException)
 		{
-			loggingAspectProvider?.EventLoggingAspect?.LogEvent(new LogEvent { Type = LogEventTypeEnum.Error, Source = GetType().Name, Message = message, Data = new object[] { this } });
 		}
 	}
 }

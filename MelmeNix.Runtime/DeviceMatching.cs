@@ -81,7 +81,7 @@ namespace MelmeNix.Runtime
 
 	public sealed class MatchingDeviceResultFdt1 : MatchingDeviceResult
 	{
-		public MatchingDeviceResultFdt1(DeviceIdentMatchResult matchResult, DeviceScanInfo scanInfo, IDeviceIdentificationEntry catalogEntry) : base(matchResult, scanInfo)
+		public MatchingDeviceResultFdt1(DeviceIdentMatchResult matchResult, DeviceScanInfo scanInfo, IDeviceIdentificationEntry catalogEntry) : base(matchResult)
 		{
 			CatalogEntry = catalogEntry;
 		}
@@ -91,14 +91,14 @@ namespace MelmeNix.Runtime
 
 	public sealed class MatchingDeviceResultFdt2 : MatchingDeviceResult
 	{
-		public MatchingDeviceResultFdt2(DeviceIdentMatchResult matchResult, DeviceScanInfo scanInfo) : base(matchResult, scanInfo)
+		public MatchingDeviceResultFdt2(DeviceIdentMatchResult matchResult, DeviceScanInfo scanInfo) : base(matchResult)
 		{
 		}
 	}
 
 	public sealed class MatchingDeviceResultFdt3 : MatchingDeviceResult
 	{
-		public MatchingDeviceResultFdt3(DeviceIdentMatchResult matchResult, DeviceScanInfo scanInfo) : base(matchResult, scanInfo)
+		public MatchingDeviceResultFdt3(DeviceIdentMatchResult matchResult, DeviceScanInfo scanInfo) : base(matchResult)
 		{
 		}
 	}

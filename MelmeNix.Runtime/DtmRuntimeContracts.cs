@@ -125,13 +125,6 @@ namespace MelmeNix.DtmRuntime.Data
 
 	public interface ITrackingChangeList<T> : IList<T>
 	{
-		event Action Changed;
-
-		void AddRange(IEnumerable<T> items);
-
-		void ReplaceItems(IEnumerable<T> items);
-
-		void ReplaceOrAddItem(Predicate<T> match, T item);
 	}
 }
 

@@ -118,15 +118,12 @@ namespace MelmeNix.Runtime
 
 	public class MatchingDeviceResult
 	{
-		protected MatchingDeviceResult(DeviceIdentMatchResult matchResult, DeviceScanInfo scanInfo)
+		protected MatchingDeviceResult(DeviceIdentMatchResult matchResult)
 		{
 			MatchResult = matchResult;
-			ScanInfo = scanInfo;
 		}
 
 		public DeviceIdentMatchResult MatchResult { get; }
-
-		public DeviceScanInfo ScanInfo { get; }
 	}
 }
 

@@ -77,17 +77,11 @@ namespace MelmeNix.DtmRuntime.Actions
 		DtmInteropLink1
 	}
 
-	/// <summary>Passes events of child DTMs to the owner that created the dispatcher.</summary>
+	/// <summary>Dispatcher of child DTM events for the owner that created it.</summary>
 	public sealed class ChildDtmEventDispatcher : IChildDtmEventDispatcher
 	{
 		public ChildDtmEventDispatcher(IBaseAspects owner, ChildDtm link)
 		{
-			Owner = owner;
-			Link = link;
 		}
-
-		public IBaseAspects Owner { get; }
-
-		public ChildDtm Link { get; }
 	}
 }

@@ -85,14 +85,11 @@ namespace Fdt.Deployment
 {
     public enum TargetPlatform
     {
-        RF_X86,
-        RF_X64,
-        AnyCpu
+        RF_X86
     }
 
     public enum HardwarePlatform
     {
-        Cpu,
         Fpga
     }
 
@@ -276,9 +273,7 @@ namespace Fdt.Frame.Storage
 {
     public enum ModificationAction
     {
-        Added,
-        Modified,
-        Deleted
+        Modified
     }
 
     public class DataSubsetInfo

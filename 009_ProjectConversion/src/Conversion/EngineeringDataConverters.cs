@@ -19,7 +19,7 @@ internal abstract class EngineeringDataConverterBase : IEngineeringDataConverter
         BindingPolicy = bindingPolicy;
     }
 
-    public TypeBindingPolicy BindingPolicy { get; }
+    protected TypeBindingPolicy BindingPolicy { get; }
 
     protected IRuntimeFrame RuntimeFrame { get; }
 
