@@ -44,25 +44,16 @@ namespace CefSharp
         public bool CamelCaseJavascriptNames { get; set; } = true;
     }
 
-    public interface IJavascriptObjectRepository
-    {
-        void Register(string name, object objectToBind, bool isAsync = false, BindingOptions options = null);
-    }
-
     public interface IResourceHandler
     {
     }
 
     public interface IResourceHandlerFactory
     {
-        bool HasHandlers { get; }
-
-        IResourceHandler GetResourceHandler(IWebBrowser browserControl, IBrowser browser, IFrame frame, IRequest request);
     }
 
     public interface ISchemeHandlerFactory
     {
-        IResourceHandler Create(IBrowser browser, IFrame frame, string schemeName, IRequest request);
     }
 
     /// <summary>
@@ -83,7 +74,7 @@ namespace CefSharp
         }
     }
 
-    public class JavascriptObjectRepository : IJavascriptObjectRepository
+    public class JavascriptObjectRepository
     {
         private readonly Dictionary<string, Tuple<object, BindingOptions>> m_Objects = new Dictionary<string, Tuple<object, BindingOptions>>();
 
