@@ -22,7 +22,7 @@ namespace Frame
 
         private static BaseAspects StartRuntime()
         {
-            var aspects = new BaseAspects(new IocContainer(), new EnvironmentSettings(), new ConsoleEventLog());
+            var aspects = new BaseAspects(new IocContainer(), new EnvironmentSettings(), new ConsoleLog());
             aspects.IocContainer.RegisterInstance<IFdtTransformerManager>(new ScanSchemaTransformers(), false);
             aspects.IocContainer.RegisterInstance<IDtmRuntimeProject>(new RuntimeProject(), false);
             try
@@ -91,7 +91,7 @@ namespace Frame
             }
         }
 
-        private sealed class ConsoleEventLog : IEventLoggingAspect
+        private sealed class ConsoleLog : IEventLoggingAspect
         {
             public void LogEvent(LogEvent logEvent)
             {

@@ -6,7 +6,6 @@ using System.Threading;
 using Fdt.Deployment;
 using Fdt.Fits;
 using Fdt3Dtm;
-using MelmeNix.Runtime;
 using MelmeNix.Runtime.Utilities.Fdt3;
 using MelmeNix.Runtime.Utilities.Fdt3.Ui;
 using Newtonsoft.Json;
@@ -20,9 +19,8 @@ namespace Frame
         [Command("fdt3-dtms", "lists the DTM and protocol manifests under the FDT3 folder and their relative paths (D3)")]
         private static void Fdt3Dtms(string[] args)
         {
-            var log = new ConsoleLog();
             Console.WriteLine("FDT3 root {0}", DeploymentAndRegistryFdt3.FDT3_Root);
-            foreach (string manifest in DeploymentAndRegistryFdt3.GetDtmManifestFileNames(log, false))
+            foreach (string manifest in DeploymentAndRegistryFdt3.GetDtmManifestFileNames(Aspects, false))
             {
                 string relative = DeploymentAndRegistryFdt3.DtmFilePathToRelative(manifest);
                 string root = DeploymentAndRegistryFdt3.GetDtmRootFolder(manifest);
@@ -30,7 +28,7 @@ namespace Frame
                     DeploymentAndRegistryFdt3.DtmFilePathToRelative(DeploymentAndRegistryFdt3.GetDtmLibFolder(root)),
                     DeploymentAndRegistryFdt3.DtmFilePathToRelative(DeploymentAndRegistryFdt3.GetDtmGuiFolder(root)));
             }
-            foreach (ProtocolManifest protocol in DeploymentAndRegistryFdt3.GetProtocolManifests(log))
+            foreach (ProtocolManifest protocol in DeploymentAndRegistryFdt3.GetProtocolManifests(Aspects))
             {
                 Console.WriteLine("protocol '{0}' {1} assembly {2} file {3}", protocol.ProtocolName, protocol.ProtocolId, protocol.AssemblyInfo.Name,
                     DeploymentAndRegistryFdt3.GetProtocolAssemblyFile(protocol) ?? "(none)");
@@ -50,7 +48,7 @@ namespace Frame
         {
             if (s_UiMessaging == null)
             {
-                s_UiMessaging = new DtmUiMessagingJson(new ParameterDtm(new Dictionary<string, string>()), new ConsoleLog());
+                s_UiMessaging = new DtmUiMessagingJson(new ParameterDtm(new Dictionary<string, string>()), Aspects);
                 s_UiMessaging.DtmSpecificEventOccuredJson += messages => Console.WriteLine("event {0}", JsonConvert.SerializeObject(messages));
                 s_UiMessaging.TransactionCommittedJson += subsets => Console.WriteLine("committed {0}", JsonConvert.SerializeObject(subsets));
             }
@@ -60,19 +58,6 @@ namespace Frame
             done.WaitOne();
             FdtFitsResponse response = s_UiMessaging.EndSendMessagesJson(result);
             Console.WriteLine(JsonConvert.SerializeObject(response, Formatting.Indented));
-        }
-
-        private sealed class ConsoleLog : ILoggingAspectProvider, IEventLoggingAspect
-        {
-            public IEventLoggingAspect EventLoggingAspect
-            {
-                get { return this; }
-            }
-
-            public void LogEvent(LogEvent logEvent)
-            {
-                Console.WriteLine("log {0} {1}: {2}", logEvent.Type, logEvent.Source, logEvent.Message);
-            }
         }
     }
 }
