@@ -182,9 +182,6 @@ namespace Fdt.Deployment
 
         [DataMember]
         public Version Version { get; set; }
-
-        [DataMember]
-        public AssemblyInfo AssemblyInfo { get; set; }
     }
 }
 
