@@ -34,7 +34,7 @@ namespace MelmeNix.DtmRuntime
 	/// <summary>Dataset formats of DTM types: the ProgId of an FDT 1.x type, the type id of an FDT 2/3 type.</summary>
 	public static class DatasetFormat
 	{
-		public static string Of(ITypeInfoProvider typeInfoProvider)
+		private static string Of(ITypeInfoProvider typeInfoProvider)
 		{
 			if (typeInfoProvider is ITypeInfoProviderFdt1 fdt1)
 			{
