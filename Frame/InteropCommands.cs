@@ -7,7 +7,6 @@ using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using Fdt.Transformers;
-using Jigfdt.Fdt100;
 using MelmeNix.DtmInterop;
 using MelmeNix.DtmRuntime;
 using MelmeNix.Runtime;
@@ -23,7 +22,7 @@ namespace Frame
 
         private static BaseAspects StartRuntime()
         {
-            var aspects = new BaseAspects(new IocContainer(), new EnvironmentSettings(), new ConsoleEventLog());
+            var aspects = new BaseAspects(new IocContainer(), new EnvironmentSettings(), new ConsoleLog());
             aspects.IocContainer.RegisterInstance<IFdtTransformerManager>(new ScanSchemaTransformers(), false);
             aspects.IocContainer.RegisterInstance<IDtmRuntimeProject>(new RuntimeProject(), false);
             try
@@ -92,7 +91,7 @@ namespace Frame
             }
         }
 
-        private sealed class ConsoleEventLog : IEventLoggingAspect
+        private sealed class ConsoleLog : IEventLoggingAspect
         {
             public void LogEvent(LogEvent logEvent)
             {
@@ -134,8 +133,6 @@ namespace Frame
             public string DtmProgId => ProgId;
 
             public string ProgId => container.Fdt12XDtmObject.GetType().GetCustomAttribute<ProgIdAttribute>().Value;
-
-            public string FdtDtmXmlInfo => ((IDtmInformation)container.Fdt12XDtmObject).GetInformation("");
 
             public void RequestTagFromDtm()
             {

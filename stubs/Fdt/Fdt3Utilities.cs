@@ -85,14 +85,11 @@ namespace Fdt.Deployment
 {
     public enum TargetPlatform
     {
-        RF_X86,
-        RF_X64,
-        AnyCpu
+        RF_X86
     }
 
     public enum HardwarePlatform
     {
-        Cpu,
         Fpga
     }
 
@@ -185,9 +182,6 @@ namespace Fdt.Deployment
 
         [DataMember]
         public Version Version { get; set; }
-
-        [DataMember]
-        public AssemblyInfo AssemblyInfo { get; set; }
     }
 }
 
@@ -276,9 +270,7 @@ namespace Fdt.Frame.Storage
 {
     public enum ModificationAction
     {
-        Added,
-        Modified,
-        Deleted
+        Modified
     }
 
     public class DataSubsetInfo
