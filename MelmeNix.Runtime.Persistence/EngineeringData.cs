@@ -195,7 +195,17 @@ namespace MelmeNix.Runtime.Persistence.Version400
 
 		public string ChannelId { get; set; }
 
-		public string ChannelCaption { get; set; }
+		private string channelCaption;
+
+		public string ChannelCaption
+		{
+			get { return channelCaption; }
+			set
+			{
+				if (!string.IsNullOrEmpty(value))
+					channelCaption = value;
+			}
+		}
 
 		public List<string> ChannelIDs { get; }
 

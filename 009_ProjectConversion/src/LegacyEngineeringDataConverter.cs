@@ -138,8 +138,9 @@ internal sealed class LegacyEngineeringDataConverter : IEngineeringDataConverter
             new TopologyNodeEngineeringData( fdtEngData.NodeId );
 
         v400EngDataBase.Type = newNodeType;
-        // Only a node without the caption taken from NodeId gets the stored ChannelCaption.
-        v400EngDataBase.ChannelCaption ??= fdtEngData.ChannelCaption;
+        // Runs after the initializer, so the stored ChannelCaption replaces the caption taken from
+        // NodeId; keep this order to preserve which value wins.
+        v400EngDataBase.ChannelCaption = fdtEngData.ChannelCaption;
 
         // FDT 1.x/2.x: ChannelIDs is a list.
         // FDT 400 data: ChannelsLabels and ChannelId are runtime object properties

@@ -142,8 +142,10 @@ internal sealed class Version310EngineeringDataConverter : IEngineeringDataConve
             new TopologyNodeEngineeringData( v310EngData.NodeId );
 
         v400EngDataBase.Type = newNodeType;
-        // Only a node without the caption taken from NodeId gets the stored ChannelCaption.
-        v400EngDataBase.ChannelCaption ??= v310EngData.ChannelCaption;
+        // This overwrites the caption set from NodeId above, so a channel keeps the node id as
+        // caption only if the stored ChannelCaption is discarded by the setter; keep this order,
+        // as swapping the lines would change which value wins.
+        v400EngDataBase.ChannelCaption = v310EngData.ChannelCaption;
 
         // V310: ChannelIDs is a List<string> to be used as input for a creation function
         // V400: ChannelsLabels and ChannelId are runtime object properties
