@@ -113,11 +113,8 @@ sealed class DeviceMatchingManager : InteropAspectsBase, IDeviceMatchingManager
         results.Add(new MatchingDeviceResultFdt1(candidate.GetMatchResult(), deviceScanInfo, candidate.GetIdentEntry()));
       }
     }
-    if (results.Count == 0)
-    {
-      MatchRawDevice(deviceScanInfo, results);
-      MatchRawDevice_Fdt3(deviceScanInfo, results);
-    }
+    MatchRawDevice(deviceScanInfo, results);
+    MatchRawDevice_Fdt3(deviceScanInfo, results);
     return results;
   }
 
