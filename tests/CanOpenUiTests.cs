@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.ExceptionServices;
-using System.Threading;
 using System.Windows.Forms;
 using SELBERO.BaseUI.Container;
 using SELBERO.BaseUI.GenericControl;
 using Xunit;
+using static Tests.UiDriver;
 
 namespace Tests
 {
@@ -27,74 +25,6 @@ namespace Tests
             string path = Path.Combine(Path.GetTempPath(), "canopen-ui-" + Guid.NewGuid().ToString("N") + ".txt");
             File.WriteAllLines(path, new[] { "adapter 4711", "node 5 0x2381 0x100 1 0x1001", "node 7 0x2381 0x200 2 0x1002", "node 255 0x2381 0x300 3 0x1003" });
             Environment.SetEnvironmentVariable("CANOPEN_SIM", path);
-        }
-
-        /// <summary>
-        /// Runs frame commands; each window the frame shows goes to the next driver, then closes.
-        /// </summary>
-        private static string Run(string[] lines, params Action<Form>[] drivers)
-        {
-            var queue = new Queue<Action<Form>>(drivers);
-            Exception failure = null;
-            Action<Form> saved = Frame.Program.ModalWindowShown;
-            Frame.Program.ModalWindowShown = form =>
-            {
-                try
-                {
-                    if (queue.Count > 0)
-                    {
-                        queue.Dequeue()(form);
-                    }
-                }
-                catch (Exception ex)
-                {
-                    failure = failure ?? ex;
-                }
-                form.Close();
-            };
-            string output;
-            try
-            {
-                output = FrameRun.Commands(lines);
-            }
-            finally
-            {
-                Frame.Program.ModalWindowShown = saved;
-            }
-            if (failure != null)
-            {
-                ExceptionDispatchInfo.Capture(failure).Throw();
-            }
-            Assert.Empty(queue);
-            return output;
-        }
-
-        private static IEnumerable<Control> All(Control root)
-        {
-            foreach (Control control in root.Controls)
-            {
-                yield return control;
-                foreach (Control child in All(control))
-                {
-                    yield return child;
-                }
-            }
-        }
-
-        private static T Get<T>(Control root, string name) where T : Control
-        {
-            return All(root).OfType<T>().First(c => c.Name == name && c.Parent.Visible);
-        }
-
-        private static void WaitFor(Func<bool> condition)
-        {
-            DateTime end = DateTime.Now.AddSeconds(30);
-            while (!condition())
-            {
-                Assert.True(DateTime.Now < end, "timed out");
-                Application.DoEvents();
-                Thread.Sleep(20);
-            }
         }
 
         /// <summary>
@@ -121,17 +51,6 @@ namespace Tests
             Assert.True(driven);
         }
 
-        private static void ShowPage(Form form, string key)
-        {
-            TreeView tree = Get<TreeView>(form, "treePages");
-            tree.SelectedNode = tree.Nodes.Find(key, true)[0];
-        }
-
-        private static DataGridView Grid(Form form)
-        {
-            return All(form).OfType<DataGridView>().First(g => g.Visible);
-        }
-
         private static List<string> Column(DataGridView grid, string column)
         {
             return grid.Rows.Cast<DataGridViewRow>().Select(r => Convert.ToString(r.Cells[column].Value)).ToList();
@@ -139,28 +58,7 @@ namespace Tests
 
         private static void ClickIcon(DataGridView grid, string column, string value)
         {
-            typeof(DataGridView).GetMethod("OnCellClick", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(grid, new object[] { new DataGridViewCellEventArgs(0, Column(grid, column).IndexOf(value)) });
-        }
-
-        private static Control Editor(Form form, string name)
-        {
-            return Get<ctrlVariableControl>(form, name).Editor;
-        }
-
-        private static void Choose(Control combo, string text)
-        {
-            var box = (ComboBox)combo;
-            box.SelectedItem = box.Items.Cast<object>().First(i => i.ToString() == text);
-        }
-
-        private static void Type(Form form, string name, string text)
-        {
-            Control editor = Editor(form, name);
-            editor.Focus();
-            editor.Text = text;
-            Get<TreeView>(form, "treePages").Focus();
-            Application.DoEvents();
+            ClickCell(grid, "OnCellClick", Column(grid, column).IndexOf(value));
         }
 
         /// <summary>
@@ -304,9 +202,9 @@ namespace Tests
                     ((Button)Editor(form, "ctrlVarRefreshPorts")).PerformClick();
                     WaitFor(() => ((ComboBox)Editor(form, "ctrlVarUsbPort")).Items.Count == 2);
                     Choose(Editor(form, "ctrlVarUsbPort"), "VCI4 USB-to-CAN (4711)");
-                    Type(form, "ctrlVarMasterNodeId", "2");
+                    Enter(form, "ctrlVarMasterNodeId", "2");
                     Choose(Editor(form, "ctrlVarBaudrate"), "500");
-                    Type(form, "ctrlVarCanTimeOut", "2000");
+                    Enter(form, "ctrlVarCanTimeOut", "2000");
                     Frame.Program.Execute("online c11");
                     WaitFor(() => Editor(form, "ctrlVarBusState").Text == "Bus on");
                     busState = Editor(form, "ctrlVarBusState").Text;
@@ -321,51 +219,35 @@ namespace Tests
         }
 
         [Fact]
-        public void C12_ConfigurationTreeInformationPagesHelpAndDefaults()
+        public void C12_ConfigurationInformationMonitorAboutHelpPrintAndDefaults()
         {
             UseBus();
+            string file = Path.Combine(Path.GetTempPath(), "canopen-log-" + Guid.NewGuid().ToString("N") + ".txt");
             string[] nodes = null;
             string vendor = null;
             string version = null;
             string timeout = null;
             string help = null;
-            string output = Run(new[] { CLoad + "c12", "open c12 100", "open c12 190", "print c12" },
+            string[] shown = null;
+            int cleared = -1;
+            string output = Run(new[] { CLoad + "c12", "open c12 100", "open c12 190", "open c12 200", "open c12 300", "print c12", "offline c12" },
                 form =>
                 {
-                    var tree = Get<TreeView>(form, "treePages");
-                    nodes = tree.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
+                    nodes = Get<TreeView>(form, "treePages").Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
                     vendor = Editor(form, "ctrlVarVendor").Text;
                     ShowPage(form, "DisplayInformationDtm");
                     version = Editor(form, "ctrlVarDTMVersion").Text;
                     ShowPage(form, "DisplayConfiguration");
-                    Type(form, "ctrlVarCanTimeOut", "2000");
+                    Enter(form, "ctrlVarCanTimeOut", "2000");
                     Get<Button>(form, "btDefault").PerformClick();
                     timeout = Editor(form, "ctrlVarCanTimeOut").Text;
                     Get<Button>(form, "btHelp").PerformClick();
                     help = All(form).OfType<FDTGuiContainerControl>().First().LastHelpTopic;
-                });
-            Assert.Equal(new[] { "Information", "Configuration", "DTM list", "Bus devices" }, nodes);
-            Assert.Equal("Contoso Automation", vendor);
-            Assert.Equal("1.1.0.3", version);
-            Assert.Equal("1000", timeout);
-            Assert.Contains("All settings were reset to their defaults.", output);
-            Assert.EndsWith("#html\\Configuration.html", help);
-            Assert.Contains("help file '" + help.Split('#')[0] + "'", output);
-            Assert.Contains("Contoso Automation", output);
-        }
-
-        [Fact]
-        public void C12_MonitorShowsLogLinesClearsAndSavesThem()
-        {
-            UseBus();
-            string file = Path.Combine(Path.GetTempPath(), "canopen-log-" + Guid.NewGuid().ToString("N") + ".txt");
-            string[] shown = null;
-            int cleared = -1;
-            string output = Run(new[] { CLoad + "c12m", "open c12m 200", "open c12m 300", "offline c12m" },
+                },
                 form =>
                 {
                     var log = Get<BaseLogListBox>(form, "lstLog");
-                    Frame.Program.Execute("online c12m");
+                    Frame.Program.Execute("online c12");
                     WaitFor(() => log.Items.Count > 0);
                     shown = log.Items.Cast<object>().Select(i => i.ToString()).ToArray();
                     WithDialog("DialogForm", dialog =>
@@ -377,10 +259,18 @@ namespace Tests
                     cleared = log.Items.Count;
                 },
                 about => Assert.Equal("1.1.0.3", Editor(about, "ctrlVarDTMVersion").Text));
+            Assert.Equal(new[] { "Information", "Configuration", "DTM list", "Bus devices" }, nodes);
+            Assert.Equal("Contoso Automation", vendor);
+            Assert.Equal("1.1.0.3", version);
+            Assert.Equal("1000", timeout);
+            Assert.Contains("All settings were reset to their defaults.", output);
+            Assert.EndsWith("#html\\Configuration.html", help);
+            Assert.Contains("help file '" + help.Split('#')[0] + "'", output);
             Assert.Equal(shown, File.ReadAllLines(file).Take(shown.Length));
+            File.Delete(file);
             Assert.Equal(0, cleared);
             Assert.Contains("function 300 shows SELBERO.PF.CanOpen.UI.Container.ctrlAbout", output);
-            File.Delete(file);
+            Assert.Contains("Contoso Automation", output.Substring(output.LastIndexOf("function 300")));
         }
     }
 }

@@ -1,6 +1,4 @@
-using System;
-using System.Linq;
-using Fdt.Frame.ImportExport;
+using System.IO;
 using SydaRio.FdtContainer.ExportXmlConverters;
 using Xunit;
 
@@ -17,23 +15,6 @@ namespace Tests
             "<Device Id='00000000-0000-0000-0000-000000000002' Label='Sensor'><Content><DtmInfo/></Content></Device></Export>";
 
         [Fact]
-        public void X1_ConvertsDevicesChannelsAndChildrenOnce()
-        {
-            var converter = new ExportXmlConverter();
-            Assert.True(converter.ConvertFdt1ExportXmlToFdt3ImportData(Export));
-            TopologyImportExport data = converter.ImportData;
-            Assert.Equal("Plant", data.SourceInfo.Label);
-            Assert.Equal(new[] { "Master", "Sensor" }, data.DtmNodes.Select(n => n.DtmSystemGuiLabel));
-            var master = (Fdt1DtmNode)data.DtmNodes[0];
-            Assert.Equal("<DataSet a=\"1\" />", master.Dataset);
-            CommunicationChannelNode channel = master.ChannelNodes.Single();
-            Assert.Equal("CAN", channel.Descriptor);
-            var child = (Fdt1DtmNode)channel.ChildDtmNodes.Single();
-            Assert.Equal(new Guid("00000000-0000-0000-0000-000000000003"), child.DtmSystemTag);
-            Assert.Equal("<Device />", child.DtmInfoXml);
-        }
-
-        [Fact]
         public void X1_MalformedOrRootlessExportGivesFalse()
         {
             var converter = new ExportXmlConverter();
@@ -42,15 +23,16 @@ namespace Tests
         }
 
         [Fact]
-        public void X1_FrameCommandPrintsTheNodes()
+        public void X1_FrameConvertsDevicesChannelsAndChildrenOnce()
         {
-            string path = System.IO.Path.GetTempFileName();
-            System.IO.File.WriteAllText(path, Export);
+            string path = Path.GetTempFileName();
+            File.WriteAllText(path, Export);
             string output = FrameRun.Commands("convert-export " + path);
-            System.IO.File.Delete(path);
+            File.Delete(path);
             Assert.Contains("source P1 'Plant'", output);
-            Assert.Contains("channel 'Bus' id 'C1' CAN", output);
-            Assert.Equal(1, output.Split('\n').Count(l => l.Contains("'Child'")));
+            Assert.Contains("  device 'Master' 00000000-0000-0000-0000-000000000001 dtminfo:True dataset:True\n    channel 'Bus' id 'C1' CAN\n"
+                + "      device 'Child' 00000000-0000-0000-0000-000000000003 dtminfo:True dataset:False\n"
+                + "  device 'Sensor' 00000000-0000-0000-0000-000000000002 dtminfo:True dataset:False\n", output.Replace("\r", ""));
         }
     }
 }

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.ExceptionServices;
-using System.Threading;
 using System.Windows.Forms;
 using DevExpress.XtraGrid.Columns;
 using Frame;
@@ -13,6 +11,7 @@ using SELBERO.DTM.Dtm;
 using SELBERO.PF.CANJ1939.DTM;
 using SELBERO.PF.CANJ1939.UI.Controls;
 using Xunit;
+using static Tests.UiDriver;
 
 namespace Tests
 {
@@ -34,99 +33,10 @@ namespace Tests
 
         #region Helpers
 
-        /// <summary>
-        /// Runs frame commands; each window the frame shows goes to the next driver, then closes.
-        /// </summary>
-        private static string Run(string[] lines, params Action<Form>[] drivers)
-        {
-            var queue = new Queue<Action<Form>>(drivers);
-            Exception failure = null;
-            Action<Form> saved = Program.ModalWindowShown;
-            Program.ModalWindowShown = form =>
-            {
-                try
-                {
-                    if (queue.Count > 0)
-                    {
-                        queue.Dequeue()(form);
-                    }
-                }
-                catch (Exception ex)
-                {
-                    failure = failure ?? ex;
-                }
-                form.Close();
-            };
-            string output;
-            try
-            {
-                output = FrameRun.Commands(lines);
-            }
-            finally
-            {
-                Program.ModalWindowShown = saved;
-            }
-            if (failure != null)
-            {
-                ExceptionDispatchInfo.Capture(failure).Throw();
-            }
-            Assert.Empty(queue);
-            return output;
-        }
-
-        private static IEnumerable<Control> All(Control root)
-        {
-            return root.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
-        }
-
-        private static T Get<T>(Control root, string name) where T : Control
-        {
-            return All(root).OfType<T>().First(c => c.Name == name && c.Parent.Visible);
-        }
-
-        private static Control Editor(Control root, string name)
-        {
-            return Get<ctrlVariableControl>(root, name).Editor;
-        }
-
-        private static void WaitFor(Func<bool> condition)
-        {
-            DateTime end = DateTime.Now.AddSeconds(30);
-            while (!condition())
-            {
-                Assert.True(DateTime.Now < end, "timed out");
-                Application.DoEvents();
-                Thread.Sleep(20);
-            }
-        }
-
-        private static void ShowPage(Form form, string key)
-        {
-            TreeView tree = Get<TreeView>(form, "treePages");
-            tree.SelectedNode = tree.Nodes.Find(key, true)[0];
-        }
-
-        private static DataGridView Grid(Form form)
-        {
-            return All(form).OfType<DataGridView>().First(g => g.Visible);
-        }
-
         private static List<string> Column(DataGridView grid, string field)
         {
             DataGridViewColumn column = grid.Columns.Cast<DataGridViewColumn>().First(c => ((GridColumn)c.Tag).FieldName == field);
             return grid.Rows.Cast<DataGridViewRow>().Select(r => Convert.ToString(r.Cells[column.Index].Value)).ToList();
-        }
-
-        private static void Choose(Control combo, string text)
-        {
-            var box = (ComboBox)combo;
-            box.SelectedItem = box.Items.Cast<object>().First(i => i.ToString() == text);
-        }
-
-        private static void ClickButton(DataGridView grid, int row)
-        {
-            typeof(DataGridView).GetMethod("OnCellContentClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .Invoke(grid, new object[] { new DataGridViewCellEventArgs(0, row) });
         }
 
         #endregion
@@ -233,7 +143,7 @@ namespace Tests
                     DataGridView grid = Grid(form);
                     WaitFor(() => grid.RowCount == 2);
                     before = Column(grid, "IdentityNumber");
-                    ClickButton(grid, 1);
+                    ClickCell(grid, "OnCellContentClick", 1);
                     after = Column(grid, "IdentityNumber");
                 },
                 dialog =>
@@ -313,11 +223,7 @@ namespace Tests
                     ShowPage(form, "DisplayInformationDtm");
                     version = Editor(form, "ctrlVarDTMVersion").Text;
                     ShowPage(form, "DisplayConfiguration");
-                    Control editor = Editor(form, "ctrlVarCanTimeOut");
-                    editor.Focus();
-                    editor.Text = "2000";
-                    Get<TreeView>(form, "treePages").Focus();
-                    Application.DoEvents();
+                    Enter(form, "ctrlVarCanTimeOut", "2000");
                     Assert.Contains("2000", FrameRun.Commands("print j10"));
                     Get<Button>(form, "btDefault").PerformClick();
                     timeout = Editor(form, "ctrlVarCanTimeOut").Text;
@@ -370,7 +276,7 @@ namespace Tests
                     tag.Width = 50;
                     control.RestoreColumnWidth("Software\\J1939DtmTests");
                     restored = tag.Width;
-                    ClickButton(grid, 0);
+                    ClickCell(grid, "OnCellContentClick", 0);
                 },
                 dialog => { });
             Assert.Equal(new uint[] { 0, 129 }, focused.Select(r => ((SELBERO.PF.CANJ1939.DTM.DataItems.DtmInfo)r).IdentityNumber).Distinct());

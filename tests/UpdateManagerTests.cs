@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
+using static Tests.UiDriver;
 
 namespace Tests
 {
@@ -9,34 +10,16 @@ namespace Tests
     {
         private const string AddinId = "{844C0D35-2232-4661-8AC1-6B03A5965A12}";
 
-        private static string Run(Action<Form> shown, params string[] lines)
-        {
-            Action<Form> saved = Frame.Program.ModalWindowShown;
-            Frame.Program.ModalWindowShown = form =>
-            {
-                shown(form);
-                form.Close();
-            };
-            try
-            {
-                return FrameRun.Commands(lines);
-            }
-            finally
-            {
-                Frame.Program.ModalWindowShown = saved;
-            }
-        }
-
         [Fact]
         public void U1_ToolsEntryOpensUpdateManagerDialogListingLoadedParts()
         {
             Control dialog = null;
             string[] rows = null;
-            string output = Run(form =>
+            string output = Run(new[] { "addins", "menu Update Manager" }, form =>
             {
                 dialog = form.Controls.Cast<Control>().Single();
                 rows = ((ListView)dialog.Controls[0]).Items.Cast<ListViewItem>().Select(i => i.Text + " " + i.SubItems[1].Text).ToArray();
-            }, "addins", "menu Update Manager");
+            });
             Assert.Contains(AddinId + " PWUpdateManager", output);
             Assert.Contains("  Tools: 'Update Manager'", output);
             Assert.Equal("PWUpdateManager.ctrlUpdateManager", dialog.GetType().FullName);
@@ -45,23 +28,15 @@ namespace Tests
         }
 
         [Fact]
-        public void U2_StartAsApplicationOpensModalWindowUnderReturnedKey()
+        public void U2_StartAsApplicationOpensModalWindowUnderReturnedKeyOtherTypesNone()
         {
             Form window = null;
-            string output = Run(form => window = form, "start-addin " + AddinId);
-            string key = output.Split('\'').Reverse().Skip(1).First();
-            Assert.True(Guid.TryParse(key, out Guid guid));
-            Assert.Equal(key, window.Text);
+            string output = Run(new[] { "start-addin " + AddinId, "start-addin " + AddinId + " KernelUIReserved0" }, form => window = form);
+            string[] keys = output.Split('\n').Where(l => l.StartsWith("window key")).Select(l => l.Split('\'')[1]).ToArray();
+            Assert.True(Guid.TryParse(keys[0], out Guid guid));
+            Assert.Equal(keys[0], window.Text);
             Assert.Empty(window.Controls);
-        }
-
-        [Fact]
-        public void U2_OtherUserInterfaceTypeOpensNoWindowAndGivesNoKey()
-        {
-            Form window = null;
-            string output = Run(form => window = form, "start-addin " + AddinId + " KernelUIReserved0");
-            Assert.Contains("window key ''", output);
-            Assert.Null(window);
+            Assert.Equal("", keys[1]);
         }
     }
 }
