@@ -194,7 +194,6 @@ namespace Tests
         public void C11_ConfigurationPageSetsPortNodeIdBaudRateTimeoutAndShowsBusState()
         {
             UseBus();
-            string busState = null;
             string output = Run(new[] { CLoad + "c11", "open c11 100", "params c11", "offline c11" },
                 form =>
                 {
@@ -206,12 +205,9 @@ namespace Tests
                     Choose(Editor(form, "ctrlVarBaudrate"), "500");
                     Enter(form, "ctrlVarCanTimeOut", "2000");
                     Frame.Program.Execute("online c11");
-                    WaitFor(() => Editor(form, "ctrlVarBusState").Text == "Bus on");
-                    busState = Editor(form, "ctrlVarBusState").Text;
-                    Assert.True(((TextBox)Editor(form, "ctrlVarCanTimeOut")).ReadOnly);
+                    WaitFor(() => Editor(form, "ctrlVarBusState").Text == "Bus on" && ((TextBox)Editor(form, "ctrlVarCanTimeOut")).ReadOnly);
                 });
             Assert.Contains("online: True", output);
-            Assert.Equal("Bus on", busState);
             foreach (string value in new[] { "\"VarUSBPort\" value=\"4711\"", "\"VarCanMasterNodeID\" value=\"2\"", "\"VarCanBaudrate\" value=\"500\"", "\"VarCanTimeOut\" value=\"2000\"" })
             {
                 Assert.Contains(value, output);

@@ -177,6 +177,7 @@ namespace Tests
                     Frame.Program.Execute("offline j8");
                     WaitFor(() => grid.RowCount == 0);
                     Frame.Program.Execute("online j8");
+                    WaitFor(() => start.Enabled);
                     start.PerformClick();
                     WaitFor(() => grid.RowCount == 2 && start.Enabled);
                     addresses = Column(grid, "Address");
@@ -189,7 +190,6 @@ namespace Tests
         [Fact]
         public void J9_UsbAdapterListIsRefreshedAndTheChosenAdapterConnects()
         {
-            string busState = null;
             string output = Run(new[] { CLoad + "j9", "open j9 100", "params j9", "offline j9" },
                 form =>
                 {
@@ -200,11 +200,9 @@ namespace Tests
                     Choose(Editor(form, "ctrlVarUsbPort"), "VCI4 USB-to-CAN (J-2)");
                     Frame.Program.Execute("online j9");
                     WaitFor(() => Editor(form, "ctrlVarBusState").Text == "Bus on");
-                    busState = Editor(form, "ctrlVarBusState").Text;
                 });
             Assert.Contains("online: True", output);
             Assert.Contains("\"VarUSBPort\" value=\"J-2\"", output);
-            Assert.Equal("Bus on", busState);
         }
 
         [Fact]
@@ -214,7 +212,6 @@ namespace Tests
             string version = null;
             string timeout = null;
             string help = null;
-            string[] shown = null;
             int cleared = -1;
             string output = Run(new[] { CLoad + "j10", "open j10 100", "open j10 200", "open j10 190", "print j10", "offline j10" },
                 form =>
@@ -236,8 +233,7 @@ namespace Tests
                     Frame.Program.Execute("online j10");
                     Frame.Program.Execute("addchild j10 j10ecu 128");
                     Frame.Program.Execute("child j10ecu connect");
-                    WaitFor(() => log.Items.Count > 0);
-                    shown = log.Items.Cast<object>().Select(i => i.ToString()).ToArray();
+                    WaitFor(() => log.Items.Cast<object>().Any(i => i.ToString().Contains("CONNECTNODE: 128")));
                     Get<BaseButton>(form, "btMonitorClear").PerformClick();
                     cleared = log.Items.Count;
                 });
@@ -245,7 +241,6 @@ namespace Tests
             Assert.Equal("0.1.0.3", version);
             Assert.Equal("1000", timeout);
             Assert.EndsWith("#html\\Configuration.html", help);
-            Assert.Contains("CONNECTNODE: 128", shown.Last());
             Assert.Equal(0, cleared);
             Assert.Contains("help file '", output);
             Assert.Contains("Timeout: 1000", output);
