@@ -5,6 +5,7 @@ using Frame;
 using SELBERO.DTM.Dtm;
 using SELBERO.PF.CanOpen.DTM;
 using Xunit;
+using static Tests.UiDriver;
 
 namespace Tests
 {
@@ -111,7 +112,7 @@ namespace Tests
         [Fact]
         public void C6_ChildrenGetFreeNodeIdsAndTheirAddresses()
         {
-            string text = FrameRun.Commands("load PFCanOpenDtm.DtmMain c6", "addchild c6 drive 5", "addchild c6 io 5");
+            string text = Run(new[] { "load PFCanOpenDtm.DtmMain c6", "addchild c6 drive 5", "addchild c6 io 5" }, form => { }, form => { });
             Assert.Contains("dialog requested: <FDT><FunctionCall functionId=\"400\" progId=\"PFCanOpenDtm.SetAddressControl\" /></FDT>", text);
             CommDTM dtm = Dtm("c6");
             Assert.Equal("2", dtm.BOModule.GetDataItem(VAR.VarChildNodeId).ValueString);
