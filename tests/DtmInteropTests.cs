@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using MelmeNix.DtmInterop;
 using MelmeNix.DtmRuntime;
 using Xunit;
@@ -26,10 +27,8 @@ namespace Tests
         {
             Environment.SetEnvironmentVariable("FDT_DTM_CATALOG", Example("dtm-catalog.xml"));
             string output = FrameRun.Commands("match " + Example("scan-response.xml"));
-            string[] devices = output.Replace("\r", "").Split(new[] { "device 7:" }, StringSplitOptions.None);
-            Assert.Contains("  Good CanOpenDevice.DeviceDtm\n", devices[0]);
-            Assert.Contains("  Perfect Example.GenericCanOpen.Dtm\n", devices[0]);
-            Assert.Equal("\n  Perfect Example.GenericCanOpen.Dtm\n", devices[1]);
+            string[] lines = output.Replace("\r", "").Split('\n').Where(l => l.StartsWith("device ") || l.StartsWith("  ") && !l.StartsWith("  [")).ToArray();
+            Assert.Equal(new[] { "device 5:", "  Good CanOpenDevice.DeviceDtm", "  Perfect Example.GenericCanOpen.Dtm", "device 7:", "  Perfect Example.GenericCanOpen.Dtm" }, lines);
         }
     }
 }

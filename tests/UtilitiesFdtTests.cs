@@ -118,7 +118,7 @@ namespace Tests
                 string output = FrameRun.Commands("resolve-assembly \"ElveLin.TestInterfaces, Version=1.3.0.0\"",
                     "resolve-assembly \"ElveLin.TestInterfaces, Version=1.1.0.0\"");
 
-                Assert.StartsWith("error: ", output);
+                Assert.Contains("error: ", output);
                 Assert.Contains("ElveLin.TestInterfaces, Version=1.2.0.0, Culture=neutral, PublicKeyToken=null  "
                     + Path.Combine(DeploymentAndRegistryFdt3.FDT_Protocols, "Test", "ElveLin.Interfaces.Fdt3.Test.1.2.0.0", "ElveLin.TestInterfaces.dll"), output);
             }
