@@ -5,6 +5,7 @@ using Frame;
 using SELBERO.DTM.Dtm;
 using SELBERO.PF.CanOpen.DTM;
 using Xunit;
+using static Tests.UiDriver;
 
 namespace Tests
 {
@@ -88,20 +89,13 @@ namespace Tests
         }
 
         [Fact]
-        public void C4_ReadOfAMissingObjectAnswersTheAbort()
+        public void C4_AbortedReadAndWriteAnswerTheAbortAndOfflineRequestIsRefused()
         {
             string text = FrameRun.Commands("load PFCanOpenDtm.DtmMain c4x", "online c4x", "addchild c4x c4xnode 7", "child c4xnode connect",
-                "child c4xnode read 0x6000 0", "offline c4x");
-            Assert.Contains("commError=\"ERROR_UNDEFINED\"", text);
-            Assert.Contains("(Object does not exist)", text);
-        }
-
-        [Fact]
-        public void C4_TransactionWhileOfflineIsRefused()
-        {
-            string text = FrameRun.Commands("load PFCanOpenDtm.DtmMain c4off", "online c4off", "addchild c4off c4offnode 7", "child c4offnode connect",
-                "offline c4off", "child c4offnode read 0x1018 1");
-            Assert.EndsWith("request refused" + Environment.NewLine, text);
+                "child c4xnode read 0x6000 0", "child c4xnode write 0x1018 1 01000000", "offline c4x", "child c4xnode read 0x1018 1");
+            Assert.Contains("commError=\"ERROR_UNDEFINED\" errorInfo=\"CANOpen Error: CANOpen Error: SDO comm error: 0x6020000/100794368 (Object does not exist)\"", text);
+            Assert.Contains("commError=\"ERROR_UNDEFINED\" errorInfo=\"CANOpen Error: CANOpen Error: SDO comm error: 0x6010002/100728834 (Attempt to write a read only object)\"", text);
+            Assert.Contains("request refused", text);
         }
 
         [Fact]
@@ -118,7 +112,7 @@ namespace Tests
         [Fact]
         public void C6_ChildrenGetFreeNodeIdsAndTheirAddresses()
         {
-            string text = FrameRun.Commands("load PFCanOpenDtm.DtmMain c6", "addchild c6 drive 5", "addchild c6 io 5");
+            string text = Run(new[] { "load PFCanOpenDtm.DtmMain c6", "addchild c6 drive 5", "addchild c6 io 5" }, form => { }, form => { });
             Assert.Contains("dialog requested: <FDT><FunctionCall functionId=\"400\" progId=\"PFCanOpenDtm.SetAddressControl\" /></FDT>", text);
             CommDTM dtm = Dtm("c6");
             Assert.Equal("2", dtm.BOModule.GetDataItem(VAR.VarChildNodeId).ValueString);
