@@ -127,16 +127,23 @@ namespace SELBERO.PF.BaseUi.Classes
     }
 
     /// <summary>
-    /// A value shown with a tree entry of the configuration container; the tree shows none.
+    /// A value shown with a tree entry of the configuration container.
     /// </summary>
     public class clsTileDescriptionItem
     {
         public clsTileDescriptionItem(SELBERO.BaseUI.enumDataset dataset, string variableName)
+            : this(dataset, variableName, enumTileItemValueType.DISPLAY, true)
         {
         }
 
         public clsTileDescriptionItem(SELBERO.BaseUI.enumDataset dataset, string variableName, enumTileItemValueType valueType, bool visible)
         {
+            VariableName = variableName;
+            Visible = visible;
         }
+
+        public string VariableName { get; }
+
+        public bool Visible { get; }
     }
 }

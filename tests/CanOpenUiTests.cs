@@ -229,7 +229,7 @@ namespace Tests
             string output = Run(new[] { CLoad + "c12", "open c12 100", "open c12 190", "open c12 200", "open c12 300", "print c12", "offline c12" },
                 form =>
                 {
-                    nodes = Get<TreeView>(form, "treePages").Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
+                    nodes = Get<TreeView>(form, "treePages").Nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(n.Nodes.Cast<TreeNode>())).Select(n => n.Text).ToArray();
                     vendor = Editor(form, "ctrlVarVendor").Text;
                     ShowPage(form, "DisplayInformationDtm");
                     version = Editor(form, "ctrlVarDTMVersion").Text;
@@ -255,7 +255,7 @@ namespace Tests
                     cleared = log.Items.Count;
                 },
                 about => Assert.Equal("1.1.0.3", Editor(about, "ctrlVarDTMVersion").Text));
-            Assert.Equal(new[] { "Information", "Configuration", "DTM list", "Bus devices" }, nodes);
+            Assert.Equal(new[] { "Information", "Device", "DTM - 1.1.0.3", "Configuration", "DTM list", "Bus devices" }, nodes);
             Assert.Equal("Contoso Automation", vendor);
             Assert.Equal("1.1.0.3", version);
             Assert.Equal("1000", timeout);

@@ -54,7 +54,7 @@ namespace SELBERO.PF.BaseUi.UI.Container
         public void AddTreeItem(string key, int level, string labelVariable, enumTreeSymbol symbol, string helpId, Type displayType,
                                 params clsTileDescriptionItem[] tiles)
         {
-            var node = new TreeNode(labelVariable) { Name = key, Tag = new TreeItem { LabelVariable = labelVariable, DisplayType = displayType } };
+            var node = new TreeNode(labelVariable) { Name = key, Tag = new TreeItem { LabelVariable = labelVariable, DisplayType = displayType, Tiles = tiles } };
             if (level == 0 || m_LastRoot == null)
             {
                 m_Tree.Nodes.Add(node);
@@ -74,6 +74,15 @@ namespace SELBERO.PF.BaseUi.UI.Container
             {
                 var item = (TreeItem)node.Tag;
                 node.Text = DisplayManager.GetLabel(item.LabelVariable, item.LabelVariable);
+                foreach (clsTileDescriptionItem tile in item.Tiles ?? new clsTileDescriptionItem[0])
+                {
+                    string value = tile.Visible && DisplayManager.Source.Exists(tile.VariableName)
+                        ? Convert.ToString(DisplayManager.Source.GetValue(tile.VariableName)) : "";
+                    if (value.Length > 0)
+                    {
+                        node.Text += " - " + value;
+                    }
+                }
                 if (first == null && item.DisplayType != null)
                 {
                     first = node;
@@ -123,6 +132,7 @@ namespace SELBERO.PF.BaseUi.UI.Container
         {
             public string LabelVariable;
             public Type DisplayType;
+            public clsTileDescriptionItem[] Tiles;
         }
     }
 }
