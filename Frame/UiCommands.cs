@@ -61,11 +61,12 @@ namespace Frame
             }
             var gui = (FDTGuiContainerControl)Activator.CreateInstance(type);
             using (var source = new DtmVariableSource(dtm.BOModule))
-            using (var form = new Form { Text = dtm.SystemGuiLabel ?? dtm.SystemTag, ClientSize = gui.Size })
+            using (var form = new Form { Text = dtm.SystemGuiLabel ?? dtm.SystemTag })
             {
+                gui.Init(source);
+                form.ClientSize = gui.Size;
                 gui.Dock = DockStyle.Fill;
                 form.Controls.Add(gui);
-                gui.Init(source);
                 form.Shown += (s, e) => ModalWindowShown?.Invoke(form);
                 Console.WriteLine("function {0} shows {1}", functionId, type.FullName);
                 form.ShowDialog();

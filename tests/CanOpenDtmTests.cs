@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using CWBaseDefinitions;
 using Frame;
+using SELBERO.BaseUI.GenericControl;
 using SELBERO.DTM.Dtm;
 using SELBERO.PF.CanOpen.DTM;
 using Xunit;
@@ -101,7 +102,9 @@ namespace Tests
         [Fact]
         public void C5_ScanListsBothConfiguredNodes()
         {
-            string text = FrameRun.Commands("load PFCanOpenDtm.DtmMain c5", "online c5", "scan c5 5ACF9421-8950-4d76-845D-0DBA019A4944", "offline c5");
+            string text = FrameRun.Commands("load PFCanOpenDtm.DtmMain c5", "scan c5 5ACF9421-8950-4d76-845D-0DBA019A4944");
+            Assert.Contains("the scan did not start", text);
+            text = FrameRun.Commands("online c5", "scan c5 5ACF9421-8950-4d76-845D-0DBA019A4944", "offline c5");
             Assert.Contains("xmlns=\"x-schema:FDTCANopenScanIdentSchema.xml\"", text);
             Assert.Contains("resultState=\"final\"", text);
             Assert.Contains("<IdAddress ident:nodeID=\"5\" />", text);
@@ -112,13 +115,17 @@ namespace Tests
         [Fact]
         public void C6_ChildrenGetFreeNodeIdsAndTheirAddresses()
         {
-            string text = Run(new[] { "load PFCanOpenDtm.DtmMain c6", "addchild c6 drive 5", "addchild c6 io 5" }, form => { }, form => { });
+            string text = Run(new[] { "load PFCanOpenDtm.DtmMain c6", "addchild c6 drive 5", "addchild c6 io 6" },
+                dialog =>
+                {
+                    Choose(Editor(dialog, "ctrlVarNodeId"), "6");
+                    Get<BaseButton>(dialog, "btClose").PerformClick();
+                },
+                dialog => Get<BaseButton>(dialog, "btClose").PerformClick());
             Assert.Contains("dialog requested: <FDT><FunctionCall functionId=\"400\" progId=\"PFCanOpenDtm.SetAddressControl\" /></FDT>", text);
-            CommDTM dtm = Dtm("c6");
-            Assert.Equal("2", dtm.BOModule.GetDataItem(VAR.VarChildNodeId).ValueString);
-            dtm.BOModule.WriteGUIValue(DATASET.Offline, (int)VAR.ButtonSetDtmNodeId, "CHANGENODEID_UPDATENODEID");
-            text = FrameRun.Commands("params io", "online c6", "addchild c6 extra 2", "setaddresses c6 ../../../examples/canopen-addresses.xml",
+            text = FrameRun.Commands("params drive", "params io", "online c6", "addchild c6 extra 2", "setaddresses c6 ../../../examples/canopen-addresses.xml",
                 "removechild extra", "offline c6");
+            Assert.Contains("canNodeID=\"6\"", text);
             Assert.Contains("canNodeID=\"2\"", text);
             Assert.Contains("extra added, node id 3", text);
             Assert.Contains("drive node id 10", text);
@@ -129,10 +136,11 @@ namespace Tests
         [Fact]
         public void C13_LanguageChangeRelabelsFunctionsAndPortList()
         {
-            string text = FrameRun.Commands("load PFCanOpenDtm.DtmMain c13", "language c13 0x407", "language c13 1033");
+            string text = FrameRun.Commands("load PFCanOpenDtm.DtmMain c13", "language c13 0x407", "language c13 1033", "language c13 0x40C", "open c13 190");
             Assert.Contains("=ersten verfügbaren Anschluss verwenden|SIM-0001=", text);
             Assert.Contains("label=\"Hilfe\"", text);
             Assert.Contains("label=\"Help\"", text.Substring(text.IndexOf("Hilfe")));
+            Assert.Contains("CANopen Communication_409.chm'", text);
         }
     }
 }

@@ -80,7 +80,9 @@ namespace Tests
         {
             UseBus();
             List<string> tags = null;
+            List<string> devices = null;
             List<string> ids = null;
+            bool closeShown = false;
             string output = Run(new[] { CLoad + "c7", "online c7", "addchild c7 c7a 3", "addchild c7 c7b 4", "open c7 100", "params c7b", "offline c7" },
                 form =>
                 {
@@ -88,15 +90,20 @@ namespace Tests
                     DataGridView grid = Grid(form);
                     WaitFor(() => grid.RowCount == 2);
                     tags = Column(grid, "gridDeviceTag");
+                    devices = Column(grid, "gridDevice");
                     ClickIcon(grid, "gridDeviceTag", "c7b");
                     ids = Column(grid, "gridNodeId");
                 },
                 dialog =>
                 {
                     Choose(Editor(dialog, "ctrlVarNodeId"), "9");
-                    Get<BaseButton>(dialog, "btClose").PerformClick();
+                    BaseButton close = Get<BaseButton>(dialog, "btClose");
+                    closeShown = dialog.ClientRectangle.Contains(dialog.RectangleToClient(close.RectangleToScreen(close.ClientRectangle)));
+                    close.PerformClick();
                 });
             Assert.Equal(new[] { "c7a", "c7b" }, tags);
+            Assert.Equal(new[] { "CANopen device", "CANopen device" }, devices);
+            Assert.True(closeShown);
             Assert.Equal(new[] { "3", "9" }, ids);
             Assert.Contains("function 400 shows SELBERO.PF.CanOpen.UI.Container.ctrlSetDTMAddress", output);
             Assert.Contains("canNodeID=\"9\"", output);
@@ -113,6 +120,7 @@ namespace Tests
                     Assert.Equal(new[] { "255", "5", "7" }, Column(grid, "gridNodeId"));
                     Assert.Equal("9089", Column(grid, "gridVendorId")[1]);
                     BaseButton start = Get<BaseButton>(form, "btSearchDevices");
+                    Assert.Equal("Search devices", start.Text);
                     Assert.False(start.Visible);
                     Get<BaseButton>(form, "btStopSearchDevices").PerformClick();
                     WaitFor(() => start.Visible);

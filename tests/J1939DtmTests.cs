@@ -64,7 +64,13 @@ namespace Tests
         [Fact]
         public void J3_OnlineAndOfflinePrintStatesAndBusState()
         {
-            string text = FrameRun.Commands(CLoad + "j3", "online j3", "offline j3");
+            File.AppendAllText(Environment.GetEnvironmentVariable("J1939_SIM"), "node 0xF9 0x10\n");
+            FrameRun.Commands(CLoad + "j3");
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            string text = FrameRun.Commands("online j3");
+            long claimed = watch.ElapsedMilliseconds;
+            text += FrameRun.Commands("offline j3");
+            Assert.True(claimed < 1500, "the address claim was not retried at the next address");
             Assert.Contains("[j3] online state: online", text);
             Assert.Contains("[j3] VarCanBusState = 1", text);
             Assert.Contains("[j3] online state: offline", text);
@@ -134,32 +140,42 @@ namespace Tests
         public void J7_DtmListSetIdentityDialogOffersFreeNumbersAndWritesTheChoice()
         {
             List<string> before = null;
+            List<string> tags = null;
+            List<string> devices = null;
             List<string> after = null;
             List<string> offered = null;
-            string output = Run(new[] { CLoad + "j7", "online j7", "addchild j7 j7a 128", "addchild j7 j7b 129", "open j7 100", "params j7b", "offline j7" },
+            Func<string, Action<Form>> choose = number => dialog =>
+            {
+                Choose(Editor(dialog, "ctrlVarIdentityNumber"), number);
+                Get<BaseButton>(dialog, "btClose").PerformClick();
+            };
+            string output = Run(new[] { CLoad + "j7", "addchild j7 j7a 128", "addchild j7 j7b 129", "online j7", "open j7 100", "params j7b", "offline j7" },
+                choose("130"), choose("131"),
                 form =>
                 {
                     ShowPage(form, "MenuDTMList");
                     DataGridView grid = Grid(form);
                     WaitFor(() => grid.RowCount == 2);
                     before = Column(grid, "IdentityNumber");
+                    tags = Column(grid, "Tag");
+                    devices = Column(grid, "Device");
                     ClickCell(grid, "OnCellContentClick", 1);
                     after = Column(grid, "IdentityNumber");
                 },
                 dialog =>
                 {
-                    var combo = (ComboBox)Editor(dialog, "ctrlVarIdentityNumber");
-                    offered = combo.Items.Cast<object>().Select(i => i.ToString()).ToList();
-                    Choose(combo, "131");
-                    Get<BaseButton>(dialog, "btClose").PerformClick();
+                    offered = ((ComboBox)Editor(dialog, "ctrlVarIdentityNumber")).Items.Cast<object>().Select(i => i.ToString()).ToList();
+                    choose("128")(dialog);
                 });
-            Assert.Equal(new[] { "0", "128" }, before);
-            Assert.Equal("128", offered[0]);
-            Assert.DoesNotContain("0", offered);
-            Assert.Contains("131", offered);
-            Assert.Equal(new[] { "0", "131" }, after);
+            Assert.Equal(new[] { "130", "131" }, before);
+            Assert.Equal(new[] { "j7a", "j7b" }, tags);
+            Assert.Equal(new[] { "J1939 device", "J1939 device" }, devices);
+            Assert.Equal("131", offered[0]);
+            Assert.DoesNotContain("130", offered);
+            Assert.Contains("128", offered);
+            Assert.Equal(new[] { "128", "130" }, after);
             Assert.Contains("function 400 shows SELBERO.PF.CANJ1939.UI.Container.ctrlSetDTMAddress", output);
-            Assert.Contains("identityNumber=\"131\"", output);
+            Assert.Contains("identityNumber=\"128\"", output);
         }
 
         [Fact]
@@ -173,13 +189,15 @@ namespace Tests
                     ShowPage(form, "MenuDeviceList");
                     DataGridView grid = Grid(form);
                     BaseButton start = Get<BaseButton>(form, "btSearchDevices");
+                    BaseLabel state = Get<BaseLabel>(form, "lblScanState");
                     WaitFor(() => grid.RowCount == 2);
                     Frame.Program.Execute("offline j8");
-                    WaitFor(() => grid.RowCount == 0);
+                    WaitFor(() => grid.RowCount == 0 && !start.Enabled);
                     Frame.Program.Execute("online j8");
-                    WaitFor(() => start.Enabled);
+                    WaitFor(() => start.Enabled && grid.RowCount == 2 && state.Text == "");
                     start.PerformClick();
-                    WaitFor(() => grid.RowCount == 2 && start.Enabled);
+                    WaitFor(() => state.Text == "Address claim request");
+                    WaitFor(() => grid.RowCount == 2 && state.Text == "");
                     addresses = Column(grid, "Address");
                     functions = Column(grid, "Function");
                 });
@@ -213,7 +231,7 @@ namespace Tests
             string timeout = null;
             string help = null;
             int cleared = -1;
-            string output = Run(new[] { CLoad + "j10", "open j10 100", "open j10 200", "open j10 190", "print j10", "offline j10" },
+            string output = Run(new[] { CLoad + "j10", "open j10 100", "open j10 200", "open j10 190", "print j10", "language j10 0x407", "open j10 190", "offline j10" },
                 form =>
                 {
                     nodes = Get<TreeView>(form, "treePages").Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
@@ -242,7 +260,7 @@ namespace Tests
             Assert.Equal("1000", timeout);
             Assert.EndsWith("#html\\Configuration.html", help);
             Assert.Equal(0, cleared);
-            Assert.Contains("help file '", output);
+            Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(output, "help file '.*_409\\.chm'").Count);
             Assert.Contains("Timeout: 1000", output);
             Assert.Contains("All settings were reset to their defaults.", output);
         }
@@ -253,6 +271,7 @@ namespace Tests
             var focused = new List<object>();
             var clicked = new List<string>();
             int restored = 0;
+            string doubleClicked = null;
             Run(new[] { CLoad + "j11", "online j11", "addchild j11 j11a 128", "addchild j11 j11b 129", "addchild j11 j11c 129", "open j11 100", "offline j11" },
                 form =>
                 {
@@ -272,11 +291,14 @@ namespace Tests
                     control.RestoreColumnWidth("Software\\J1939DtmTests");
                     restored = tag.Width;
                     ClickCell(grid, "OnCellContentClick", 0);
+                    ClickCell(grid, "OnCellDoubleClick", 1);
                 },
-                dialog => { });
-            Assert.Equal(new uint[] { 0, 129 }, focused.Select(r => ((SELBERO.PF.CANJ1939.DTM.DataItems.DtmInfo)r).IdentityNumber).Distinct());
+                dialog => { },
+                dialog => doubleClicked = Editor(dialog, "ctrlVarIdentityNumber").Text);
+            Assert.Equal(new uint[] { 0, 129, 128 }, focused.Select(r => ((SELBERO.PF.CANJ1939.DTM.DataItems.DtmInfo)r).IdentityNumber).Distinct());
             Assert.Equal(new[] { "AdressButton" }, clicked);
             Assert.Equal(222, restored);
+            Assert.Equal("128", doubleClicked);
         }
     }
 }

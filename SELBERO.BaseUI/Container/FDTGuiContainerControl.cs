@@ -114,6 +114,8 @@ namespace SELBERO.BaseUI.Container
             m_WriteMenuPanel.Controls.Add(CreateMenuButton("btHelp", "#Help#", "MenuHelp", (s, e) => ShowHelp()));
             m_WriteMenuPanel.Controls.Add(CreateMenuButton("btDefault", "#Default#", "ButtonDefault",
                 (s, e) => WriteVariable(enumDataset.DefaultDataSet, m_WriteMenu, "ButtonDefault", 1)));
+            // The bar adds its height to the GUI's, so the displays keep the room they were designed with.
+            Height += m_WriteMenuPanel.Height;
             Controls.Add(m_WriteMenuPanel);
         }
 

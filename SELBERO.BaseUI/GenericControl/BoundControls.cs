@@ -40,7 +40,8 @@ namespace SELBERO.BaseUI.GenericControl
     }
 
     /// <summary>
-    /// A button labelled by its variable, shown and enabled as the variable's state says.
+    /// A button labelled by its variable, shown and enabled as the variable's state says; a click writes
+    /// the variable (1) unless the button only observes its label.
     /// </summary>
     public class BaseButton : Button, IBoundControl
     {
@@ -74,6 +75,15 @@ namespace SELBERO.BaseUI.GenericControl
         void IBoundControl.UpdateFromSource()
         {
             BaseControl.OnUiThread(this, () => m_State.Apply(m_Manager, VariableName, v => Visible = v, r => Enabled = !r));
+        }
+
+        protected override void OnClick(EventArgs e)
+        {
+            base.OnClick(e);
+            if (!OnlyLabelObserver)
+            {
+                m_Manager?.WriteVariable(VariableName, 1);
+            }
         }
 
         protected override void Dispose(bool disposing)

@@ -152,7 +152,8 @@ namespace SELBERO.DTM.BusinessObject
         protected abstract void OnInitializeDataset(DeviceDescriptor devdesc);
 
         /// <summary>
-        /// Writes a value from the UI or frame; a changed value runs the item's UI handler.
+        /// Writes a value from the UI or frame; each write acts, the same value again included, and runs
+        /// the item's UI handler.
         /// </summary>
         public virtual bool WriteGUIValue(DATASET enDataSet, int objectId, object value)
         {
@@ -161,7 +162,7 @@ namespace SELBERO.DTM.BusinessObject
             {
                 return false;
             }
-            if (item.SetObjectValue(value, false))
+            if (item.SetObjectValue(value, false, true))
             {
                 item.OnUIItemChanged();
             }

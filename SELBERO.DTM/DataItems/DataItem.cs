@@ -114,9 +114,10 @@ namespace SELBERO.DTM.DataItems
 
         #region Internal
         /// <summary>
-        /// Sets the value from text or any convertible object; true when it changed.
+        /// Sets the value from text or any convertible object; true when it changed, or always when
+        /// always is set (a write from the UI acts even with the value it already has).
         /// </summary>
-        internal abstract bool SetObjectValue(object value, bool frompersistentdata);
+        internal abstract bool SetObjectValue(object value, bool frompersistentdata, bool always = false);
 
         internal abstract void ResetToDefault();
 
@@ -145,7 +146,8 @@ namespace SELBERO.DTM.DataItems
     }
 
     /// <summary>
-    /// Data item holding a value of type T (string or int); only a different value counts as a change.
+    /// Data item holding a value of type T (string or int); only a different value counts as a change,
+    /// unless the write says it always acts.
     /// </summary>
     public class DataItem<T> : DataItem
     {
@@ -176,9 +178,9 @@ namespace SELBERO.DTM.DataItems
             get { return m_Value; }
         }
 
-        internal override bool SetObjectValue(object value, bool frompersistentdata)
+        internal override bool SetObjectValue(object value, bool frompersistentdata, bool always = false)
         {
-            return Change((T)Convert.ChangeType(value, typeof(T), CultureInfo.InvariantCulture), frompersistentdata);
+            return Change((T)Convert.ChangeType(value, typeof(T), CultureInfo.InvariantCulture), frompersistentdata, always);
         }
 
         internal override void ResetToDefault()
@@ -186,11 +188,11 @@ namespace SELBERO.DTM.DataItems
             Change(m_Default, false);
         }
 
-        private bool Change(T value, bool frompersistentdata)
+        private bool Change(T value, bool frompersistentdata, bool always = false)
         {
             lock (m_Lock)
             {
-                if (EqualityComparer<T>.Default.Equals(m_Value, value))
+                if (!always && EqualityComparer<T>.Default.Equals(m_Value, value))
                 {
                     return false;
                 }
@@ -203,8 +205,7 @@ namespace SELBERO.DTM.DataItems
     }
 
     /// <summary>
-    /// The help file of the current language: the device descriptor's help file name with $(LCID)
-    /// replaced by the language id in hexadecimal.
+    /// The help file the DTM chose for the current language (the device descriptor's language help file).
     /// </summary>
     public class DataItemHelpFileName : DataItem
     {
@@ -218,10 +219,10 @@ namespace SELBERO.DTM.DataItems
 
         public override object ObjectValue
         {
-            get { return m_Bo.DeviceDescriptor.HelpFilename.Replace("$(LCID)", m_Bo.DTMModule.LanguageId.ToString("X")); }
+            get { return m_Bo.DeviceDescriptor.LanguageHelpFilename; }
         }
 
-        internal override bool SetObjectValue(object value, bool frompersistentdata)
+        internal override bool SetObjectValue(object value, bool frompersistentdata, bool always = false)
         {
             return false;
         }

@@ -20,5 +20,8 @@ namespace SELBERO.DTM.DeviceDescription
         public string HelpFilename { get; set; }
 
         public string DefHelpFilename { get; set; }
+
+        /// <summary>The help file chosen for the current language.</summary>
+        public string LanguageHelpFilename { get; set; }
     }
 }

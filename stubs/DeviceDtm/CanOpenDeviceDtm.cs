@@ -19,7 +19,7 @@ namespace DeviceDtm
         private readonly XmlDocument m_Parameters = new XmlDocument();
         private IFdtCommunication m_Channel;
         private string m_CommRef = "";
-        private string m_Tag = "";
+        protected string m_Tag = "";
 
         public bool Environment(string systemTag, IFdtContainer container)
         {
@@ -34,7 +34,7 @@ namespace DeviceDtm
         public virtual bool InitNew(string deviceType)
         {
             m_Parameters.LoadXml("<FDT xmlns=\"x-schema:FDTParameterSchema.xml\" xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\" xmlns:cop=\"x-schema:FDTCANopenParameterSchema.xml\">"
-                + "<fdt:DtmDeviceType><fdt:VersionInformation name=\"" + deviceType + "\" vendor=\"Device vendor\" version=\"1.0\"/></fdt:DtmDeviceType>"
+                + "<fdt:DtmDeviceType><fdt:VersionInformation name=\"CANopen device\" vendor=\"Device vendor\" version=\"1.0\"/></fdt:DtmDeviceType>"
                 + "<DtmDevice fdt:tag=\"" + m_Tag + "\"><BusInformation><UserDefinedBus><cop:DeviceList><cop:NetworkManagement canNodeID=\"1\"/></cop:DeviceList></UserDefinedBus></BusInformation></DtmDevice></FDT>");
             return true;
         }

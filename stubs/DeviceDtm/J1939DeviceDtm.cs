@@ -13,8 +13,8 @@ namespace DeviceDtm
         public override bool InitNew(string deviceType)
         {
             return SetParameters("", "<FDT xmlns=\"x-schema:FDTParameterSchema.xml\" xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\" xmlns:cop=\"x-schema:FDTPFJ1939ParameterSchema.xml\">"
-                + "<fdt:DtmDeviceType><fdt:VersionInformation name=\"" + deviceType + "\" vendor=\"Device vendor\" version=\"1.0\"/></fdt:DtmDeviceType>"
-                + "<DtmDevice fdt:tag=\"\"><BusInformation><UserDefinedBus><cop:DeviceList><cop:NetworkManagement arbitraryAddressCapable=\"0\" industryGroup=\"0\" "
+                + "<fdt:DtmDeviceType><fdt:VersionInformation name=\"J1939 device\" vendor=\"Device vendor\" version=\"1.0\"/></fdt:DtmDeviceType>"
+                + "<DtmDevice fdt:tag=\"" + m_Tag + "\"><BusInformation><UserDefinedBus><cop:DeviceList><cop:NetworkManagement arbitraryAddressCapable=\"0\" industryGroup=\"0\" "
                 + "vehicleSystemInstance=\"0\" vehicleSystem=\"0\" function=\"0\" functionInstance=\"0\" eCUInstance=\"0\" manufacturerCode=\"0\" identityNumber=\"0\"/>"
                 + "</cop:DeviceList></UserDefinedBus></BusInformation></DtmDevice></FDT>");
         }

@@ -328,14 +328,15 @@ namespace SELBERO.PF.CANJ1939.DTM
 
 		/// <summary>
 		/// The help file name holds an "$(LCID)" placeholder, which is replaced by the language id
-		/// in hex. For example, 1031 becomes "407".
+		/// in hex. For example, 1031 becomes "407". When that file does not exist, the default one is used.
 		/// </summary>
 		private void OnLanguageChange(int langid)
 		{
 			// Chose the correct language using the current LanguageId
+			DeviceDescriptor.LanguageHelpFilename = DeviceDescriptor.HelpFilename.Replace("$(LCID)", DTMModule.LanguageId.ToString("X"));
 			if (!File.Exists(DeviceDescriptor.HelpFilename.Replace("$(LCID)", DTMModule.LanguageId.ToString("X"))))
 			{
-				DeviceDescriptor.DefHelpFilename.Replace("$(LCID)", DTMModule.LanguageId.ToString("X"));
+				DeviceDescriptor.LanguageHelpFilename = DeviceDescriptor.DefHelpFilename.Replace("$(LCID)", DTMModule.LanguageId.ToString("X"));
 			}
 		}
 

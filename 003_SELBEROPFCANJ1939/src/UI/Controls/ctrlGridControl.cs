@@ -31,6 +31,8 @@ namespace SELBERO.PF.CANJ1939.UI.Controls
             // Hooked after InitializeComponent because the view exists only from then on.
             gridDataView.CellValueChanging += new DevExpress.XtraGrid.Views.Base.CellValueChangedEventHandler(gridDataView_CellValueChanging);
             gridDataView.FocusedRowChanged += new DevExpress.XtraGrid.Views.Base.FocusedRowChangedEventHandler(gridDataView_FocusedRowChanged);
+            // A double-click on a row is this control's DoubleClick.
+            gridDataView.DoubleClick += (s, e) => OnDoubleClick(e);
         }
 
         /// <summary>

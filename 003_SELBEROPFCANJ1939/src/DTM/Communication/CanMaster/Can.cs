@@ -558,8 +558,8 @@ namespace SELBERO.PF.CANJ1939.DTM.Communication.CanMaster
             {
                 DebugOutput("Could not register as node " + nodeID.ToString());
             }
-            // The postfix increment returns the unchanged node ID to the stack.
-            return nodeID++;
+            // The stack tries the returned address next.
+            return ++nodeID;
         }
         void Callback_PGNReceive(UInt32 pgn, byte node, J1939.J1939_RECEIVE_STATE_T receiveState)
         {

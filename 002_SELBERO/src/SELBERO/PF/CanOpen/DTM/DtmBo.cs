@@ -331,10 +331,11 @@ namespace SELBERO.PF.CanOpen.DTM
         private void OnLanguageChange(int langid)
         {
             // The help file name carries a $(LCID) placeholder replaced by the current language id
-            // in hexadecimal, e.g. 1031 becomes "407".
+            // in hexadecimal, e.g. 1031 becomes "407"; when that file does not exist, the default one is used.
+            DeviceDescriptor.LanguageHelpFilename = DeviceDescriptor.HelpFilename.Replace("$(LCID)", this.DTMModule.LanguageId.ToString("X"));
             if (File.Exists(DeviceDescriptor.HelpFilename.Replace("$(LCID)", this.DTMModule.LanguageId.ToString("X"))) == false)
             {
-                DeviceDescriptor.DefHelpFilename.Replace("$(LCID)", this.DTMModule.LanguageId.ToString("X"));
+                DeviceDescriptor.LanguageHelpFilename = DeviceDescriptor.DefHelpFilename.Replace("$(LCID)", this.DTMModule.LanguageId.ToString("X"));
             }
         }
 

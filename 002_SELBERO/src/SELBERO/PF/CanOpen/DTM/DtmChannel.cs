@@ -183,8 +183,9 @@ namespace SELBERO.PF.CanOpen.DTM
         {
             CanDeviceInfoList info;
             // StartGetDeviceList returning null is treated as a successful start; results arrive
-            // later through Scan_Callback.
-            return ((DtmComm)this.CommModule).CanComm.StartGetDeviceList(invokeid, protid, Scan_Callback, out info) == null;
+            // later through Scan_Callback. Before the first connect there is no CAN communication to scan with.
+            DtmComm comm = (DtmComm)this.CommModule;
+            return comm.CanComm != null && comm.CanComm.StartGetDeviceList(invokeid, protid, Scan_Callback, out info) == null;
         }
 
         private void Scan_Callback(CanDeviceInfoList list)

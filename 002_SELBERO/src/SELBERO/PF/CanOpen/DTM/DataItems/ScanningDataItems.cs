@@ -25,7 +25,7 @@ namespace SELBERO.PF.CanOpen.Dtm.DataItems
         private Action<TransactionInfo> m_Action;
 
         public DataItemFindUnconfiguredNode(DtmComm comm, VAR variable)
-            : base(variable, null, false)
+            : base(variable, "", false)
         {
             m_Comm = comm;
             m_Action = Transaction_Callback;
