@@ -302,12 +302,11 @@ namespace SELBERO.BaseUI.GenericControl
         }
 
         /// <summary>
-        /// A button variable is written with a new number on each press, so every press counts as a change.
+        /// A button variable is written (1) on each press; each write acts.
         /// </summary>
         private void Button_Click(object sender, EventArgs e)
         {
-            int.TryParse(Convert.ToString(m_Manager?.Source.GetValue(VariableName)), out int current);
-            Write(current + 1);
+            Write(1);
         }
     }
 }
