@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Runtime.Serialization.Json;
 using System.Text;
+using MelmeNix.Runtime.Exceptions;
 using MelmeNix.Runtime.Persistence.Utilities;
 using MelmeNix.Runtime.Utilities;
 using Newtonsoft.Json.Linq;
@@ -24,6 +28,21 @@ namespace Tests
             Assert.NotEqual("", (string)first["h"]);
             Assert.Equal((string)first["h"], (string)second["h"]);
             Assert.NotEqual((string)first["h"], (string)other["h"]);
+        }
+
+        [Fact]
+        public void F2_SerializerRefusesAlteredDataWhoseHashWasEmptied()
+        {
+            var serializer = new StandardSerializer(new Sha256HashCalculator());
+            JObject data = JObject.Parse(Encoding.UTF8.GetString(serializer.Serialize(new[] { "a" })));
+            data["c"] = Convert.ToBase64String(Encoding.UTF8.GetBytes("[\"b\"]"));
+            data["h"] = "";
+            Type infoType = typeof(StandardSerializer).GetNestedType("DataInfo", BindingFlags.NonPublic);
+            object info = new DataContractJsonSerializer(infoType).ReadObject(new MemoryStream(Encoding.UTF8.GetBytes(data.ToString())));
+            MethodInfo read = typeof(StandardSerializer).GetMethod("Deserialize", BindingFlags.NonPublic | BindingFlags.Instance).MakeGenericMethod(typeof(string[]));
+
+            var e = Assert.Throws<TargetInvocationException>(() => read.Invoke(serializer, new[] { info, null }));
+            Assert.IsType<DataCorruptionException>(e.InnerException);
         }
 
         [Fact]

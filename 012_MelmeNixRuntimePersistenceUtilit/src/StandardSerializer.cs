@@ -136,16 +136,10 @@ namespace MelmeNix.Runtime.Persistence.Utilities
             }
 
             /// <summary>
-            /// Skips the check when no hash was stored, or when no calculator is present here. Data
-            /// written without a calculator therefore reads back without an integrity check.
+            /// Skips the check only when no calculator is present here.
             /// </summary>
             public void ValidateIntegrity(IHashCalculator hashCalculator)
             {
-                if (_hash == string.Empty)
-                {
-                    return;
-                }
-
                 string calcHash = CalcHash(hashCalculator);
 
                 if (calcHash == string.Empty)
