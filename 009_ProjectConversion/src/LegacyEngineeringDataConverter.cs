@@ -138,8 +138,8 @@ internal sealed class LegacyEngineeringDataConverter : IEngineeringDataConverter
             new TopologyNodeEngineeringData( fdtEngData.NodeId );
 
         v400EngDataBase.Type = newNodeType;
-        // Runs after the initializer, so the stored ChannelCaption replaces the caption taken from
-        // NodeId; keep this order to preserve which value wins.
+        // Runs after the initializer, so a stored ChannelCaption that is not empty replaces the caption
+        // taken from NodeId; keep this order to preserve which value wins.
         v400EngDataBase.ChannelCaption = fdtEngData.ChannelCaption;
 
         // FDT 1.x/2.x: ChannelIDs is a list.
