@@ -57,30 +57,33 @@ internal sealed class InteropFileLogger : IInteropLogger
     {
         if (!string.IsNullOrEmpty(logPath))
         {
-            // Each call opens, appends and closes the file, so nothing stays open between calls
-            // and an I/O failure here propagates to the caller.
-            StreamWriter writer = new StreamWriter(logPath, append: true);
-            try
+            lock (logPath)
             {
-                writer.WriteLine(title);
-                writer.WriteLine();
+                // Each call opens, appends and closes the file, so nothing stays open between calls
+                // and an I/O failure here propagates to the caller.
+                StreamWriter writer = new StreamWriter(logPath, append: true);
                 try
                 {
-                    // Parsing reformats the XML with indentation; if the text is not well-formed
-                    // XML, the parse error message is written instead of the raw text.
-                    string formatted = XElement.Parse(xml).ToString(SaveOptions.None);
-                    writer.WriteLine(formatted);
+                    writer.WriteLine(title);
                     writer.WriteLine();
-                    writer.WriteLine();
+                    try
+                    {
+                        // Parsing reformats the XML with indentation; if the text is not well-formed
+                        // XML, the parse error message is written instead of the raw text.
+                        string formatted = XElement.Parse(xml).ToString(SaveOptions.None);
+                        writer.WriteLine(formatted);
+                        writer.WriteLine();
+                        writer.WriteLine();
+                    }
+                    catch (Exception ex)
+                    {
+                        writer.WriteLine(StringLookup.bc(1945977659) + ex.Message + StringLookup.bc(1945977567));
+                    }
                 }
-                catch (Exception ex)
+                finally
                 {
-                    writer.WriteLine(StringLookup.bc(1945977659) + ex.Message + StringLookup.bc(1945977567));
+                    writer.Close();
                 }
-            }
-            finally
-            {
-                writer.Close();
             }
         }
     }
@@ -90,8 +93,7 @@ internal sealed class InteropFileLogger : IInteropLogger
         if (!string.IsNullOrEmpty(logPath))
         {
             // The lock is taken on the path string, so it only excludes callers of this instance
-            // and of any other object that locks the same string instance; LogXml itself takes no
-            // lock.
+            // and of any other object that locks the same string instance.
             lock (logPath)
             {
                 if (data == null)
@@ -184,7 +186,7 @@ internal sealed class InteropFileLogger : IInteropLogger
                     writer.WriteLine(StringLookup.bc(1945977371) + exception.Message);
                     if (!string.IsNullOrEmpty(exception.StackTrace))
                     {
-                        writer.WriteLine(StringLookup.bc(1945977354) + exception.Message);
+                        writer.WriteLine(StringLookup.bc(1945977354));
                         writer.WriteLine(exception.StackTrace);
                     }
                     exception = exception.InnerException;
