@@ -36,7 +36,7 @@ namespace MelmeNix.Runtime.Persistence.Version300.TypeInfoProviders
         {
             this.DtmType = (DtmCategory)formatter.Deserialize(stream);
 
-            Type typeInfoType = Type.GetType((String)formatter.Deserialize(stream), false);
+            Type typeInfoType = Type.GetType((String)formatter.Deserialize(stream), true);
             byte[] serializedValue = (byte[])formatter.Deserialize(stream);
 
             if (typeInfoType != null && !typeof(TypeInfo).IsAssignableFrom(typeInfoType))
