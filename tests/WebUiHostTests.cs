@@ -66,6 +66,23 @@ namespace Tests
         }
 
         [Fact]
+        public void F1_FitsPathOutOfTheWebUiFolderIsRefused()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "F1_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(root, "FDT3LocalUi"));
+            File.WriteAllText(Path.Combine(root, "secret.txt"), "secret");
+            try
+            {
+                var factory = new FitsResourceHandlerFactory(Path.Combine(root, "FDT3LocalUi"));
+                Assert.Equal(403, Serve(factory, "fits://localwebui/..%2Fsecret.txt").StatusCode);
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
         public void W2_InitAndCloseReachThePageAndItsAnswersReachTheFrame()
         {
             var browser = new ChromiumWebBrowser();

@@ -35,7 +35,12 @@ namespace WELMELOR.WebUIHost
                 return CreateWebDataConnector();
             }
             
-            var localFilePath = _webFileRootFolder + urlPath;
+            var localFilePath = Path.GetFullPath(_webFileRootFolder + urlPath);
+            if (!localFilePath.StartsWith(Path.GetFullPath(_webFileRootFolder + Path.DirectorySeparatorChar), StringComparison.OrdinalIgnoreCase))
+            {
+                return CreateForbidden();
+            }
+
             var mimeType = GetMimeTypeFromUri(urlPath);
             if (!File.Exists(localFilePath))
             {
