@@ -28,14 +28,19 @@ namespace Tests
         }
 
         [Fact]
-        public void U2_StartAsApplicationOpensModalWindowUnderReturnedKeyOtherTypesNone()
+        public void U2_StartAsApplicationOpensUpdateManagerDialogUnderReturnedKeyOtherTypesNone()
         {
             Form window = null;
-            string output = Run(new[] { "start-addin " + AddinId, "start-addin " + AddinId + " KernelUIReserved0" }, form => window = form);
+            Control dialog = null;
+            string output = Run(new[] { "start-addin " + AddinId, "start-addin " + AddinId + " KernelUIReserved0" }, form =>
+            {
+                window = form;
+                dialog = form.Controls.Cast<Control>().Single();
+            });
             string[] keys = output.Split('\n').Where(l => l.StartsWith("window key")).Select(l => l.Split('\'')[1]).ToArray();
             Assert.True(Guid.TryParse(keys[0], out Guid guid));
             Assert.Equal(keys[0], window.Text);
-            Assert.Empty(window.Controls);
+            Assert.Equal("PWUpdateManager.ctrlUpdateManager", dialog.GetType().FullName);
             Assert.Equal("", keys[1]);
         }
     }

@@ -38,9 +38,7 @@ namespace PWUpdateManager
                     retval = new QuaneVelUserInterfaceInformation("PWUpdateManager.ctrlUpdateManager", QuaneVelEnumWindowDisplayTyp.Dialog);
                     break;
                 case QuaneVelEnumUserinterfaceType.UpdateManagerAddin:
-                    // UpdateManagerAddin gets an empty descriptor here; OnStartApplication opens
-                    // its window instead.
-                    retval = new QuaneVelUserInterfaceInformation();
+                    retval = new QuaneVelUserInterfaceInformation("PWUpdateManager.ctrlUpdateManager", QuaneVelEnumWindowDisplayTyp.Dialog);
                     break;
 
                 default:
