@@ -4,13 +4,17 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
+using System.Text;
 using Fdt;
 using Fdt.Communication;
 using Fdt.Deployment;
+using Fdt.Fits;
+using Fdt3Dtm;
 using MelmeNix.Runtime;
 using MelmeNix.Runtime.Utilities;
 using MelmeNix.Runtime.Utilities.Fdt2;
 using MelmeNix.Runtime.Utilities.Fdt3;
+using MelmeNix.Runtime.Utilities.Fdt3.Ui;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -169,6 +173,70 @@ namespace Tests
             {
                 File.Delete(file);
             }
+        }
+
+        [Fact]
+        public void F20_DtmAnsweringBeforeBeginReturnsStillCallsBack()
+        {
+            var json = new DtmUiMessagingJson(new ParameterDtm(new Dictionary<string, string> { { "Baud", "250" } }) { AnswersAtOnce = true });
+            var request = new FdtFitsRequest { id = "r1", serviceData = new[] { new DtmWebUiMessage { messageType = "ReadParameterRequest", messageData = "{\"Name\":\"Baud\"}" } } };
+            IAsyncResult called = null;
+            IAsyncResult result = json.BeginSendMessagesJson(request, r => called = r, null);
+            Assert.Same(result, called);
+        }
+
+        [Fact]
+        public void F28_ReflectionOnlyLoadGetsItsProtocolDependencyReflectionOnly()
+        {
+            var created = new List<string>();
+            try
+            {
+                string lib = CreateFolder(created, Path.Combine(DeploymentAndRegistryFdt3.FDT_Protocols, "Test", "ElveLin.Interfaces.Fdt3.Test.1.0.0.0"));
+                string user = CreateFolder(created, Path.Combine(Path.GetTempPath(), "F28_" + Guid.NewGuid().ToString("N")));
+                InDomain(EmitTestAssembly, lib, "1.0.0.0");
+                InDomain(EmitUserAssembly, user, null);
+                Assert.Equal(true, InDomain(LoadUserAssemblyReflectionOnly, user, null));
+            }
+            finally
+            {
+                created.Reverse();
+                created.ForEach(folder => Directory.Delete(folder, true));
+            }
+        }
+
+        [Fact]
+        public void F31_VersionsInABufferBecomeZeroInPlace()
+        {
+            byte[] buffer = Encoding.ASCII.GetBytes("Foo, Version=1.12.3.4, Culture=neutral; Bar, Version=2.0");
+            Fdt3DatatypeHelper.FixFdt3AssemblyNameVersion(buffer);
+            Assert.Equal("Foo, Version=0.00.0.0, Culture=neutral; Bar, Version=0.0", Encoding.ASCII.GetString(buffer));
+        }
+
+        private static object InDomain(CrossAppDomainDelegate callBack, string folder, string version)
+        {
+            AppDomain domain = AppDomain.CreateDomain("F28", null, new AppDomainSetup { ApplicationBase = Path.GetDirectoryName(typeof(UtilitiesFdtTests).Assembly.Location) });
+            domain.SetData("folder", folder);
+            domain.SetData("version", version);
+            domain.DoCallBack(callBack);
+            object result = domain.GetData("result");
+            AppDomain.Unload(domain);
+            return result;
+        }
+
+        private static void EmitUserAssembly()
+        {
+            string lib = Path.Combine(DeploymentAndRegistryFdt3.FDT_Protocols, "Test", "ElveLin.Interfaces.Fdt3.Test.1.0.0.0", "ElveLin.TestInterfaces.dll");
+            Type protocol = Assembly.LoadFrom(lib).GetType("ElveLin.TestInterfaces.IProtocol");
+            AssemblyBuilder builder = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("F28User"), AssemblyBuilderAccess.Save, (string)AppDomain.CurrentDomain.GetData("folder"));
+            builder.DefineDynamicModule("F28User", "F28User.dll").DefineType("F28User.Protocol", TypeAttributes.Public, typeof(object), new[] { protocol }).CreateType();
+            builder.Save("F28User.dll");
+        }
+
+        private static void LoadUserAssemblyReflectionOnly()
+        {
+            Fdt3NugetAssemblyCache.Initialize();
+            Assembly user = Assembly.ReflectionOnlyLoadFrom(Path.Combine((string)AppDomain.CurrentDomain.GetData("folder"), "F28User.dll"));
+            AppDomain.CurrentDomain.SetData("result", user.GetType("F28User.Protocol").GetInterfaces().Single().Assembly.ReflectionOnly);
         }
 
         private static void EmitTestAssembly()

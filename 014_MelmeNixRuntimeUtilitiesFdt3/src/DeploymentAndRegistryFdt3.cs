@@ -98,9 +98,8 @@ namespace MelmeNix.Runtime.Utilities.Fdt3
                 return dtmFilePath;
             }
 
-            // The prefix test uses the current culture and ignores case, but the cut below is a
-            // fixed length. A sibling folder such as "DTMsOld" also matches the prefix.
-            if (dtmFilePath.StartsWith(DtmsFolder, StringComparison.CurrentCultureIgnoreCase))
+            // The prefix test uses the current culture and ignores case.
+            if (dtmFilePath.StartsWith(DtmsFolder + Path.DirectorySeparatorChar, StringComparison.CurrentCultureIgnoreCase))
             {
                 return dtmFilePath.Substring(FDT_DTMs_PathLength, dtmFilePath.Length - FDT_DTMs_PathLength);
             }

@@ -51,7 +51,6 @@ namespace MelmeNix.Runtime.Utilities.Fdt3
         }
 
         private static readonly Regex AssemblyNameRegex = new Regex(@"Version=([0-9]+\.)+[0-9]+");
-        private static readonly byte[] AssemblyVersionTextBytes = Encoding.ASCII.GetBytes(", Version=0.0.0.0");
 
         public static void FixFdt3AssemblyNameVersion(byte[] buffer)
         {
@@ -61,7 +60,7 @@ namespace MelmeNix.Runtime.Utilities.Fdt3
             // indexes can be used directly as buffer offsets.
             foreach (Match match in matches)
             {
-                SetFdt3AssemblyVersion(buffer, match.Index);
+                SetFdt3AssemblyVersion(buffer, match.Index, match.Length);
             }
         }
 
@@ -79,9 +78,15 @@ namespace MelmeNix.Runtime.Utilities.Fdt3
             new Regex(@"Version=([0-9]+\.)+[0-9]+", RegexOptions.Compiled);
         private static readonly string EmptyAssemblyQualifiedNameVersion = "Version=0.0.0.0";
 
-        private static void SetFdt3AssemblyVersion(byte[] a, int b)
+        private static void SetFdt3AssemblyVersion(byte[] a, int b, int length)
         {
-            Array.Copy(AssemblyVersionTextBytes, 0, a, b, AssemblyVersionTextBytes.Length);
+            for (var i = b + "Version=".Length; i < b + length; i++)
+            {
+                if (a[i] != '.')
+                {
+                    a[i] = (byte)'0';
+                }
+            }
         }
 
         public static AssemblyInfo CreateAssemblyInfo(Assembly assembly)
@@ -278,7 +283,8 @@ namespace MelmeNix.Runtime.Utilities.Fdt3
         public static Bitmap GetBitmap(byte[] buffer)
         {
             using var stream = new MemoryStream(buffer);
-            return new Bitmap(Image.FromStream(stream));
+            using var image = Image.FromStream(stream);
+            return new Bitmap(image);
         }
 
         public static FdtList<IdReference>? ToIdReferenceList(this IEnumerable<string>? ids)

@@ -30,8 +30,8 @@ namespace MelmeNix.Runtime.Utilities.Fdt3
         {
             if (!_initialized)
             {
-                AppDomain.CurrentDomain.AssemblyResolve += CurrentDomainOnAssemblyResolve;
-                AppDomain.CurrentDomain.ReflectionOnlyAssemblyResolve += CurrentDomainOnAssemblyResolve;
+                AppDomain.CurrentDomain.AssemblyResolve += (sender, args) => CurrentDomainOnAssemblyResolve(args, Assembly.LoadFrom);
+                AppDomain.CurrentDomain.ReflectionOnlyAssemblyResolve += (sender, args) => CurrentDomainOnAssemblyResolve(args, Assembly.ReflectionOnlyLoadFrom);
                 _initialized = true;
             }
         }
@@ -55,7 +55,7 @@ namespace MelmeNix.Runtime.Utilities.Fdt3
             return Assembly.LoadFrom(entry.GetAssemblyPath());
         }
 
-        private static Assembly? CurrentDomainOnAssemblyResolve(object sender, ResolveEventArgs args)
+        private static Assembly? CurrentDomainOnAssemblyResolve(ResolveEventArgs args, Func<string, Assembly> load)
         {
             var argsName = new AssemblyName(args.Name);
 
@@ -71,7 +71,7 @@ namespace MelmeNix.Runtime.Utilities.Fdt3
             var matchingEntry = FdtAssemblies.FirstOrDefault(a => IsFitForRequirement(a, ourAssemblyName));
             if (matchingEntry is not null)
             {
-                return Assembly.LoadFrom(matchingEntry.GetAssemblyPath());
+                return load(matchingEntry.GetAssemblyPath());
             }
 
             return null;

@@ -36,7 +36,8 @@ namespace Fdt3Dtm
     }
 
     /// <summary>
-    /// Answers each request on a worker thread: a read returns the parameter's value (an unknown name fails the
+    /// Answers each request on a worker thread (in the caller's, before BeginSendMessages returns, when
+    /// <see cref="AnswersAtOnce"/> is set): a read returns the parameter's value (an unknown name fails the
     /// call), a write stores the value in a transaction, raises a parameter-changed event and returns the new value.
     /// </summary>
     public class ParameterDtm : IDtmUiMessaging
@@ -55,6 +56,8 @@ namespace Fdt3Dtm
         }
 
         public DtmMessageTypes UiMessageTypes { get; }
+
+        public bool AnswersAtOnce { get; set; }
 
         public event TransactionStartedEventHandler TransactionStarted;
 
@@ -75,7 +78,7 @@ namespace Fdt3Dtm
         public IAsyncResult BeginSendMessages(FdtList<DtmRequestMessage> requests, ProgressCallback<FdtList<DtmResponseMessage>> progress, AsyncCallback callback, object asyncState)
         {
             var result = new Call(asyncState);
-            ThreadPool.QueueUserWorkItem(_ =>
+            WaitCallback answer = _ =>
             {
                 try
                 {
@@ -87,7 +90,15 @@ namespace Fdt3Dtm
                 }
                 result.Complete();
                 callback?.Invoke(result);
-            });
+            };
+            if (AnswersAtOnce)
+            {
+                answer(null);
+            }
+            else
+            {
+                ThreadPool.QueueUserWorkItem(answer);
+            }
             return result;
         }
 

@@ -67,7 +67,7 @@ namespace MelmeNix.Runtime.Utilities.Fdt3.Ui
 						return;
 					}
 				}
-				callback.Invoke(asyncResult);
+				callback?.Invoke(asyncResult);
 			}
 
 			public void InvokeCallback()
@@ -80,7 +80,7 @@ namespace MelmeNix.Runtime.Utilities.Fdt3.Ui
 						return;
 					}
 				}
-				callback.Invoke(asyncResult);
+				callback?.Invoke(asyncResult);
 			}
 
 			public FdtFitsResponse BuildResponse(DtmWebUiMessage[] messages)
