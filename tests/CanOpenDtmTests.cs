@@ -94,8 +94,8 @@ namespace Tests
         {
             string text = FrameRun.Commands("load PFCanOpenDtm.DtmMain c4x", "online c4x", "addchild c4x c4xnode 7", "child c4xnode connect",
                 "child c4xnode read 0x6000 0", "child c4xnode write 0x1018 1 01000000", "offline c4x", "child c4xnode read 0x1018 1");
-            Assert.Contains("commError=\"ERROR_UNDEFINED\" errorInfo=\"CANOpen Error: CANOpen Error: SDO comm error: 0x6020000/100794368 (Object does not exist)\"", text);
-            Assert.Contains("commError=\"ERROR_UNDEFINED\" errorInfo=\"CANOpen Error: CANOpen Error: SDO comm error: 0x6010002/100728834 (Attempt to write a read only object)\"", text);
+            Assert.Contains("commError=\"ERROR_UNDEFINED\" errorInfo=\"CANOpen Error: SDO comm error: 0x6020000/100794368 (Object does not exist)\"", text);
+            Assert.Contains("commError=\"ERROR_UNDEFINED\" errorInfo=\"CANOpen Error: SDO comm error: 0x6010002/100728834 (Attempt to write a read only object)\"", text);
             Assert.Contains("request refused", text);
         }
 

@@ -285,6 +285,7 @@ namespace Tests
                     Assert.Equal(new[] { "129", "128", "0" }, Column(grid, "IdentityNumber"));
                     control.SelectRow(2);
                     DataGridViewColumn tag = grid.Columns.Cast<DataGridViewColumn>().First(c => ((GridColumn)c.Tag).FieldName == "Tag");
+                    grid.Columns.Cast<DataGridViewColumn>().Where(c => c.Index == 2 || c.Index == 3).ToList().ForEach(c => ((GridColumn)c.Tag).Visible = false);
                     tag.Width = 222;
                     control.SaveColumnWidth("Software\\J1939DtmTests");
                     tag.Width = 50;
@@ -299,6 +300,15 @@ namespace Tests
             Assert.Equal(new[] { "AdressButton" }, clicked);
             Assert.Equal(222, restored);
             Assert.Equal("128", doubleClicked);
+        }
+
+        [Fact]
+        public void F35_CanWithoutCallbacksSurvivesTheNodeScanAfterConnect()
+        {
+            var can = new SELBERO.PF.CANJ1939.DTM.Communication.CanMaster.Can();
+            Assert.Null(can.CanHardwareConnect("J-1", 250, 1000));
+            System.Threading.Thread.Sleep(1000);
+            can.CanHardwareDisconnect();
         }
     }
 }

@@ -22,7 +22,7 @@ namespace SELBERO.PF.CANJ1939.DTM.Communication.CanMaster.Exceptions
             m_ErrorTable.Add(0x05 << 24 | 0x04 << 16 | 0x02, "Wrong Blocksize");
             m_ErrorTable.Add(0x05 << 24 | 0x04 << 16 | 0x03, "Wrong Sequence Number");
             m_ErrorTable.Add(0x05 << 24 | 0x04 << 16 | 0x04, "CRC Error");
-            m_ErrorTable.Add(0x05 << 24 | 0x04 << 16 | 0x05, "Unsupported access to an object");
+            m_ErrorTable.Add(0x05 << 24 | 0x04 << 16 | 0x05, "Out of memory");
             m_ErrorTable.Add(0x06 << 24 | 0x01 << 16, "Unsupported access to an object");
             m_ErrorTable.Add(0x06 << 24 | 0x01 << 16 | 0x01, "Attempt to read a write only object");
             m_ErrorTable.Add(0x06 << 24 | 0x01 << 16 | 0x02, "Attempt to write a read only object");
@@ -37,7 +37,7 @@ namespace SELBERO.PF.CANJ1939.DTM.Communication.CanMaster.Exceptions
             m_ErrorTable.Add(0x06 << 24 | 0x09 << 16 | 0x11, "sub index does not exist");
             m_ErrorTable.Add(0x06 << 24 | 0x09 << 16 | 0x30, "Invalid value for parameter (download only)");
             m_ErrorTable.Add(0x06 << 24 | 0x09 << 16 | 0x31, "value of parameter too high");
-            m_ErrorTable.Add(0x06 << 24 | 0x09 << 16 | 0x33, "value of parameter too low");
+            m_ErrorTable.Add(0x06 << 24 | 0x09 << 16 | 0x32, "value of parameter too low");
             m_ErrorTable.Add(0x06 << 24 | 0x09 << 16 | 0x36, "maximum value is less than minimum value");
             m_ErrorTable.Add(0x06 << 24 | 0x0A << 16 | 0x23, "resource not available: SDO connection");
             m_ErrorTable.Add(0x08 << 24, "General error");
@@ -94,11 +94,10 @@ namespace SELBERO.PF.CANJ1939.DTM.Communication.CanMaster.Exceptions
         }
 
         /// <summary>
-        /// The prefix is added here and again by the base class, so the message starts with it
-        /// twice.
+        /// The base class adds the prefix.
         /// </summary>
         private ExceptionCanSDOError(string message)
-            : base("CANOpen Error: " + message)
+            : base(message)
         {
         }
     }

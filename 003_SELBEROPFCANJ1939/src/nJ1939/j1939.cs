@@ -704,7 +704,7 @@ public static extern RET_T j1939_cam21Read(
   [In()] byte sdoClientNr,
   [In()] ushort index,
   [In()] byte subIndex,
-  [In(), Out()] [MarshalAs(UnmanagedType.LPArray, SizeConst = 8)] byte[] pData,
+  [In()] IntPtr pData,
   [In()] uint dataSize,
   [In()] byte numeric,
   [In()] uint timeout);
@@ -715,7 +715,7 @@ public static extern RET_T j1939_cam21Write(
   [In()] byte sdoClientNr,
   [In()] ushort index,
   [In()] byte subIndex,
-  [In(), Out()] [MarshalAs(UnmanagedType.LPArray, SizeConst = 8)] byte[] pData,
+  [In()] IntPtr pData,
   [In()] uint dataSize,
   [In()] byte numeric,
   [In()] uint timeout);

@@ -4,6 +4,7 @@ namespace SELBERO.PF.CANJ1939.Classes.DataGrid
     using System.Collections;
     using System.Collections.Generic;
     using System.ComponentModel;
+    using System.Linq;
     using System.Windows.Forms;
     using DevExpress.Data;
     using DevExpress.XtraGrid;
@@ -135,10 +136,10 @@ namespace SELBERO.PF.CANJ1939.Classes.DataGrid
                         {
                             if (gc.Name == sec_paramters[0])
                             {
-                                // The last column by absolute index and fixed-size columns keep
+                                // The last column and fixed-size columns keep
                                 // their width; an unparsable width leaves the current width in
                                 // place.
-                                if (gc.AbsoluteIndex < cols.Count - 1 && gc.OptionsColumn.AllowSize)
+                                if (gc != cols.Cast<GridColumn>().Last() && gc.OptionsColumn.AllowSize)
                                 {
                                     gc.Width = SELBERO.DTM.General.ToolFunctions.ToInt(sec_paramters[1], gc.Width);                                    
                                 }

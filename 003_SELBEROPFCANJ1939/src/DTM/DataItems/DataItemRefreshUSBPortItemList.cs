@@ -126,7 +126,7 @@ namespace SELBERO.PF.CANJ1939.DTM.DataItems
             // the stored selection stays visible.
             if (!portavailable)
             {
-                valuestring += serial + "=" + m_PortItemName.Value + " " + m_Bo.GetLangString(VAR.LabelPortNotAvailable.ToString(), "use first available port") + "|";
+                valuestring += serial + "=" + m_PortItemName.Value + " " + m_Bo.GetLangString(VAR.LabelPortNotAvailable.ToString(), "not available") + "|";
             }
 
             foreach (var item in list)

@@ -17,6 +17,7 @@ namespace SELBERO.PF.CANJ1939.UI.Controls
     public partial class ctrlGridControl : UserControl
     {
         bool m_HighlightSelectedRow = true;
+        Font m_BoldFont;
 
         public event EventHandler<clsGridControlButtonClickArgs> ButtonClick;
         public event EventHandler<clsGridControlRowStyleEventArgs> RowStyle;
@@ -203,9 +204,11 @@ namespace SELBERO.PF.CANJ1939.UI.Controls
             {
                 if (e.RowHandle == gridDataView.FocusedRowHandle)
                 {
-                    // Runs for every painted row, so only the focused one gets bold; a new font is
-                    // built from the current family and size so the size stays unchanged.
-                    e.Appearance.Font = new Font(e.Appearance.Font.FontFamily, e.Appearance.Font.Size, FontStyle.Bold);
+                    // Runs for every painted row, so only the focused one gets bold; the bold font is
+                    // built once from the current family and size so the size stays unchanged.
+                    if (m_BoldFont == null)
+                        m_BoldFont = new Font(e.Appearance.Font.FontFamily, e.Appearance.Font.Size, FontStyle.Bold);
+                    e.Appearance.Font = m_BoldFont;
                 }
             }
 

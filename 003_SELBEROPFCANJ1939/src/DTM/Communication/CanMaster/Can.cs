@@ -151,7 +151,10 @@ namespace SELBERO.PF.CANJ1939.DTM.Communication.CanMaster
                 // The order of initialisation, timer setup, stack init, callback registration and
                 // enable is kept; the stack needs the driver and timer, and callbacks must exist
                 // before the bus is enabled so no event is lost.
-                if (J1939.codrvCanInitWithDev(Marshal.StringToHGlobalAnsi(hardwareId), bitrate) != J1939.RET_T.RET_OK)
+                IntPtr hardwareidptr = Marshal.StringToHGlobalAnsi(hardwareId);
+                J1939.RET_T initret = J1939.codrvCanInitWithDev(hardwareidptr, bitrate);
+                Marshal.FreeHGlobal(hardwareidptr);
+                if (initret != J1939.RET_T.RET_OK)
                     throw new ExceptionCanConnectError(enumCanConnectError.ERROR_INIT_WITH_DEV);
                 if (J1939.codrvTimerSetup(2000 * 10) != J1939.RET_T.RET_OK)
                     throw new ExceptionCanConnectError(enumCanConnectError.ERROR_TIMER_SETUP);
@@ -213,8 +216,8 @@ namespace SELBERO.PF.CANJ1939.DTM.Communication.CanMaster
         public void CanHardwareDisconnect()
         {
             //Beende mit dem CAN-Stack assoziierten Thread
-            m_CanExecuteThread.Abort();
-            J1939.codrvCanDeinit();
+            if (m_CanExecuteThread != null)
+                m_CanExecuteThread.Abort();
             J1939.codrvCanDisable();
             if (m_Connected)
                 CloseHardware();
@@ -258,7 +261,10 @@ namespace SELBERO.PF.CANJ1939.DTM.Communication.CanMaster
                 // 0xFF is the global destination, so every node on the bus answers with its
                 // address claim.
                 byte address = 0xFF; //Adresse  für ClaimAddressRequest (regulär 0xFF, testweise kann auch Quelladresse angegeben werden)
-                nJ1939.J1939.j1939RequestPgn((UInt32)pgn, address); //PGN senden
+                lock (m_LockObject)
+                {
+                    nJ1939.J1939.j1939RequestPgn((UInt32)pgn, address); //PGN senden
+                }
             }
         }
 
@@ -288,7 +294,7 @@ namespace SELBERO.PF.CANJ1939.DTM.Communication.CanMaster
                         string tempUniqueId = hardwareid;
                         // Stops at an empty ID or when the driver starts repeating IDs already
                         // seen, which ends the enumeration.
-                        if (hardwareid == "" || list.FirstOrDefault(new Func<string, bool>((stringToCheck) => stringToCheck.Contains(tempUniqueId))) != null)
+                        if (hardwareid == "" || list.FirstOrDefault(new Func<string, bool>((stringToCheck) => stringToCheck == tempUniqueId)) != null)
                             break;
                         list.Add(hardwareid);
                         ++count;
@@ -361,7 +367,7 @@ namespace SELBERO.PF.CANJ1939.DTM.Communication.CanMaster
                     // The native read writes into this buffer, so at most MAX_DATA_LENGTH bytes
                     // (400) can be returned.
                     byte[] dataarr = new byte[MAX_DATA_LENGTH];
-                    GCHandle h = GCHandle.Alloc(dataarr);
+                    GCHandle h = GCHandle.Alloc(dataarr, GCHandleType.Pinned);
                     try
                     {
                         // Cleared before the request so a result left over from an earlier
@@ -373,7 +379,7 @@ namespace SELBERO.PF.CANJ1939.DTM.Communication.CanMaster
                         lock (m_LockObject)
                         {
                             J1939.RET_T rettest;
-                            rettest = J1939.j1939_cam21Read(nodeid, sdonr, index, subindex, dataarr, MAX_DATA_LENGTH, 1, timeout);
+                            rettest = J1939.j1939_cam21Read(nodeid, sdonr, index, subindex, h.AddrOfPinnedObject(), MAX_DATA_LENGTH, 1, timeout);
                             CheckError(rettest, "SDOReadData", "j1939_cam21Read Index: 0x" + index.ToString("X4") + " SubIndex: " + subindex.ToString());
                         }
                         pt = new SELBERO.DTM.General.PerformanceTime();
@@ -446,14 +452,14 @@ namespace SELBERO.PF.CANJ1939.DTM.Communication.CanMaster
                     byte sdonr = 1;
                     // The write sends pdata.Length bytes; pdata must not be null or the handle
                     // allocation fails.
-                    GCHandle h = GCHandle.Alloc(pdata);
+                    GCHandle h = GCHandle.Alloc(pdata, GCHandleType.Pinned);
                     try
                     {
                         m_SDOState = null;
                         SELBERO.DTM.General.PerformanceTime pt;
                         lock (m_LockObject)
                         {
-                            J1939.RET_T rettest = J1939.j1939_cam21Write(nodeid, sdonr, index, subindex, pdata, (uint)pdata.Length, 1, m_Timeout);
+                            J1939.RET_T rettest = J1939.j1939_cam21Write(nodeid, sdonr, index, subindex, h.AddrOfPinnedObject(), (uint)pdata.Length, 1, m_Timeout);
                             CheckError(rettest, "SDOWriteData", "coSdoWrite");
                         }
                         pt = new SELBERO.DTM.General.PerformanceTime();
@@ -642,7 +648,7 @@ namespace SELBERO.PF.CANJ1939.DTM.Communication.CanMaster
                 }
                 lifelistcopy = new List<J1939NodeInfo>(m_LifeList); 
             }
-            if (lifelistcopy != null)
+            if (lifelistcopy != null && m_NewLifeListCallback != null)
                 m_NewLifeListCallback(lifelistcopy);
         }
     }
