@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
+using System.Text;
 using System.Threading;
 using CanMaster;
 using SELBERO.DTM.Exceptions;
@@ -25,6 +27,8 @@ namespace Tests
             "obj 0x1014 0 u32 0x83\n" +
             "obj 0x1A00 0 u8 1\n" +
             "obj 0x1A00 1 u32 0x21000010\n" +
+            "time 3600000 1\n" +
+            "upload 0x1008 0\n" +
             "node 4 0xAB 0x1234 0x00010002 1002\n" +
             "obj 0x1800 1 u32 0x184\n" +
             "obj 0x1014 0 u32 0x84\n" +
@@ -153,6 +157,75 @@ namespace Tests
             finally
             {
                 m_Can.CanHardwareDisconnect();
+            }
+        }
+
+        private static byte[] Inline<T>(T value, string field, int count)
+        {
+            IntPtr p = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(T)));
+            try
+            {
+                Marshal.StructureToPtr(value, p, false);
+                byte[] bytes = new byte[count];
+                Marshal.Copy(p + Marshal.OffsetOf(typeof(T), field).ToInt32(), bytes, 0, count);
+                return bytes;
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(p);
+            }
+        }
+
+        [Fact]
+        public void F7_F23_F30_F33_F34_MessageInitAndMappingStructsCarryTheirBytesInline()
+        {
+            byte[] data = { 1, 2, 3, 4, 5, 6, 7, 8 };
+            Assert.Equal(data, Inline(new CO_CAN_REC_MSG_T { len = 8, data = data }, "data", 8));
+            Assert.Equal(data, Inline(new CO_CAN_TR_MSG_T { len = 8, data = data }, "data", 8));
+            Assert.Equal(data, Inline(new CO_SERVICE_INIT_VAL_T { sdoClientCnt = data }, "sdoClientCnt", 8));
+            Assert.Equal(2 + 7 * 16 + 9 * 8, Marshal.OffsetOf(typeof(CO_SERVICE_INIT_VAL_T), "nodeId").ToInt32());
+            byte[] route = data.Concat(data).ToArray();
+            PDO_REC_MAP_TABLE_T table = new PDO_REC_MAP_TABLE_T { mapCnt = 1, mapEntry = new PDO_REC_MAP_ENTRY_T { len = 8, routePdo = route } };
+            Assert.Equal(route, Inline(table.mapEntry, "routePdo", 16));
+            Assert.Equal(new byte[] { 1 }, Inline(table, "mapCnt", 1));
+        }
+
+        [Fact]
+        public void F8_TimeUpdateHandlerReadsTheIndicatedTime()
+        {
+            Connect();
+            try
+            {
+                CO_TIME_T time = new CO_TIME_T();
+                CO_EVENT_TIME_T handler = (ref CO_TIME_T t) => time = t;
+                Assert.Equal(RET_T.RET_OK, coEventRegister_TIME(handler));
+                Assert.Equal(RET_T.RET_OK, coTimeInit(BOOL_T.CO_FALSE, BOOL_T.CO_TRUE));
+                Assert.True(WaitFor(() => time.msec == 3600000 && time.days == 1));
+                GC.KeepAlive(handler);
+            }
+            finally
+            {
+                m_Can.CanHardwareDisconnect();
+            }
+        }
+
+        [Fact]
+        public void F9_VisibleStringObjectKeepsItsAddressForLaterReads()
+        {
+            IntPtr name = Marshal.StringToHGlobalAnsi("Master 1");
+            Connect();
+            try
+            {
+                Assert.Equal(RET_T.RET_OK, coOdVisStringSet(0x1008, 0, name, 8));
+                Assert.Null(m_Can.NMTStateRequest(3, CO_NMT_STATE_T.CO_NMT_STATE_OPERATIONAL));
+                byte[] data;
+                Assert.Null(m_Can.SDOReadData(3, 0x1008, 0, out data));
+                Assert.Equal("Master 1", Encoding.ASCII.GetString(data));
+            }
+            finally
+            {
+                m_Can.CanHardwareDisconnect();
+                Marshal.FreeHGlobal(name);
             }
         }
     }

@@ -1,7 +1,8 @@
 /*
  * Stand-in for the USB-CAN adapter's native CANopen library ("canopen"): only the 32 entry points
- * that 002's CanMaster.Can calls, acting on a simulated bus read from the text file named by the
- * environment variable CANOPEN_SIM (format in README.md). Callbacks run on the thread that calls
+ * that 002's CanMaster.Can calls, the TIME consumer and the domain and visible string setters, acting
+ * on a simulated bus read from the text file named by the environment variable CANOPEN_SIM (format in
+ * README.md and at sim_line). Callbacks run on the thread that calls
  * coLibCommTask; SDO data is written into the caller's buffer before coLibSdoRead returns. An
  * operational node sends its first transmit PDO (0x1800/0x1A00 of its objects) every 100 ms, and
  * its emergency message, if the file gives one, 200 ms after it becomes operational. The bus file
@@ -36,8 +37,11 @@
 
 #define MAX_DATA 64
 #define MAX_LOCAL 512
+#define MAX_DOMAINS 16
 #define PDO_CYCLE_MS 100
 #define EMCY_DELAY_MS 200
+
+typedef struct { uint32_t msec; uint16_t days; } co_time_t;
 
 typedef struct
 {
@@ -52,13 +56,17 @@ typedef struct
     uint16_t emcyCode;
     uint8_t emcyReg;
     uint8_t emcyData[8];
+    int hasTime;
+    co_time_t time;
+    obj_t *upload;
     int nobj;
     obj_t obj[MAX_OBJS];
 } node_t;
 
 typedef struct { uint16_t idx; uint8_t sub; uint32_t val; } local_t;
+typedef struct { uint16_t idx; uint8_t sub; const uint8_t *addr; uint32_t size; } domain_t;
 
-enum { EV_CAN_STATE, EV_ERRCTRL, EV_SDO_READ, EV_SDO_WRITE, EV_LSS, EV_PDO, EV_EMCY };
+enum { EV_CAN_STATE, EV_ERRCTRL, EV_SDO_READ, EV_SDO_WRITE, EV_LSS, EV_PDO, EV_EMCY, EV_TIME };
 
 typedef void (*errctrl_fn)(uint8_t, int, int);
 typedef void (*emcy_fn)(uint8_t, uint16_t, uint8_t, const uint8_t *);
@@ -67,6 +75,7 @@ typedef void (*sdo_write_fn)(uint8_t, uint16_t, uint8_t, uint32_t);
 typedef void (*pdo_fn)(uint16_t);
 typedef void (*lss_fn)(int, uint16_t, uint8_t, const uint8_t *);
 typedef void (*can_state_fn)(int);
+typedef void (*time_fn)(co_time_t *);
 
 static node_t g_nodes[MAX_NODES];
 
@@ -74,9 +83,12 @@ static uint8_t g_masterId;
 static uint8_t g_sdoNode;
 static local_t g_local[MAX_LOCAL];
 static int g_nlocal;
+static domain_t g_domains[MAX_DOMAINS];
+static int g_ndomains;
 static uint16_t g_hbTime[128];
 
 static uint64_t g_nextPdo;
+static int g_timeConsumer;
 
 static errctrl_fn g_errctrl;
 static emcy_fn g_emcy;
@@ -85,8 +97,10 @@ static sdo_write_fn g_sdoWrite;
 static pdo_fn g_pdo;
 static lss_fn g_lss;
 static can_state_fn g_canState;
+static time_fn g_time;
 
-/* The lines the CANopen bus file adds: "node", "emcy" and "obj". */
+/* The lines the CANopen bus file adds: "node", "emcy", "obj", "time" (msec and days the node produces) and
+   "upload" (index and subindex of the master's object the node reads when it becomes operational). */
 static void sim_line(char *key, char **save)
 {
     if (strcmp(key, "node") == 0 && g_nnodes < MAX_NODES)
@@ -120,6 +134,21 @@ static void sim_line(char *key, char **save)
     }
     else if (strcmp(key, "obj") == 0 && g_nnodes > 0)
         add_obj(save, g_nodes[g_nnodes - 1].obj, &g_nodes[g_nnodes - 1].nobj, MAX_DATA);
+    else if (strcmp(key, "time") == 0 && g_nnodes > 0)
+    {
+        node_t *n = &g_nodes[g_nnodes - 1];
+        n->hasTime = 1;
+        n->time.msec = (uint32_t)strtoul(strtok_r(NULL, " \t", save) ?: "0", NULL, 0);
+        n->time.days = (uint16_t)strtoul(strtok_r(NULL, " \t", save) ?: "0", NULL, 0);
+    }
+    else if (strcmp(key, "upload") == 0 && g_nnodes > 0 && g_nodes[g_nnodes - 1].nobj < MAX_OBJS)
+    {
+        node_t *n = &g_nodes[g_nnodes - 1];
+        n->upload = &n->obj[n->nobj++];
+        n->upload->idx = (uint16_t)strtoul(strtok_r(NULL, " \t", save) ?: "0", NULL, 0);
+        n->upload->sub = (uint8_t)strtoul(strtok_r(NULL, " \t", save) ?: "0", NULL, 0);
+        n->upload->len = 0;
+    }
 }
 
 static node_t *find_node(uint8_t id)
@@ -207,6 +236,36 @@ static int put_local(uint16_t idx, uint8_t sub, uint32_t val)
     return e ? RET_OK : RET_INVALID_PARAMETER;
 }
 
+/* The master's domain and visible string objects keep the caller's address; a node's upload reads it. */
+static int set_domain(uint16_t idx, uint8_t sub, const uint8_t *addr, uint32_t size)
+{
+    int i;
+    pthread_mutex_lock(&g_lock);
+    for (i = 0; i < g_ndomains && (g_domains[i].idx != idx || g_domains[i].sub != sub); i++)
+        ;
+    if (i < MAX_DOMAINS)
+    {
+        g_domains[i].idx = idx;
+        g_domains[i].sub = sub;
+        g_domains[i].addr = addr;
+        g_domains[i].size = size;
+        g_ndomains += i == g_ndomains;
+    }
+    pthread_mutex_unlock(&g_lock);
+    return i < MAX_DOMAINS ? RET_OK : RET_INVALID_PARAMETER;
+}
+
+static void upload(node_t *n)
+{
+    int i;
+    for (i = 0; n->upload && i < g_ndomains; i++)
+        if (g_domains[i].idx == n->upload->idx && g_domains[i].sub == n->upload->sub)
+        {
+            n->upload->len = g_domains[i].size < MAX_DATA ? g_domains[i].size : MAX_DATA;
+            memcpy(n->upload->data, g_domains[i].addr, n->upload->len);
+        }
+}
+
 /* Nodes in LSS configuration state, as the LSS services address them. */
 static int lss_selected(node_t **list)
 {
@@ -224,7 +283,7 @@ static obj_t *node_obj(node_t *n, uint16_t idx, uint8_t sub)
 }
 
 /* Builds each operational node's first transmit PDO from its mapping 0x1A00 over its own objects
-   and puts it on the bus (a1 = length, buf = bytes). */
+   and puts it on the bus (a1 = length, buf = bytes); a TIME producer sends its time while not stopped. */
 static void send_pdos(void)
 {
     int i, k;
@@ -234,6 +293,8 @@ static void send_pdos(void)
         obj_t *cob = node_obj(n, 0x1800, 1), *count = node_obj(n, 0x1A00, 0);
         uint8_t frame[8];
         uint32_t len = 0, cobid;
+        if (n->id != 255 && n->hasTime && n->nmt != NMT_STOPPED && g_timeConsumer)
+            queue_event(EV_TIME, 0, n->time.msec, n->time.days, 0, 0, 0, NULL, 0);
         if (n->id == 255 || n->nmt != NMT_OPERATIONAL || cob == NULL || count == NULL)
             continue;
         cobid = cob->data[0] | cob->data[1] << 8 | cob->data[2] << 16 | (uint32_t)cob->data[3] << 24;
@@ -319,6 +380,8 @@ int coLibCanOpenStackInit(void *loadParameter)
     g_nlocal = 0;
     g_nevents = 0;
     g_sdoNode = 0;
+    g_timeConsumer = 0;
+    g_ndomains = 0;
     memset(g_hbTime, 0, sizeof(g_hbTime));
     pthread_mutex_unlock(&g_lock);
     return g_masterId >= 1 && g_masterId <= 127 ? RET_OK : RET_INVALID_PARAMETER;
@@ -331,6 +394,13 @@ int coLibEventRegister_SDO_CLIENT_WRITE(sdo_write_fn f) { g_sdoWrite = f; return
 int coLibEventRegister_PDO(pdo_fn f) { g_pdo = f; return RET_OK; }
 int coLibEventRegister_LSS_MASTER(lss_fn f) { g_lss = f; return RET_OK; }
 int coLibEventRegister_CAN_STATE(can_state_fn f) { g_canState = f; return RET_OK; }
+int coLibEventRegister_TIME(time_fn f) { g_time = f; return RET_OK; }
+
+int coLibTimeInit(int producer, int consumer)
+{
+    g_timeConsumer = consumer;
+    return RET_OK;
+}
 
 int coLibHbConsumerSet(uint8_t node, uint16_t hbTime)
 {
@@ -368,6 +438,8 @@ int coLibNmtStateReq(uint8_t node, int state, int master)
             n->nmt = state;
             if (n->id != 255)
                 queue_event(EV_ERRCTRL, 0, n->id, ERRCTRL_NEW_STATE, (uint32_t)state, 0, 0, NULL, 0);
+            if (n->id != 255 && state == NMT_OPERATIONAL)
+                upload(n);
             if (n->id != 255 && n->hasEmcy && state == NMT_OPERATIONAL)
                 queue_event(EV_EMCY, EMCY_DELAY_MS, n->id, n->emcyCode, n->emcyReg, 0, 0, n->emcyData,
                     sizeof(n->emcyData));
@@ -390,6 +462,16 @@ int coLibOdPutObj_u32(uint16_t idx, uint8_t sub, uint32_t v)
 int coLibOdSetCobid(uint16_t idx, uint8_t sub, uint32_t cobId)
 {
     return put_local(idx, sub, cobId);
+}
+
+int coLibOdDomainAddrSet(uint16_t idx, uint8_t sub, const uint8_t *addr, uint32_t size)
+{
+    return set_domain(idx, sub, addr, size);
+}
+
+int coLibOdVisStringSet(uint16_t idx, uint8_t sub, const uint8_t *addr, uint32_t size)
+{
+    return set_domain(idx, sub, addr, size);
 }
 
 int coLibOdGetObj_u8(uint16_t idx, uint8_t sub, uint8_t *out)
@@ -595,6 +677,13 @@ int coLibCommTask(void)
         break;
     case EV_EMCY:
         if (g_emcy && receiver) g_emcy((uint8_t)e.a[0], (uint16_t)e.a[1], (uint8_t)e.a[2], e.buf);
+        break;
+    case EV_TIME:
+        if (g_time)
+        {
+            co_time_t t = { e.a[0], (uint16_t)e.a[1] };
+            g_time(&t);
+        }
         break;
     }
     return events_due();

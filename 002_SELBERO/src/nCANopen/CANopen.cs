@@ -506,12 +506,8 @@ namespace nCANopen
 
             public Byte len;
 
-            /// <summary>
-            /// This field is private and marshalled as a pointer-style array inside a struct, so
-            /// its contents cannot be set from outside the struct.
-            /// </summary>
-            [MarshalAs(UnmanagedType.LPArray, SizeConst = 8)]
-            Byte[] data;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)]
+            public Byte[] data;
         }
 
 
@@ -520,12 +516,7 @@ namespace nCANopen
         /// </summary>
         public struct CO_CAN_TR_MSG_T
         {
-            /// <summary>
-            /// The handle is private and marshalled as an object, so it cannot be set by callers
-            /// and takes up no fixed-size slot in the layout.
-            /// </summary>
-            [MarshalAs(UnmanagedType.AsAny)]
-            object handle;
+            IntPtr handle;
 
             public UInt32 canId;
 
@@ -535,8 +526,8 @@ namespace nCANopen
 
             public Byte len;
 
-            [MarshalAs(UnmanagedType.LPArray, SizeConst = 8)]
-            Byte[] data;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)]
+            public Byte[] data;
         }
 
 
@@ -605,72 +596,72 @@ namespace nCANopen
             public UInt16 structVersion;
 
             // size of rec buffer
-            [MarshalAs(UnmanagedType.LPArray, SizeConst = 16)]
-            byte[] recBufferCnt;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 16)]
+            public byte[] recBufferCnt;
 
             // size of tr buffer
-            [MarshalAs(UnmanagedType.LPArray, SizeConst = 16)]
-            byte[] trBufferCnt;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 16)]
+            public byte[] trBufferCnt;
 
             // number of object dictionary entries
-            [MarshalAs(UnmanagedType.LPArray, SizeConst = 16)]
-            byte[] objectCnt;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 16)]
+            public byte[] objectCnt;
 
             // number of cob id's for network-variable enabled pdos
-            [MarshalAs(UnmanagedType.LPArray, SizeConst = 16)]
-            byte[] cobCnt;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 16)]
+            public byte[] cobCnt;
 
             // number of transmit pdos
-            [MarshalAs(UnmanagedType.LPArray, SizeConst = 16)]
-            byte[] pdoTrCnt;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 16)]
+            public byte[] pdoTrCnt;
 
             // number of receive pdos
-            [MarshalAs(UnmanagedType.LPArray, SizeConst = 16)]
-            byte[] pdoRecCnt;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 16)]
+            public byte[] pdoRecCnt;
 
             // number of safety critical transmit pdos (SRDOs)
-            [MarshalAs(UnmanagedType.LPArray, SizeConst = 16)]
-            byte[] srdoCnt;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 16)]
+            public byte[] srdoCnt;
 
             // number of sdo server objects
-            [MarshalAs(UnmanagedType.LPArray, SizeConst = 8)]
-            byte[] sdoServerCnt;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)]
+            public byte[] sdoServerCnt;
 
             // number of sdo client objects
-            [MarshalAs(UnmanagedType.LPArray, SizeConst = 8)]
-            byte[] sdoClientCnt;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)]
+            public byte[] sdoClientCnt;
 
             // number of error control objects
-            [MarshalAs(UnmanagedType.LPArray, SizeConst = 8)]
-            byte[] errorCtrlCnt;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)]
+            public byte[] errorCtrlCnt;
 
             // number of emergency entries in error register
-            [MarshalAs(UnmanagedType.LPArray, SizeConst = 8)]
-            byte[] emcyErrHistCnt;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)]
+            public byte[] emcyErrHistCnt;
 
             // number of emergency entries in active error register
-            [MarshalAs(UnmanagedType.LPArray, SizeConst = 8)]
-            byte[] emcyActiveErrHistCnt;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)]
+            public byte[] emcyActiveErrHistCnt;
 
             // number of emergency consumers
-            [MarshalAs(UnmanagedType.LPArray, SizeConst = 8)]
-            byte[] emcyConsCnt;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)]
+            public byte[] emcyConsCnt;
 
             // number of entries for sdo network service
-            [MarshalAs(UnmanagedType.LPArray, SizeConst = 8)]
-            byte[] networkCnt;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)]
+            public byte[] networkCnt;
 
             // number of configured slaves
-            [MarshalAs(UnmanagedType.LPArray, SizeConst = 8)]
-            byte[] slaveAssign;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)]
+            public byte[] slaveAssign;
 
             // reserved
-            [MarshalAs(UnmanagedType.LPArray, SizeConst = 8)]
-            byte[] guardingCnt;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)]
+            public byte[] guardingCnt;
 
             // reserved
-            [MarshalAs(UnmanagedType.LPArray, SizeConst = 8)]
-            byte[] nodeId;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)]
+            public byte[] nodeId;
 
             // function to get node id
             public CO_NODE_ID_T nodeIdFct;
@@ -727,11 +718,8 @@ namespace nCANopen
 
             public UInt32 val;
 
-            /// <summary>
-            /// The routing bytes are private, so callers cannot fill them in.
-            /// </summary>
-            [MarshalAs(UnmanagedType.LPArray, SizeConst = 16)]
-            Byte[] routePdo;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 16)]
+            public Byte[] routePdo;
         }
 
 

@@ -208,7 +208,7 @@ namespace nCANopen
         /// <summary>
         /// event function pointer to indicate the time update.
         /// </summary>
-        public delegate void CO_EVENT_TIME_T([MarshalAs(UnmanagedType.Struct)] out CO_TIME_T pTime);
+        public delegate void CO_EVENT_TIME_T([MarshalAs(UnmanagedType.Struct)] ref CO_TIME_T pTime);
 
 
         /// <summary>

@@ -636,14 +636,14 @@ namespace nCANopen
         public static extern RET_T coOdSetCobid(UInt16 index, Byte subIndex, UInt32 newCobId);
 
         /// <summary>
-        /// The string is marshalled as a temporary native copy that is freed after the call, so the
-        /// object must not keep the address.
+        /// The object keeps the address, so pAddr must point to memory that stays valid for as long
+        /// as the object uses it (e.g. from Marshal.StringToHGlobalAnsi).
         /// </summary>
         [DllImport("canopen", EntryPoint = "coLibOdDomainAddrSet")]
-        public static extern RET_T coOdDomainAddrSet(UInt16 index, Byte subIndex, string pAddr, UInt32 size);
+        public static extern RET_T coOdDomainAddrSet(UInt16 index, Byte subIndex, IntPtr pAddr, UInt32 size);
 
         [DllImport("canopen", EntryPoint = "coLibOdVisStringSet")]
-        public static extern RET_T coOdVisStringSet(UInt16 index, Byte subIndex, string pAddr, UInt32 size);
+        public static extern RET_T coOdVisStringSet(UInt16 index, Byte subIndex, IntPtr pAddr, UInt32 size);
 
         /// <summary>
         /// Registering per index and subindex lets one delegate cover one object; keep it

@@ -30,8 +30,7 @@ namespace nCANopen
         public static extern void coCanOpenStackDeInit();
 
         /// <summary>
-        /// The init struct is passed by value; its array fields are private and cannot be set from
-        /// outside the struct.
+        /// The init struct is passed by value.
         /// </summary>
         [DllImport("canopen", EntryPoint = "coLibCanOpenStackVarInit")]
         public static extern RET_T coCanOpenStackVarInit(CO_SERVICE_INIT_VAL_T pServiceInitVals);
