@@ -188,6 +188,8 @@ namespace Tests
             PDO_REC_MAP_TABLE_T table = new PDO_REC_MAP_TABLE_T { mapCnt = 1, mapEntry = new PDO_REC_MAP_ENTRY_T { len = 8, routePdo = route } };
             Assert.Equal(route, Inline(table.mapEntry, "routePdo", 16));
             Assert.Equal(new byte[] { 1 }, Inline(table, "mapCnt", 1));
+            Assert.Equal(data, Inline(new nJ1939.J1939.CO_CAN_TR_MSG_T { len = 8, data = data }, "data", 8));
+            Assert.Equal(data, Inline(new nJ1939.J1939.J1939_SERVICE_INIT_VAL_T { sdgRecCnt = data }, "sdgRecCnt", 8));
         }
 
         [Fact]

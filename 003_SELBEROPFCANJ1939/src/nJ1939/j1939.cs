@@ -172,22 +172,21 @@ public struct CO_CAN_REC_MSG_T
     public uint                      timestamp;
     public byte                      flags;
     public byte                      len;
-    [MarshalAs(UnmanagedType.LPArray, SizeConst = 8)]
-    private byte[]                   data;
+    [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)]
+    public byte[]                    data;
   }
 
 
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi, Pack = 4)]
 public struct CO_CAN_TR_MSG_T
   {
-    [MarshalAs(UnmanagedType.AsAny)]
-    private object  handle;
+    private IntPtr  handle;
     public uint                      canId;
     public ushort                    canChan;
     public byte                      flags;
     public byte                      len;
-    [MarshalAs(UnmanagedType.LPArray, SizeConst = 8)]
-    private byte[]                   data;
+    [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)]
+    public byte[]                    data;
   }
 
 public struct CAN_ERROR_FLAGS_T
@@ -228,8 +227,8 @@ public enum DIRECTION_T : int
 
 public struct DM_RV_DATA_T
   {
-    [MarshalAs(UnmanagedType.LPArray, SizeConst = 8)]
-    private byte[]                   trBuf;
+    [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)]
+    public byte[]                    trBuf;
     public CO_TIMER_T                timer;
   }
 
@@ -331,18 +330,18 @@ public struct J1939_SERVICE_INIT_VAL_T
     /// or j1939StackInit_common may read the counts at the wrong offsets.
     /// </summary>
     public ushort                    structVersion;
-    [MarshalAs(UnmanagedType.LPArray, SizeConst = 16)]
-    private byte[]                   receivePgnCnt;
-    [MarshalAs(UnmanagedType.LPArray, SizeConst = 16)]
-    private byte[]                   transmitPgnCnt;
-    [MarshalAs(UnmanagedType.LPArray, SizeConst = 8)]
-    private byte[]                   sdoServerCnt;
-    [MarshalAs(UnmanagedType.LPArray, SizeConst = 8)]
-    private byte[]                   sdoClientCnt;
-    [MarshalAs(UnmanagedType.LPArray, SizeConst = 8)]
-    private byte[]                   sdgTransCnt;
-    [MarshalAs(UnmanagedType.LPArray, SizeConst = 8)]
-    private byte[]                   sdgRecCnt;
+    [MarshalAs(UnmanagedType.ByValArray, SizeConst = 16)]
+    public byte[]                    receivePgnCnt;
+    [MarshalAs(UnmanagedType.ByValArray, SizeConst = 16)]
+    public byte[]                    transmitPgnCnt;
+    [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)]
+    public byte[]                    sdoServerCnt;
+    [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)]
+    public byte[]                    sdoClientCnt;
+    [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)]
+    public byte[]                    sdgTransCnt;
+    [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)]
+    public byte[]                    sdgRecCnt;
   }
 
 /// <summary>
