@@ -140,6 +140,24 @@ namespace Tests
         }
 
         [Fact]
+        public void F29_SdoReadAfterReconnectSetsTheClientAgain()
+        {
+            for (var x = 0; x < 2; x++)
+            {
+                Connect();
+                try
+                {
+                    byte[] data;
+                    Assert.Null(m_Can.SDOReadData(3, 0x1018, 4, out data));
+                }
+                finally
+                {
+                    m_Can.CanHardwareDisconnect();
+                }
+            }
+        }
+
+        [Fact]
         public void C10_LssSetNodeIdOfAMissingNodeTimesOutAndARefusedIdIsAnError()
         {
             Connect();

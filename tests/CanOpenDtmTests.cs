@@ -3,7 +3,9 @@ using System.IO;
 using CWBaseDefinitions;
 using Frame;
 using SELBERO.BaseUI.GenericControl;
+using SELBERO.DTM.DataItems;
 using SELBERO.DTM.Dtm;
+using SELBERO.PF.CanOpen.Dtm.Communication;
 using SELBERO.PF.CanOpen.DTM;
 using Xunit;
 using static Tests.UiDriver;
@@ -110,6 +112,38 @@ namespace Tests
             Assert.Contains("<IdAddress ident:nodeID=\"5\" />", text);
             Assert.Contains("<IdAddress ident:nodeID=\"7\" />\n     <IdManufacturer fdt:manufacturerId=\"291\" />\n     <IdProductCode ident:productCode=\"131079\" />", text);
             Assert.DoesNotContain("nodeID=\"255\"", text);
+        }
+
+        [Fact]
+        public void F4_DeviceListBeforeAnyNodeAnswersGetsOnlyTheFinalResponse()
+        {
+            string bus = Path.GetTempFileName();
+            File.WriteAllText(bus, "adapter SIM-0001\n");
+            Environment.SetEnvironmentVariable("CANOPEN_SIM", bus);
+            string text = FrameRun.Commands("load PFCanOpenDtm.DtmMain f4", "online f4", "scan f4 5ACF9421-8950-4d76-845D-0DBA019A4944", "offline f4");
+            File.Delete(bus);
+            Assert.Contains("resultState=\"final\">\n</ScanIdentifications>", text);
+            Assert.Contains("\n0 provisional responses", text);
+        }
+
+        [Fact]
+        public void F22_NodeReportingItsStateDuringAScanIsListedOnce()
+        {
+            FrameRun.Commands("load PFCanOpenDtm.DtmMain f22", "online f22");
+            try
+            {
+                CanOpenCommunication comm = ((DtmComm)Dtm("f22").CommModule).CanComm;
+                DataItem<string> log = Dtm("f22").BOModule.GetDataItem<string>(VAR.VarScanLog);
+                Assert.Null(comm.StartScan());
+                comm.ConnectNode(7);
+                WaitFor(() => log.Value == "Scan node id 8");
+                comm.StopScan();
+                Assert.Single(comm.NodeList, node => node.NodeId == 7);
+            }
+            finally
+            {
+                FrameRun.Commands("offline f22");
+            }
         }
 
         [Fact]

@@ -236,6 +236,7 @@ namespace CanMaster
 
         public void CanHardwareDisconnect()
         {
+            if (!m_Connected) return;
             // Aborts the executor thread before the driver is disabled, so the stack is not driven
             // while closing down.
             m_CanExecuteThread.Abort();
@@ -248,6 +249,8 @@ namespace CanMaster
                     item.NodeId = 0;
             }
 
+            // The next connect initialises the stack afresh, so the SDO client COB-IDs are set again.
+            m_CurrentSDONodeId = 0;
             m_Connected = false;
         }
 
@@ -480,8 +483,11 @@ namespace CanMaster
                 if (!m_Connected) throw new ExceptionCommNoConnection();
                 // One shared m_SDOState and one SDO client channel serve every transfer, so a
                 // second transfer is refused while one is running instead of queued.
-                if (m_SDOTransferActive) throw new ExceptionCanError("Other SDO transfer active.");
-                m_SDOTransferActive = true;
+                lock (m_LockObject)
+                {
+                    if (m_SDOTransferActive) throw new ExceptionCanError("Other SDO transfer active.");
+                    m_SDOTransferActive = true;
+                }
 
                 try
                 {
@@ -575,8 +581,11 @@ namespace CanMaster
             try
             {
                 if (!m_Connected) throw new ExceptionCommNoConnection();
-                if (m_SDOTransferActive) throw new ExceptionCanError("Other SDO transfer active.");
-                m_SDOTransferActive = true;
+                lock (m_LockObject)
+                {
+                    if (m_SDOTransferActive) throw new ExceptionCanError("Other SDO transfer active.");
+                    m_SDOTransferActive = true;
+                }
 
                 try
                 {

@@ -14,10 +14,11 @@ namespace SELBERO.DTM.USB {
     public static List<USBDeviceInfo> FactoryGetList() {
       List<USBDeviceInfo> result = new List<USBDeviceInfo>();
       try {
-        ManagementObjectSearcher searcher =
-          new ManagementObjectSearcher("SELECT * FROM Win32_PnPEntity WHERE DEVICEID LIKE 'USB%'");
-        foreach ( ManagementObject obj in searcher.Get() ) {
-          result.Add(new USBDeviceInfo(obj));
+        using ( ManagementObjectSearcher searcher =
+          new ManagementObjectSearcher("SELECT * FROM Win32_PnPEntity WHERE DEVICEID LIKE 'USB%'") )
+        using ( ManagementObjectCollection objs = searcher.Get() )
+        foreach ( ManagementObject obj in objs ) {
+          using ( obj ) result.Add(new USBDeviceInfo(obj));
         }
       }
       catch ( Exception ) { }

@@ -451,8 +451,9 @@ namespace SELBERO.PF.CanOpen.Dtm.Communication
             ScanNode,
         }
         /// <summary>
-        /// Worker thread. It waits for the auto-reset event, then runs queued transactions and
-        /// device list replies until both are empty. m_CommThreadFlag being false ends it. Other
+        /// Worker thread. It waits for the auto-reset event (100 ms at most while a device list
+        /// request waits), then runs queued transactions until none is left and answers the device
+        /// list requests that are due. m_CommThreadFlag being false ends it. Other
         /// exceptions are caught so the loop keeps running.
         /// </summary>
         private void CommThreadExcutor(object state)
@@ -462,7 +463,7 @@ namespace SELBERO.PF.CanOpen.Dtm.Communication
                 try
                 {
                     //wait for communication event
-                    m_CommThreadEvent.WaitOne();
+                    m_CommThreadEvent.WaitOne(m_DeviceInfoList.Count > 0 ? 100 : Timeout.Infinite);
                     if (!m_CommThreadFlag)
                     {
                         break;
@@ -540,22 +541,19 @@ namespace SELBERO.PF.CanOpen.Dtm.Communication
                                 {
                                     // Waiting device list requests are answered once a reachable
                                     // node exists, or after 5000 ms from Open with an empty list.
-                                    // Until then the entries are still passed to DoScanResponse
-                                    // without a node list.
                                     if (connectionNodes.Count > 0 || timeelapstms > 5000.0)
                                     {
                                         kvp.Value.SetNodeList(connectionNodes);
+                                        respdevicelist.Add(kvp.Value);
                                     }
-                                    respdevicelist.Add(kvp.Value);
                                 }
                                 if (connectionNodes.Count > 0 || timeelapstms > 5000.0)
                                 {
                                     m_DeviceInfoList.Clear();
                                 }
                             }
-                            // The loop goes back to waiting only when no transaction and no device
-                            // list request is left.
-                            Exit = (m_DeviceInfoList.Count == 0 && m_TransactionCol.Count == 0);
+                            // The loop goes back to waiting when no transaction is left.
+                            Exit = (m_TransactionCol.Count == 0);
                         }
                         foreach (CanDeviceInfoList info in respdevicelist)
                         {
@@ -1292,13 +1290,14 @@ namespace SELBERO.PF.CanOpen.Dtm.Communication
                                 }
                                 triggerNodeListChanged = true;
                             }
-                            else
+                            else if (!m_NodeList.Exists(node => node.NodeId == info.NodeId))
                             {
                                 // Each responding node is registered in the node list and in
                                 // m_NewNodeList, so the worker thread queues its setup
                                 // transactions, and heartbeat checking starts for it.
                                 CanDeviceInfo devinfo = new CanDeviceInfo(info.NodeId);
                                 m_NodeList.Add(devinfo);
+                                triggerNodeListChanged = true;
                                 devinfo.StateChanged += m_NodeStateChangedCallback;
                                 m_NewNodeList.Add(devinfo);
                                 if (null != m_Can)

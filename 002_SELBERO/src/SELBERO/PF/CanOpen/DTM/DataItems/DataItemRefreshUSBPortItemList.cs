@@ -120,7 +120,7 @@ namespace SELBERO.PF.CanOpen.Dtm.DataItems
             {
                 // A selected adapter that is not attached stays in the list under its stored name,
                 // so the selection is not lost while it is disconnected.
-                portlist += pv + "=" + m_PortItemName.Value + " " + m_Bo.GetLangString(VAR.LabelPortNotAvailable.ToString(), "use first available port") + "|";
+                portlist += pv + "=" + m_PortItemName.Value + " " + m_Bo.GetLangString(VAR.LabelPortNotAvailable.ToString(), "not available") + "|";
             }
             //añado los dispositivos disponibles
             foreach (var x in lista)
