@@ -19,10 +19,11 @@ namespace SELBERO.PF.CANJ1939.DTM.Communication
             try
             {
                 
-                ManagementObjectSearcher objSearcher = new ManagementObjectSearcher("SELECT * FROM Win32_PnPEntity WHERE DEVICEID LIKE 'USB%'");
-                foreach (ManagementObject device in objSearcher.Get())
+                using (ManagementObjectSearcher objSearcher = new ManagementObjectSearcher("SELECT * FROM Win32_PnPEntity WHERE DEVICEID LIKE 'USB%'"))
+                using (ManagementObjectCollection devices = objSearcher.Get())
+                foreach (ManagementObject device in devices)
                 {
-                    infolist.Add(new USBDeviceInfo(device));
+                    using (device) infolist.Add(new USBDeviceInfo(device));
                 }
             }
             catch (Exception)

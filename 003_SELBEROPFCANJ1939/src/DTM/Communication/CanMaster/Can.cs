@@ -357,9 +357,12 @@ namespace SELBERO.PF.CANJ1939.DTM.Communication.CanMaster
                 if (!m_Connected) throw new ExceptionCommNoConnection();
                 // Only one transfer at a time is allowed because the single m_SDOState field holds
                 // the result of whichever transfer finished.
-                if (m_SDOTransferActive)
-                    throw new ExceptionCanError("Other SDO transfer active.");
-                else m_SDOTransferActive = true;
+                lock (m_LockObject)
+                {
+                    if (m_SDOTransferActive)
+                        throw new ExceptionCanError("Other SDO transfer active.");
+                    else m_SDOTransferActive = true;
+                }
                 try
                 {
                     byte sdonr = 1;
@@ -444,9 +447,12 @@ namespace SELBERO.PF.CANJ1939.DTM.Communication.CanMaster
             try
             {
                 if (!m_Connected) throw new ExceptionCommNoConnection();
-                if (m_SDOTransferActive)
-                    throw new ExceptionCanError("Other SDO transfer active.");
-                else m_SDOTransferActive = true;
+                lock (m_LockObject)
+                {
+                    if (m_SDOTransferActive)
+                        throw new ExceptionCanError("Other SDO transfer active.");
+                    else m_SDOTransferActive = true;
+                }
                 try
                 {
                     byte sdonr = 1;
