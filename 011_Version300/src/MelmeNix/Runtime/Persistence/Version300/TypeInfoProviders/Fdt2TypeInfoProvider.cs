@@ -39,7 +39,7 @@ namespace MelmeNix.Runtime.Persistence.Version300.TypeInfoProviders
             Type typeInfoType = Type.GetType((String)formatter.Deserialize(stream), true);
             byte[] serializedValue = (byte[])formatter.Deserialize(stream);
 
-            if (typeInfoType != null && !typeof(TypeInfo).IsAssignableFrom(typeInfoType))
+            if (!typeof(TypeInfo).IsAssignableFrom(typeInfoType))
             {
                 throw new InvalidCastException();
             }
