@@ -119,13 +119,13 @@ namespace SydaRio.FdtContainer.ExportXmlConverters
             return dtmData;
         }
 
-        private FdtList<CommunicationChannelNode> ExtractChannelsData(XmlNode dtmNodesPtr)
+        private FdtList<CommunicationChannelNode> ExtractChannelsData(XmlNode dtmNode)
         {
             FdtList<CommunicationChannelNode> chData = new FdtList<CommunicationChannelNode>();
 
             // Elements are matched by unprefixed name, so Channels and Channel must be in no
             // namespace to be found.
-            XmlNode channelsNode = dtmNodesPtr.SelectSingleNode("Channels", _ns);
+            XmlNode channelsNode = dtmNode.SelectSingleNode("Channels", _ns);
             if (channelsNode == null)
                 return null;
 
@@ -181,24 +181,24 @@ namespace SydaRio.FdtContainer.ExportXmlConverters
             return chData.Count > 0 ? chData : null;
         }
 
-        private string GetDtmInfoData(XmlNode dtmNodesPtr)
+        private string GetDtmInfoData(XmlNode dtmNode)
         {
             // DtmInfo content is preferred; a Device element under Content is the fallback.
-            XmlNode contentNode = dtmNodesPtr.SelectSingleNode("Content/*[local-name() = 'DtmInfo']", _ns);
+            XmlNode contentNode = dtmNode.SelectSingleNode("Content/*[local-name() = 'DtmInfo']", _ns);
             if (contentNode != null)
                 return contentNode.OuterXml;
 
-            contentNode = dtmNodesPtr.SelectSingleNode("Content/*[local-name() = 'Device']", _ns);
+            contentNode = dtmNode.SelectSingleNode("Content/*[local-name() = 'Device']", _ns);
             if (contentNode != null)
                 return contentNode.OuterXml;
 
             return string.Empty;
         }
 
-        private string GetDataSetData(XmlNode dtmNodesPtr)
+        private string GetDataSetData(XmlNode dtmNode)
         {
             // A missing DataSet yields an empty string, not null.
-            XmlNode datasetNode = dtmNodesPtr.SelectSingleNode("xfc/*[local-name() = 'DataSet']", _ns);
+            XmlNode datasetNode = dtmNode.SelectSingleNode("xfc/*[local-name() = 'DataSet']", _ns);
             if (datasetNode == null)
                 return string.Empty;
             else
