@@ -537,7 +537,7 @@ namespace CanMaster
                         // Only the first Size bytes of the 400-byte receive buffer are valid; a
                         // larger Size would index past the buffer.
                         data = new byte[(int)m_SDOState.Size];
-                        for (var x = 0; x < (long)m_SDOState.Size; x++)
+                        for (var x = 0; x < m_SDOState.Size; x++)
                             data[x] = datapointer[x];
 
                         debug += "-> Read: " + data.ByteToHexString();
@@ -933,7 +933,7 @@ namespace CanMaster
                 if (pdoitem == null)
                     throw new Exception("No free PDO item available");
 
-                uint node1adr = 0;
+                uint tpdocobid = 0;
                 byte[] resultbytes = null;
                 var fieldlist = new List<byte>();
 
@@ -947,7 +947,7 @@ namespace CanMaster
                     exception = SDOReadData(nodeid, 0x1800, 1, out resultbytes);
                     if (exception == null)
                     {
-                        node1adr = ByteArrayToU32(resultbytes);
+                        tpdocobid = ByteArrayToU32(resultbytes);
                         break;
                     }
 
@@ -979,7 +979,7 @@ namespace CanMaster
                 }
 
                 //0x1400,1 PDO's CanId must be the same, but valid flag must by set
-                exception = PutObjectU32((ushort)(0x1400 + pdoitem.PDOIndex), 1, (uint)(node1adr | 0x80000000));
+                exception = PutObjectU32((ushort)(0x1400 + pdoitem.PDOIndex), 1, tpdocobid | 0x80000000);
                 if (exception != null) throw exception;
                 //0x1600 PDO mapping count set to 0
                 exception = PutObjectU8((ushort)(0x1600 + pdoitem.PDOIndex), 0, 0);
@@ -1006,7 +1006,7 @@ namespace CanMaster
                 exception = PutObjectU8((ushort)(0x1600 + pdoitem.PDOIndex), 0, count);
                 if (exception != null) throw exception;
                 //0x1400,1 PDO could be started
-                exception = PutObjectU32((ushort)(0x1400 + pdoitem.PDOIndex), 1, node1adr);
+                exception = PutObjectU32((ushort)(0x1400 + pdoitem.PDOIndex), 1, tpdocobid);
                 if (exception != null) throw exception;
             }
             catch (Exception e)
@@ -1194,38 +1194,38 @@ namespace CanMaster
 
         public int GetHardwareIds(out string[] hardwareidlist)
         {
-            int deviceidlistcountf = 0;
+            int hardwareidcount = 0;
             var tempclosehardware = false;
 
             try
             {
                 // If the adapter is already open (or opening fails), the list cached from the last
                 // scan is returned without enumerating again.
-                var test = OpenHardware();
-                if (test != null)
+                var openerror = OpenHardware();
+                if (openerror != null)
                 {
                     hardwareidlist = m_HardwareIdList;
-                    deviceidlistcountf = m_HardwareIdList.Length;
+                    hardwareidcount = m_HardwareIdList.Length;
                 }
                 else
                 {
                     tempclosehardware = true;
-                    var deviceidlistf = new List<string>();
-                    var hardwareidf = "";
+                    var hardwareids = new List<string>();
+                    var hardwareid = "";
                     while (true)
                     {
-                        hardwareidf = GetNextHardwareId();
-                        var tempUniqueId = hardwareidf;
+                        hardwareid = GetNextHardwareId();
+                        var tempUniqueId = hardwareid;
                         // Enumeration ends on an empty id, or when an id repeats, because the
                         // driver may cycle back to the first adapter.
-                        if (hardwareidf == "" ||
-                            deviceidlistf.FirstOrDefault(stringToCheck => stringToCheck.Contains(tempUniqueId)) != null)
+                        if (hardwareid == "" ||
+                            hardwareids.FirstOrDefault(stringToCheck => stringToCheck.Contains(tempUniqueId)) != null)
                             break;
-                        deviceidlistf.Add(hardwareidf);
-                        deviceidlistcountf++;
+                        hardwareids.Add(hardwareid);
+                        hardwareidcount++;
                     }
 
-                    hardwareidlist = deviceidlistf.ToArray();
+                    hardwareidlist = hardwareids.ToArray();
                     m_HardwareIdList = hardwareidlist;
                     CloseHardware();
                 }
@@ -1234,10 +1234,10 @@ namespace CanMaster
             {
                 if (tempclosehardware) CloseHardware();
                 hardwareidlist = m_HardwareIdList;
-                deviceidlistcountf = m_HardwareIdList.Length;
+                hardwareidcount = m_HardwareIdList.Length;
             }
 
-            return deviceidlistcountf;
+            return hardwareidcount;
         }
 
         private string GetNextHardwareId()
@@ -1300,20 +1300,20 @@ namespace CanMaster
         /// Runs on the stack thread. m_LSSService is set last because the waiting threads poll it,
         /// so the error code and identity must already be stored when it becomes non-null.
         /// </summary>
-        private void CanOpen_LSS_MASTER(CO_LSS_MASTER_SERVICE_T param1, ushort errorCode, byte errorSpec,
+        private void CanOpen_LSS_MASTER(CO_LSS_MASTER_SERVICE_T service, ushort errorCode, byte errorSpec,
             [MarshalAs(UnmanagedType.LPArray, SizeConst = 32)] byte[] pIdentity)
         {
             m_LSSErrorCode = errorCode;
             m_LSSErrorSpec = errorSpec;
             m_LSSIdentity = pIdentity;
-            m_LSSService = param1;
+            m_LSSService = service;
         }
 
         /// <summary>
         /// Called on the executor thread with a 1-based PDO number. It copies the mapped bytes into
         /// the slot's Data, which PDOReadData hands out without copying.
         /// </summary>
-        private void CanOpen_PDO(ushort param1)
+        private void CanOpen_PDO(ushort pdoNr)
         {
             PDOItem theitem = null;
 
@@ -1322,7 +1322,7 @@ namespace CanMaster
                 foreach (var item in m_PDOItemList)
                 {
                     // Slot numbers start at 0 and PDO numbers start at 1, so slot 0 matches PDO 1.
-                    if (item.PDOIndex + 1 == param1)
+                    if (item.PDOIndex + 1 == pdoNr)
                         theitem = item;
                 }
             }
