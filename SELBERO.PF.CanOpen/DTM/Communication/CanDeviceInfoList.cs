@@ -133,7 +133,7 @@ namespace SELBERO.PF.CanOpen.Dtm.Communication
             }
         }
 
-        public List<CanDeviceInfo> UnonfiguredNodeList { get; set; }
+        public List<CanDeviceInfo> UnconfiguredNodeList { get; set; }
     }
 
     [ComVisible(false)]

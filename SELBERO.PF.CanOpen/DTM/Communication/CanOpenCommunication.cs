@@ -181,9 +181,9 @@ namespace SELBERO.PF.CanOpen.Dtm.Communication
                     }
                     m_DeviceInfoList.Clear();
                 }
-                foreach (CanDeviceInfoList kvp in lst)
+                foreach (CanDeviceInfoList infolist in lst)
                 {
-                    this.DoScanResponse(kvp);
+                    this.DoScanResponse(infolist);
                 }
                 //reset attributes
                 m_TransactionCol.Clear();
@@ -277,7 +277,7 @@ namespace SELBERO.PF.CanOpen.Dtm.Communication
                         m_ConnectTimer.SetStart();
                         m_CommThreadFlag = true;
                         m_CommThreadEvent = new EventWaitHandle(false, EventResetMode.AutoReset);
-                        m_CommThread = new Thread(this.CommThreadExcutor);
+                        m_CommThread = new Thread(this.CommThreadExecutor);
                         m_CommThread.Start();
                         if (this.m_NewNodeList.Count > 0)
                         {
@@ -335,9 +335,9 @@ namespace SELBERO.PF.CanOpen.Dtm.Communication
                 }
                 else
                 {
-                    foreach (CanUSBDeviceInfo outp in lst)
+                    foreach (CanUSBDeviceInfo usbdevice in lst)
                     {
-                        if (outp.Serial == serial)
+                        if (usbdevice.Serial == serial)
                         {
                             m_SelectedSerial = serial;
                             found = true;
@@ -456,7 +456,7 @@ namespace SELBERO.PF.CanOpen.Dtm.Communication
         /// list requests that are due. m_CommThreadFlag being false ends it. Other
         /// exceptions are caught so the loop keeps running.
         /// </summary>
-        private void CommThreadExcutor(object state)
+        private void CommThreadExecutor(object state)
         {
             while (true)
             {
@@ -468,7 +468,7 @@ namespace SELBERO.PF.CanOpen.Dtm.Communication
                     {
                         break;
                     }
-                    bool Exit = false;
+                    bool exit = false;
                     do
                     {
                         // fetch in next transaction
@@ -479,9 +479,9 @@ namespace SELBERO.PF.CanOpen.Dtm.Communication
                             //handle PDO subscription request
                             if (m_NewNodeList.Count > 0)
                             {
-                                foreach (CanDeviceInfo subscribesdo in m_NewNodeList)
+                                foreach (CanDeviceInfo newnode in m_NewNodeList)
                                 {
-                                    m_TransactionCol.AddRange(subscribesdo.GetTransactionList());
+                                    m_TransactionCol.AddRange(newnode.GetTransactionList());
                                 }
                                 m_NewNodeList.Clear();
                             }
@@ -553,14 +553,14 @@ namespace SELBERO.PF.CanOpen.Dtm.Communication
                                 }
                             }
                             // The loop goes back to waiting when no transaction is left.
-                            Exit = (m_TransactionCol.Count == 0);
+                            exit = (m_TransactionCol.Count == 0);
                         }
                         foreach (CanDeviceInfoList info in respdevicelist)
                         {
                             this.DoScanResponse(info);
                         }
 
-                    } while (this.m_CommThreadFlag && !Exit);
+                    } while (this.m_CommThreadFlag && !exit);
 
                 }
                 catch (ThreadAbortException)
@@ -741,7 +741,7 @@ namespace SELBERO.PF.CanOpen.Dtm.Communication
                                     lerr = m_Can.LSSFindUnconfiguredNodes(out lst);
                                     if (null == lerr)
                                     {
-                                        scaninfo.UnonfiguredNodeList = lst;
+                                        scaninfo.UnconfiguredNodeList = lst;
                                     }
                                 }
                                 else
@@ -1284,7 +1284,7 @@ namespace SELBERO.PF.CanOpen.Dtm.Communication
                             {
                                 // Nodes found by the LSS search are added as given, without a
                                 // state handler or setup transactions.
-                                foreach(CanDeviceInfo newnode in info.UnonfiguredNodeList)
+                                foreach(CanDeviceInfo newnode in info.UnconfiguredNodeList)
                                 {
                                     this.m_NodeList.Add(newnode);
                                 }
