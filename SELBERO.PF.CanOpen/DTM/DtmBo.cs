@@ -142,7 +142,7 @@ namespace SELBERO.PF.CanOpen.DTM
 
                 // DataItem definition
                 DataItem<string> usbport = null;
-                DataItem<string> devicePort = null;
+                DataItem<string> usbportname = null;
                 DataItem<string> usbportitems = null;
                 AddDataItem(new DataItem<string>(VAR.VarDeviceName, devdesc.DeviceName, false));
                 AddDataItem(new DataItem<string>(VAR.VarDevicePicture, devdesc.DevicePicture, false));
@@ -185,9 +185,9 @@ namespace SELBERO.PF.CanOpen.DTM
                 AddDataItem(new DataItem<string>(VAR.DisplayConfiguration, "", false));
                 // The port name item is created first because DataItemUSBPort and the refresh
                 // button both hold a reference to it.
-                devicePort = new DataItem<string>(VAR.VarUSBPortName, "", true);
-                AddDataItem(devicePort);
-                usbport = new DataItemUSBPort(VAR.VarUSBPort, devicePort)
+                usbportname = new DataItem<string>(VAR.VarUSBPortName, "", true);
+                AddDataItem(usbportname);
+                usbport = new DataItemUSBPort(VAR.VarUSBPort, usbportname)
                 {
                     IsDeviceVariable = true,
                     ReadOnlyOffline = enumReadOnlyHandling.ReadOnlyWhenOffline
@@ -195,19 +195,19 @@ namespace SELBERO.PF.CanOpen.DTM
                 AddDataItem(usbport);
                 usbportitems = new DataItem<string>(VAR.VarUSBPortItems, "", false);
                 AddDataItem(usbportitems);
-                AddDataItem(new DataItemRefreshUSBPortItemList(VAR.ButtonRefreshUSBPorts, this, usbport, devicePort, usbportitems)
+                AddDataItem(new DataItemRefreshUSBPortItemList(VAR.ButtonRefreshUSBPorts, this, usbport, usbportname, usbportitems)
                 {
                     ReadOnlyOffline = enumReadOnlyHandling.ReadOnlyWhenOffline
                 });
 
                 // Kept in a local because DataItemSetChildNodeId needs the master node id to avoid
                 // giving a child the master's own address.
-                DataItem<int> canmaster = new DataItem<int>(VAR.VarCanMasterNodeID, 1, true)
+                DataItem<int> masternodeid = new DataItem<int>(VAR.VarCanMasterNodeID, 1, true)
                 {
                     IsDeviceVariable = true,
                     ReadOnlyOffline = enumReadOnlyHandling.ReadOnlyWhenOffline
                 };
-                AddDataItem(canmaster);
+                AddDataItem(masternodeid);
                 AddDataItem(new DataItem<int>(VAR.VarCanBaudrate, 250, true)
                 {
                     IsDeviceVariable = true,
@@ -253,7 +253,7 @@ namespace SELBERO.PF.CanOpen.DTM
                 // that item.
                 DataItemDtmList dtmlist = new DataItemDtmList(this.DTMModule as DtmMain, VAR.VarDtmList);
                 AddDataItem(dtmlist);
-                AddDataItem(new DataItemSetChildNodeId(this.DTMModule as DtmMain, VAR.ButtonSetDtmNodeId, childsystemtag, childname, childnodeid, childnodeenumitems, dtmlist, canmaster));
+                AddDataItem(new DataItemSetChildNodeId(this.DTMModule as DtmMain, VAR.ButtonSetDtmNodeId, childsystemtag, childname, childnodeid, childnodeenumitems, dtmlist, masternodeid));
 
                 // Address  Devices
                 AddDataItem(new DataItem<string>(VAR.MenuDeviceList, "", false));

@@ -158,10 +158,10 @@ namespace SELBERO.PF.CanOpen.DTM
                 foreach (XmlElement devicenode in list)
                 {
                     // The XPath is relative, so each device reads its own bus address.
-                    XmlElement semareit = dtmDevice.SelectSingleNode("x:BusAddressList/x:BusAddress", devicenode) as XmlElement;
-                    if (semareit != null)
+                    XmlElement busaddressnode = dtmDevice.SelectSingleNode("x:BusAddressList/x:BusAddress", devicenode) as XmlElement;
+                    if (busaddressnode != null)
                     {
-                        string address = XmlFdtDocument.GetAttributeValue(semareit, "fdt:busAddress", "");
+                        string address = XmlFdtDocument.GetAttributeValue(busaddressnode, "fdt:busAddress", "");
                         string systemTag = XmlFdtDocument.GetAttributeValue(devicenode, "fdt:systemTag", "");
                         DataItemSetChildNodeId.SetChildNodeId(base.DTMModule, systemTag, address);
                         // The input list is returned unchanged as soon as any address was applied;
@@ -243,8 +243,8 @@ namespace SELBERO.PF.CanOpen.DTM
                     // Provisional results are posted by calling the non-public OnScanResponse
                     // through reflection, passing the current invoke id; this breaks if that
                     // method is renamed or its signature changes.
-                    MethodInfo prop = ((CWBaseDTM)this.DTMModule).ScanEvents.GetType().GetMethod("OnScanResponse", BindingFlags.Instance | BindingFlags.NonPublic);
-                    prop.Invoke(((CWBaseDTM)this.DTMModule).ScanEvents, new object[] { this.IFdtChannelScanInvokeId, retstring });
+                    MethodInfo onscanresponse = ((CWBaseDTM)this.DTMModule).ScanEvents.GetType().GetMethod("OnScanResponse", BindingFlags.Instance | BindingFlags.NonPublic);
+                    onscanresponse.Invoke(((CWBaseDTM)this.DTMModule).ScanEvents, new object[] { this.IFdtChannelScanInvokeId, retstring });
                 }
                 Tracer.TraceOut();
 

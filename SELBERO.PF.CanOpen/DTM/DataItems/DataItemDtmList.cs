@@ -110,11 +110,11 @@ namespace SELBERO.PF.CanOpen.Dtm.DataItems
         public static DtmInfo GetDtmInfo(CommDTM dtm, String systemtag)
         {
             DtmInfo dtminfo = null;
-            IDtm dtm2 = null;
+            IDtm childdtm = null;
             try
             {
-                dtm2 = dtm.Topology.GetDtmForSystemTag(systemtag);
-                IDtmParameter iparam = dtm2 as IDtmParameter;
+                childdtm = dtm.Topology.GetDtmForSystemTag(systemtag);
+                IDtmParameter iparam = childdtm as IDtmParameter;
                 if (iparam != null)
                 {
                     String paramstr = iparam.GetParameters("FDT");
@@ -162,7 +162,7 @@ namespace SELBERO.PF.CanOpen.Dtm.DataItems
             }
 
             // The DTM is released only when the lookup returned one, even if later parsing failed.
-            if (dtm2 != null)
+            if (childdtm != null)
             {
                 dtm.Topology.ReleaseDtmForSystemTag(systemtag);
             }

@@ -86,9 +86,9 @@ namespace SELBERO.PF.CanOpen.Dtm.DataItems
                 {
                     // Children with no DtmInfo are skipped, so they never block an address.
                     var query = children.Select(x => DataItemDtmList.GetDtmInfo(dtm, x)).Where(x => x != null);
-                    foreach (var i in query)
+                    foreach (var info in query)
                     {
-                        retval[i.NodeId] = i;
+                        retval[info.NodeId] = info;
                     }
                 }
             }
@@ -130,7 +130,7 @@ namespace SELBERO.PF.CanOpen.Dtm.DataItems
             m_NewChildDevicename.Value = di.Name;
 
             // The master's own node id is never offered to a child.
-            int selnodeid = m_MasterNodeId.Value;
+            int masternodeid = m_MasterNodeId.Value;
 
             string enumitems = ""; int firstchildnodeid = 0;
             byte nodeid = ToolFunctions.ToByte(di.NodeId);
@@ -140,7 +140,7 @@ namespace SELBERO.PF.CanOpen.Dtm.DataItems
             {
                 // When not a new node, the child's current id stays selectable even though
                 // GetChildNodeIds lists it as used.
-                if ((!newnode && nodeid == childnodeid) || (childnodeid != selnodeid && !usedchildnodes.ContainsKey(childnodeid.ToString())))
+                if ((!newnode && nodeid == childnodeid) || (childnodeid != masternodeid && !usedchildnodes.ContainsKey(childnodeid.ToString())))
                 {//permitido si es el mismo nodo (cambio de velocidad) o si no está usado por otro nodo
                     if (firstchildnodeid == 0)
                     {//el 1er nodeid disponible

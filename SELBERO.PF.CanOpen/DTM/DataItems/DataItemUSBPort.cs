@@ -31,16 +31,16 @@ namespace SELBERO.PF.CanOpen.Dtm.DataItems
                 List<CanUSBDeviceInfo> lista = DataItemRefreshUSBPortItemList.FactoryGetList();
                 // Fallback label when the serial is not among the listed adapters, for example
                 // "USB Port (HW123)".
-                string PortName = "USB Port (" + pv + ")";
+                string portname = "USB Port (" + pv + ")";
                 foreach (var x in lista)
                 {
                     if (x.Serial == pv)
                     {
-                        PortName = DataItemRefreshUSBPortItemList.GetDisplayName(x);
+                        portname = DataItemRefreshUSBPortItemList.GetDisplayName(x);
                         break;
                     }
                 }
-                m_PortName.Value = PortName;
+                m_PortName.Value = portname;
             }
         }
     }
