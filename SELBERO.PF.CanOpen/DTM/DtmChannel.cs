@@ -96,7 +96,7 @@ namespace SELBERO.PF.CanOpen.DTM
                         // 3 gives 4.
                         for (Byte i = 1; i <= 0x7F; i++)
                         {
-                            if ((((int)mynodeid) != i) && !dtminfolist.ContainsKey(i.ToString()))
+                            if ((mynodeid != i) && !dtminfolist.ContainsKey(i.ToString()))
                             {
                                 freenodeaddress = i;
                                 break;

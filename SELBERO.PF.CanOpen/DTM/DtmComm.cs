@@ -63,22 +63,22 @@ namespace SELBERO.PF.CanOpen.DTM
             // connects reuse them and only reapply the port settings.
             if (m_CanComm == null)
             {
-                m_LogItem = (DataItem<string>)BOModule.GetDataItem((System.Enum)VAR.VarLogLine);
-                m_ScanItem = (DataItem<string>)BOModule.GetDataItem((System.Enum)VAR.VarScanLog);
-                m_ScanState = (DataItem<int>)BOModule.GetDataItem((System.Enum)VAR.VarScanState);
-                m_BusState = (DataItem<int>)BOModule.GetDataItem((System.Enum)VAR.VarCanBusState);
+                m_LogItem = (DataItem<string>)BOModule.GetDataItem(VAR.VarLogLine);
+                m_ScanItem = (DataItem<string>)BOModule.GetDataItem(VAR.VarScanLog);
+                m_ScanState = (DataItem<int>)BOModule.GetDataItem(VAR.VarScanState);
+                m_BusState = (DataItem<int>)BOModule.GetDataItem(VAR.VarCanBusState);
 
                 m_CanComm = new CanOpenCommunication(this);
             }
 
-            String strport = BOModule.GetDataItem((System.Enum)VAR.VarUSBPort).ValueString;
+            String strport = BOModule.GetDataItem(VAR.VarUSBPort).ValueString;
 
             // The node id data item holds an int but is passed on as a byte, so values above 255
             // wrap.
             ok = m_CanComm.SetPort(strport,
-                    BOModule.GetDataItem<int>((System.Enum)VAR.VarCanBaudrate).Value,
-                    BOModule.GetDataItem<int>((System.Enum)VAR.VarCanTimeOut).Value,
-                    (byte)BOModule.GetDataItem<int>((System.Enum)VAR.VarCanMasterNodeID).Value);
+                    BOModule.GetDataItem<int>(VAR.VarCanBaudrate).Value,
+                    BOModule.GetDataItem<int>(VAR.VarCanTimeOut).Value,
+                    (byte)BOModule.GetDataItem<int>(VAR.VarCanMasterNodeID).Value);
 
             if (!ok)
             {
@@ -86,7 +86,7 @@ namespace SELBERO.PF.CanOpen.DTM
                 // message.
                 if (strport != "")
                 {
-                    ((DtmBo)BOModule).ErrorMessage(VAR.MsgCommunicatonDeviceNotFound.ToString(), BOModule.GetDataItem((System.Enum)VAR.VarUSBPortName).ValueString);
+                    ((DtmBo)BOModule).ErrorMessage(VAR.MsgCommunicatonDeviceNotFound.ToString(), BOModule.GetDataItem(VAR.VarUSBPortName).ValueString);
                 }
                 else
                 {

@@ -17,8 +17,8 @@ namespace SELBERO.PF.CanOpen.Dtm.DataItems
             : base(variable, 0, false)
         {
             m_Comm = comm;
-            m_StartItem = comm.BOModule.GetDataItem((System.Enum) startvariable);
-            m_StopItem = comm.BOModule.GetDataItem((System.Enum) stopvariable);
+            m_StartItem = comm.BOModule.GetDataItem(startvariable);
+            m_StopItem = comm.BOModule.GetDataItem(stopvariable);
         }
 
         public override void OnUIItemChanged()
