@@ -131,8 +131,8 @@ namespace SELBERO.PF.CanOpen.DTM
 
                 // Function ids 300 and 400 are fixed numbers outside enumFunctionTypes; they must
                 // stay unique among the registered functions.
-                AddFunction(new UIUserFunction(300, "PFCanOpenDtm.AboutControl", VAR.LabelAbout));
-                UIUserFunction setAddressFunction = new UIUserFunction(400, "PFCanOpenDtm.SetAddressControl", VAR.MenuSetDTMAddress);
+                AddFunction(new UIUserFunction(DtmConsts.CFUNCID_ABOUT, "PFCanOpenDtm.AboutControl", VAR.LabelAbout));
+                UIUserFunction setAddressFunction = new UIUserFunction(DtmConsts.CFUNCID_SETADDRESS, "PFCanOpenDtm.SetAddressControl", VAR.MenuSetDTMAddress);
                 // The address dialog is hidden from menus; it is opened from code when a child
                 // needs an address while no communication is set.
                 setAddressFunction.IsVisible = false;

@@ -169,7 +169,7 @@ namespace SELBERO.PF.CanOpen.Dtm.DataItems
                 m_NewChildNodeid.Value = firstchildnodeid.ToString();
             }
 
-            m_Dtm.BOModule.OpenModalDialog(400);
+            m_Dtm.BOModule.OpenModalDialog(DtmConsts.CFUNCID_SETADDRESS);
         }
 
         private void UpdateChildNodeId()
