@@ -24,7 +24,7 @@ namespace SELBERO.PF.CanOpen.UI.Display
     public class ctrlDisplayDeviceList : ctrlBaseDisplayControl
     {
         // Zeichenfolge von Device-Liste in csv-Format.
-        private string m_DtmListValue = "";
+        private string m_DeviceListValue = "";
         // Beschriftung für des ChangeNodeId-Button
         private string m_ChangeNodeIdTooltip = "";
         // Baudraten DataItem
@@ -364,24 +364,24 @@ namespace SELBERO.PF.CanOpen.UI.Display
             base.OnInitialised();
 
             // Variable anbinden
-            DisplayManager.AddUIDataItem(Dataset, DTM.VAR.VarDeviceList.ToString(), UIDatatItem_Update, enumVarAttribute.Varin);
+            DisplayManager.AddUIDataItem(Dataset, DTM.VAR.VarDeviceList.ToString(), UIDataItem_Update, enumVarAttribute.Varin);
 
             // Variable anbinden
-            m_BaudrateItem = DisplayManager.AddUIDataItem(Dataset, DTM.VAR.VarCanBaudrate.ToString(), UIDatatItem_Update,
+            m_BaudrateItem = DisplayManager.AddUIDataItem(Dataset, DTM.VAR.VarCanBaudrate.ToString(), UIDataItem_Update,
                                                           enumVarAttribute.Varin, enumVarAttribute.Enumvar);
 
             // Button-Text anbinden
-            DisplayManager.AddUIDataItem(Dataset, DTM.VAR.ButtonSetDeviceAddress.ToString(), UIDatatItem_Update, enumVarAttribute.Label);
+            DisplayManager.AddUIDataItem(Dataset, DTM.VAR.ButtonSetDeviceAddress.ToString(), UIDataItem_Update, enumVarAttribute.Label);
 
             // Spalten-Texte anbinden
-            DisplayManager.AddUIDataItem(Dataset, DTM.VAR.LabelNodeId.ToString(), UIDatatItem_Update, enumVarAttribute.Label);
-            DisplayManager.AddUIDataItem(Dataset, DTM.VAR.LabelDevice.ToString(), UIDatatItem_Update, enumVarAttribute.Label);
-            DisplayManager.AddUIDataItem(Dataset, DTM.VAR.LabelSerial.ToString(), UIDatatItem_Update, enumVarAttribute.Label);
-            DisplayManager.AddUIDataItem(Dataset, DTM.VAR.LabelProductcode.ToString(), UIDatatItem_Update, enumVarAttribute.Label);
-            DisplayManager.AddUIDataItem(Dataset, DTM.VAR.LabelRevision.ToString(), UIDatatItem_Update, enumVarAttribute.Label);
-            DisplayManager.AddUIDataItem(Dataset, DTM.VAR.LabelVendorId.ToString(), UIDatatItem_Update, enumVarAttribute.Label);
-            DisplayManager.AddUIDataItem(Dataset, DTM.VAR.LabelNMTState.ToString(), UIDatatItem_Update, enumVarAttribute.Label);
-            DisplayManager.AddUIDataItem(Dataset, DTM.VAR.LabelHeartbeat.ToString(), UIDatatItem_Update, enumVarAttribute.Label);
+            DisplayManager.AddUIDataItem(Dataset, DTM.VAR.LabelNodeId.ToString(), UIDataItem_Update, enumVarAttribute.Label);
+            DisplayManager.AddUIDataItem(Dataset, DTM.VAR.LabelDevice.ToString(), UIDataItem_Update, enumVarAttribute.Label);
+            DisplayManager.AddUIDataItem(Dataset, DTM.VAR.LabelSerial.ToString(), UIDataItem_Update, enumVarAttribute.Label);
+            DisplayManager.AddUIDataItem(Dataset, DTM.VAR.LabelProductcode.ToString(), UIDataItem_Update, enumVarAttribute.Label);
+            DisplayManager.AddUIDataItem(Dataset, DTM.VAR.LabelRevision.ToString(), UIDataItem_Update, enumVarAttribute.Label);
+            DisplayManager.AddUIDataItem(Dataset, DTM.VAR.LabelVendorId.ToString(), UIDataItem_Update, enumVarAttribute.Label);
+            DisplayManager.AddUIDataItem(Dataset, DTM.VAR.LabelNMTState.ToString(), UIDataItem_Update, enumVarAttribute.Label);
+            DisplayManager.AddUIDataItem(Dataset, DTM.VAR.LabelHeartbeat.ToString(), UIDataItem_Update, enumVarAttribute.Label);
         }
 
         /// <summary>
@@ -402,7 +402,7 @@ namespace SELBERO.PF.CanOpen.UI.Display
         /// </summary>
         /// <param name="item">UIDataItem der Variablen.</param>
         /// <param name="attribute">Attribut des Datenelements.</param>
-        private void UIDatatItem_Update(UIDataItem item, enumVarAttribute attribute)
+        private void UIDataItem_Update(UIDataItem item, enumVarAttribute attribute)
         {
             // Wenn Control noch nicht freigegeben ist ...
             if (!IsDisposed)
@@ -413,7 +413,7 @@ namespace SELBERO.PF.CanOpen.UI.Display
                     // BeginInvoke only queues the call on the UI thread, so return here to keep
                     // the body off the worker thread. The queued call re-checks IsDisposed when it
                     // runs.
-                    BeginInvoke(new Action<UIDataItem, enumVarAttribute>(UIDatatItem_Update), item, attribute);
+                    BeginInvoke(new Action<UIDataItem, enumVarAttribute>(UIDataItem_Update), item, attribute);
                     return;
                 }
 
@@ -425,19 +425,19 @@ namespace SELBERO.PF.CanOpen.UI.Display
                     case enumVarAttribute.Varin:
                         // Deviceliste
                         if (item.VariableName == DTM.VAR.VarDeviceList.ToString() &&
-                            m_DtmListValue != item.Value.ToString())
+                            m_DeviceListValue != item.Value.ToString())
                         {
                             // The raw text is cached so that repeated updates with an unchanged
                             // value do not rebuild the grid.
-                            m_DtmListValue = item.Value.ToString();
+                            m_DeviceListValue = item.Value.ToString();
                             List<DeviceInfo> pDeviceInfos = new List<DeviceInfo>();
                             // "".Split('\n') returns one empty element, so an empty value must
                             // give an empty list instead of one blank device. For example, "a\nb"
                             // gives two rows, and a trailing '\n' adds an empty last element that
                             // still goes to DeviceInfo.
-                            if (m_DtmListValue != "")
+                            if (m_DeviceListValue != "")
                             {
-                                foreach (string sDeviceValue in m_DtmListValue.Split('\n'))
+                                foreach (string sDeviceValue in m_DeviceListValue.Split('\n'))
                                 {
                                     pDeviceInfos.Add(new DeviceInfo(sDeviceValue));
                                 }

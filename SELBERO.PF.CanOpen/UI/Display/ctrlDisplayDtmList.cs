@@ -65,17 +65,17 @@ namespace SELBERO.PF.CanOpen.UI.Display {
             base.OnInitialised();
 
             DisplayManager.AddUIDataItem(SELBERO.BaseUI.enumDataset.LocalParameter_SettingUI, DTM.VAR.VarDtmList.ToString(),
-                UIDatatItem_Update, SELBERO.BaseUI.Classes.enumVarAttribute.enValue);
+                UIDataItem_Update, SELBERO.BaseUI.Classes.enumVarAttribute.enValue);
             DisplayManager.AddUIDataItem(SELBERO.BaseUI.enumDataset.LocalParameter_SettingUI, DTM.VAR.ButtonSetDtmNodeId.ToString(),
-                UIDatatItem_Update, SELBERO.BaseUI.Classes.enumVarAttribute.enEvent);
+                UIDataItem_Update, SELBERO.BaseUI.Classes.enumVarAttribute.enEvent);
             DisplayManager.AddUIDataItem(SELBERO.BaseUI.enumDataset.LocalParameter_SettingUI, DTM.VAR.LabelNodeId.ToString(),
-                UIDatatItem_Update, SELBERO.BaseUI.Classes.enumVarAttribute.enEvent);
+                UIDataItem_Update, SELBERO.BaseUI.Classes.enumVarAttribute.enEvent);
             DisplayManager.AddUIDataItem(SELBERO.BaseUI.enumDataset.LocalParameter_SettingUI, DTM.VAR.LabelDevice.ToString(),
-                UIDatatItem_Update, SELBERO.BaseUI.Classes.enumVarAttribute.enEvent);
+                UIDataItem_Update, SELBERO.BaseUI.Classes.enumVarAttribute.enEvent);
             DisplayManager.AddUIDataItem(SELBERO.BaseUI.enumDataset.LocalParameter_SettingUI, DTM.VAR.LabelTag.ToString(),
-                UIDatatItem_Update, SELBERO.BaseUI.Classes.enumVarAttribute.enEvent);
+                UIDataItem_Update, SELBERO.BaseUI.Classes.enumVarAttribute.enEvent);
             DisplayManager.AddUIDataItem(SELBERO.BaseUI.enumDataset.LocalParameter_SettingUI, DTM.VAR.LabelVendor.ToString(),
-                UIDatatItem_Update, SELBERO.BaseUI.Classes.enumVarAttribute.enEvent);
+                UIDataItem_Update, SELBERO.BaseUI.Classes.enumVarAttribute.enEvent);
             
             WriteVariable(SELBERO.BaseUI.enumDataset.LocalParameter_SettingUI, DTM.VAR.MenuDTMList.ToString(), DTM.VAR.VarDtmList.ToString(), "");
         }
@@ -107,7 +107,7 @@ namespace SELBERO.PF.CanOpen.UI.Display {
         } 
         #endregion
         #region "UIDataItem Events"
-        void UIDatatItem_Update(SELBERO.BaseUI.Classes.UIDataItem item, SELBERO.BaseUI.Classes.enumVarAttribute attribute)
+        void UIDataItem_Update(SELBERO.BaseUI.Classes.UIDataItem item, SELBERO.BaseUI.Classes.enumVarAttribute attribute)
         {
 
             // Updates can still arrive after the panel is disposed. BeginInvoke or grid access
@@ -118,7 +118,7 @@ namespace SELBERO.PF.CanOpen.UI.Display {
                 // and the return stops the body from also running here.
                 if (InvokeRequired)
                 {
-                    BeginInvoke(new Action<SELBERO.BaseUI.Classes.UIDataItem, SELBERO.BaseUI.Classes.enumVarAttribute>(UIDatatItem_Update), item, attribute);
+                    BeginInvoke(new Action<SELBERO.BaseUI.Classes.UIDataItem, SELBERO.BaseUI.Classes.enumVarAttribute>(UIDataItem_Update), item, attribute);
                     return;
                 }
 
@@ -139,11 +139,11 @@ namespace SELBERO.PF.CanOpen.UI.Display {
                                 // Each '\n'-separated entry becomes one row, in the order
                                 // received. A trailing '\n' yields a final empty entry that is
                                 // still passed to DtmInfo.
-                                string[] dataItems = m_DtmListValue.Split('\n');
+                                string[] csvLines = m_DtmListValue.Split('\n');
 
-                                foreach (string dataItem in dataItems)
+                                foreach (string csvLine in csvLines)
                                 {
-                                    lst.Add(new Dtm.DataItems.DtmInfo(dataItem));
+                                    lst.Add(new Dtm.DataItems.DtmInfo(csvLine));
                                 }
                             }
 

@@ -83,15 +83,15 @@ namespace SELBERO.PF.CanOpen.UI.Forms {
       // Clears the result item before subscribing. The handler ignores empty values, so this reset
       // shows nothing.
       m_Parent.WriteVariable(enumDataset.UserDataset, VAR.DisplayConfiguration.ToString(), VAR.ButtonFindUnconfiguredNode.ToString(), "");
-      m_Parent.DisplayManager.AddUIDataItem(enumDataset.UserDataset, VAR.ButtonFindUnconfiguredNode.ToString(), UIDatatItem_Update, enumVarAttribute.value);
+      m_Parent.DisplayManager.AddUIDataItem(enumDataset.UserDataset, VAR.ButtonFindUnconfiguredNode.ToString(), UIDataItem_Update, enumVarAttribute.value);
     }
     /// <summary>
     /// Handles a scan result, which may arrive on another thread or after the dialog was closed.
     /// </summary>
-    private void UIDatatItem_Update(UIDataItem item, enumVarAttribute attribute) {
+    private void UIDataItem_Update(UIDataItem item, enumVarAttribute attribute) {
       if ( IsDisposed) return;
       if ( InvokeRequired ) {
-        BeginInvoke(new System.Action<UIDataItem, enumVarAttribute>(UIDatatItem_Update), item, attribute);
+        BeginInvoke(new System.Action<UIDataItem, enumVarAttribute>(UIDataItem_Update), item, attribute);
         return;
       }
       if ( attribute == enumVarAttribute.value ) {
