@@ -53,7 +53,7 @@ namespace SELBERO.PF.CanOpen.UI.Container
             base.Dispose(disposing);
         }
 
-        #region Linux
+        #region Component Designer generated code
 
         #region align_Properties
 

@@ -24,7 +24,7 @@ namespace SELBERO.PF.CanOpen.UI.Container
     [Guid("1C3F333F-99D8-4F94-A18A-F52A3C962AB1"), ComVisible(true), ProgId("PFCanOpenDtm.ConfigurationControl")]
     public class ctrlConfiguration : ctrlBaseContainerWithTree
     {
-        #region Contructor/Destructor
+        #region Constructor/Destructor
 
         [System.Runtime.InteropServices.ComRegisterFunction]
         static void ComRegister(Type t)
@@ -106,7 +106,7 @@ namespace SELBERO.PF.CanOpen.UI.Container
 
         #endregion
 
-        #region Protected twins
+        #region Protected overrides
 
         protected override void Dispose(bool disposing)
         {
@@ -118,7 +118,7 @@ namespace SELBERO.PF.CanOpen.UI.Container
 
         #endregion
 
-        #region Linux
+        #region Component Designer generated code
 
         #region align_Properties
 

@@ -20,7 +20,7 @@ namespace SELBERO.PF.CanOpen.UI.Container
     public class ctrlMonitor : FDTBaseContainerControl
     {
 
-        #region Constructur/Destructor
+        #region Constructor/Destructor
 
         [ComRegisterFunction]
         static void ComRegister(Type t)
@@ -53,7 +53,7 @@ namespace SELBERO.PF.CanOpen.UI.Container
 
         #endregion
 
-        #region Protected twins
+        #region Protected overrides
 
         protected override void Dispose(bool disposing)
         {
@@ -67,7 +67,7 @@ namespace SELBERO.PF.CanOpen.UI.Container
 
      
 
-        #region Linux
+        #region Component Designer generated code
 
         #region align_Implementations
 

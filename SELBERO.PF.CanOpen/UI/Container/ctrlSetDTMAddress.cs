@@ -19,7 +19,7 @@ namespace SELBERO.PF.CanOpen.UI.Container
     [Guid("784FCC9B-1BE0-4A37-ADEC-F0033EB2C688"), ComVisible(true), ProgId("PFCanOpenDtm.SetAddressControl")]
     public class ctrlSetDTMAddress : FDTBaseContainerControl
     {
-        #region Contructor/Destructor
+        #region Constructor/Destructor
 
         /// <summary>
         /// Called during COM registration of the assembly to add this type's GUI entries.
@@ -50,7 +50,7 @@ namespace SELBERO.PF.CanOpen.UI.Container
 
         #endregion
 
-        #region Protected twins
+        #region Protected overrides
 
         protected override void Dispose(bool disposing)
         {
@@ -69,9 +69,9 @@ namespace SELBERO.PF.CanOpen.UI.Container
             ctrlDisplaySetAddress.Visible = true;
         }
 
-        #region Linux
+        #region Component Designer generated code
 
-        #region aling_Properties
+        #region align_Properties
         /// <summary>
         /// The fill display is added before the header because docking starts from the last child
         /// added. The header takes the top 30 px and the display fills the rest, 134 − 30 = 104 px.

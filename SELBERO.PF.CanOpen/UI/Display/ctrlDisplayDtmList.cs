@@ -16,7 +16,7 @@ namespace SELBERO.PF.CanOpen.UI.Display {
         private string m_DtmListValue = "";
         private string m_ChangeNodeIdTooltip = "";
 
-        #region "Consructor"
+        #region "Constructor"
 
         public ctrlDisplayDtmList() : base(DTM.VAR.MenuDTMList.ToString()) {
 
