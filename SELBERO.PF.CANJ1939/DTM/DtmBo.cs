@@ -134,18 +134,18 @@ namespace SELBERO.PF.CANJ1939.DTM
 
 			// Links the configuration top menu to the DisplayParameter print root built further
 			// down.
-			BaseFunction Function = new UIStandardFunction(100, "PFJ1939Dtm.ConfigurationControl", enumUIStandardType.TopMenu);
+			BaseFunction Function = new UIStandardFunction(DtmConsts.CFUNCID_CONFIGURATION, "PFJ1939Dtm.ConfigurationControl", enumUIStandardType.TopMenu);
 			Function.PrintVariable = VAR.DisplayParameter;
 			AddFunction(Function);
 
-			AddFunction(new UIUserFunction(200, "PFJ1939Dtm.MonitorControl", VAR.MenuMonitor));
+			AddFunction(new UIUserFunction(DtmConsts.CFUNCID_MONITOR, "PFJ1939Dtm.MonitorControl", VAR.MenuMonitor));
 
 			// This function starts hidden. It is reached through the child-address flow that
 			// DtmChannel starts when a child is added.
-			Function = new UIUserFunction(400, "PFJ1939Dtm.SetAddressControl", VAR.MenuSetDTMAddress);
+			Function = new UIUserFunction(DtmConsts.CFUNCID_SETADDRESS, "PFJ1939Dtm.SetAddressControl", VAR.MenuSetDTMAddress);
 			Function.IsVisible = false;
 			AddFunction(Function);
-			AddFunction(new ActionShowHelp(190, this, VAR.MenuHelp, VAR.VarHelpFile));
+			AddFunction(new ActionShowHelp(DtmConsts.CFUNCID_HELP, this, VAR.MenuHelp, VAR.VarHelpFile));
 
 			#endregion
 

@@ -70,9 +70,9 @@ namespace SELBERO.PF.CANJ1939.DTM
 						// Searches 128 to 247 for the first identity number not yet used. For
 						// example, if 128 and 129 are taken, 130 is chosen. The bound stays below
 						// 256, so the byte counter cannot wrap.
-						for (byte i = 128; i < 248; i++)
+						for (byte i = DtmConsts.CMIN_ADDRESS; i <= DtmConsts.CMAX_ADDRESS; i++)
 						{
-							if (!devivelist.ContainsKey(((Byte)i).ToString()))
+							if (!devivelist.ContainsKey(i.ToString()))
 							{
 								nextidnum = i;
 								break;
