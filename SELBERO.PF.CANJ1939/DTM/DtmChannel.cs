@@ -61,10 +61,10 @@ namespace SELBERO.PF.CANJ1939.DTM
 				{
 					// With communication set, an address is assigned automatically when the
 					// child's key is already in use.
-					Dictionary<string, DtmInfo> devivelist = DataItemSetChildIdentityNumber.GetChildNodeIds(((DtmMain)DTMModule));
+					Dictionary<string, DtmInfo> devicelist = DataItemSetChildIdentityNumber.GetChildNodeIds(((DtmMain)DTMModule));
 					DtmInfo dtminfo = DataItemDtmList.GetDtmInfo(DTMModule, childsystemTag);
 
-					if (devivelist.ContainsKey(dtminfo.Hashkey))
+					if (devicelist.ContainsKey(dtminfo.Hashkey))
 					{
 						byte nextidnum = 0;
 						// Searches 128 to 247 for the first identity number not yet used. For
@@ -72,7 +72,7 @@ namespace SELBERO.PF.CANJ1939.DTM
 						// 256, so the byte counter cannot wrap.
 						for (byte i = DtmConsts.CMIN_ADDRESS; i <= DtmConsts.CMAX_ADDRESS; i++)
 						{
-							if (!devivelist.ContainsKey(i.ToString()))
+							if (!devicelist.ContainsKey(i.ToString()))
 							{
 								nextidnum = i;
 								break;

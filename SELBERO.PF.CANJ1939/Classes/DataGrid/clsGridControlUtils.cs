@@ -129,19 +129,19 @@ namespace SELBERO.PF.CANJ1939.Classes.DataGrid
                 {
                     // Entries without exactly one '=' are skipped, which covers the empty entry
                     // after the trailing ';'.
-                    string[] sec_paramters = reg_section.Split('=');
-                    if (sec_paramters.Length == 2)
+                    string[] sec_parameters = reg_section.Split('=');
+                    if (sec_parameters.Length == 2)
                     {
                         foreach (GridColumn gc in cols)
                         {
-                            if (gc.Name == sec_paramters[0])
+                            if (gc.Name == sec_parameters[0])
                             {
                                 // The last column and fixed-size columns keep
                                 // their width; an unparsable width leaves the current width in
                                 // place.
                                 if (gc != cols.Cast<GridColumn>().Last() && gc.OptionsColumn.AllowSize)
                                 {
-                                    gc.Width = SELBERO.DTM.General.ToolFunctions.ToInt(sec_paramters[1], gc.Width);                                    
+                                    gc.Width = SELBERO.DTM.General.ToolFunctions.ToInt(sec_parameters[1], gc.Width);                                    
                                 }
                                 break;
                             }
@@ -202,16 +202,16 @@ namespace SELBERO.PF.CANJ1939.Classes.DataGrid
                 view.SortInfo.Clear();
                 foreach (string reg_section in reg_sections)
                 {
-                    string[] sec_paramters = reg_section.Split('=');
-                    if (sec_paramters.Length == 2)
+                    string[] sec_parameters = reg_section.Split('=');
+                    if (sec_parameters.Length == 2)
                     {
                         foreach (GridColumn gc in cols)
                         {
-                            if (gc.Name == sec_paramters[0])
+                            if (gc.Name == sec_parameters[0])
                             {
                                 // Unknown or "None" orders are not added, so such a column stays
                                 // unsorted.
-                                ColumnSortOrder cso = SELBERO.DTM.General.ToolFunctions.ParseEnum(sec_paramters[1], ColumnSortOrder.None);
+                                ColumnSortOrder cso = SELBERO.DTM.General.ToolFunctions.ParseEnum(sec_parameters[1], ColumnSortOrder.None);
                                 if (cso == ColumnSortOrder.None)
                                 {
                                     break;

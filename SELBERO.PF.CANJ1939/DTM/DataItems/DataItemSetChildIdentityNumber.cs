@@ -33,7 +33,7 @@ namespace SELBERO.PF.CANJ1939.DTM.DataItems
         /// Writes the identity number into the child's NetworkManagement element and stores the
         /// parameters back; errors are swallowed.
         /// </summary>
-        static public void SetChildIdentityNumber(CommDTM dtm, string systemtag, string identynumber)
+        static public void SetChildIdentityNumber(CommDTM dtm, string systemtag, string identitynumber)
         {
             IDtm subdtm = null;
             try
@@ -59,7 +59,7 @@ namespace SELBERO.PF.CANJ1939.DTM.DataItems
                             XmlElement bfel = xmldoc.SelectSingleNode("//x:FDT/x:DtmDevice/x:BusInformation/x:UserDefinedBus/cop:DeviceList/cop:NetworkManagement") as XmlElement;
                             if (bfel != null)
                             {
-                                bfel.Attributes["identityNumber"].Value = identynumber;
+                                bfel.Attributes["identityNumber"].Value = identitynumber;
                             }
                         }
                         dtmparam.SetParameters("FDT", xmldoc.OuterXml);

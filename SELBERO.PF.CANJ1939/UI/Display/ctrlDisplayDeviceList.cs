@@ -134,25 +134,25 @@ namespace SELBERO.PF.CANJ1939.UI.Display
         {
             // The base initialisation runs before any items are registered with DisplayManager.
             base.OnInitialised();
-            this.DisplayManager.AddUIDataItem(enumDataset.DefaultDataSet, VAR.VarDeviceList.ToString(), new SELBERO.BaseUI.General.Action<UIDataItem, enumVarAttribute>(UIDatatItem_Update), enumVarAttribute.Value);
+            this.DisplayManager.AddUIDataItem(enumDataset.DefaultDataSet, VAR.VarDeviceList.ToString(), new SELBERO.BaseUI.General.Action<UIDataItem, enumVarAttribute>(UIDataItem_Update), enumVarAttribute.Value);
             // The baud rate item is registered for both Value and Variant. Neither is handled for
             // it in the switch below, and a Variant update falls through with no effect.
-            this.m_BaudrateItem = this.DisplayManager.AddUIDataItem(enumDataset.DefaultDataSet, VAR.VarCanBaudrate.ToString(), new SELBERO.BaseUI.General.Action<UIDataItem, enumVarAttribute>(UIDatatItem_Update), enumVarAttribute.Value, enumVarAttribute.Variant);
-            this.DisplayManager.AddUIDataItem(enumDataset.DefaultDataSet, VAR.LabelIdentityNumber.ToString(), new SELBERO.BaseUI.General.Action<UIDataItem, enumVarAttribute>(UIDatatItem_Update), enumVarAttribute.Label);
-            this.DisplayManager.AddUIDataItem(enumDataset.DefaultDataSet, VAR.LabelManufacturerCode.ToString(), new SELBERO.BaseUI.General.Action<UIDataItem, enumVarAttribute>(UIDatatItem_Update), enumVarAttribute.Label);
-            this.DisplayManager.AddUIDataItem(enumDataset.DefaultDataSet, VAR.LabelArbitraryAddressCapable.ToString(), new SELBERO.BaseUI.General.Action<UIDataItem, enumVarAttribute>(UIDatatItem_Update), enumVarAttribute.Label);
-            this.DisplayManager.AddUIDataItem(enumDataset.DefaultDataSet, VAR.LabelIndustryGroup.ToString(), new SELBERO.BaseUI.General.Action<UIDataItem, enumVarAttribute>(UIDatatItem_Update), enumVarAttribute.Label);
-            this.DisplayManager.AddUIDataItem(enumDataset.DefaultDataSet, VAR.LabelVehicleSystemInstance.ToString(), new SELBERO.BaseUI.General.Action<UIDataItem, enumVarAttribute>(UIDatatItem_Update), enumVarAttribute.Label);
-            this.DisplayManager.AddUIDataItem(enumDataset.DefaultDataSet, VAR.LabelVehicleSystem.ToString(), new SELBERO.BaseUI.General.Action<UIDataItem, enumVarAttribute>(UIDatatItem_Update), enumVarAttribute.Label);
-            this.DisplayManager.AddUIDataItem(enumDataset.DefaultDataSet, VAR.LabelFunction.ToString(), new SELBERO.BaseUI.General.Action<UIDataItem, enumVarAttribute>(UIDatatItem_Update), enumVarAttribute.Label);
-            this.DisplayManager.AddUIDataItem(enumDataset.DefaultDataSet, VAR.LabelFunctionInstance.ToString(), new SELBERO.BaseUI.General.Action<UIDataItem, enumVarAttribute>(UIDatatItem_Update), enumVarAttribute.Label);
-            this.DisplayManager.AddUIDataItem(enumDataset.DefaultDataSet, VAR.LabelECUInstance.ToString(), new SELBERO.BaseUI.General.Action<UIDataItem, enumVarAttribute>(UIDatatItem_Update), enumVarAttribute.Label);
-            this.DisplayManager.AddUIDataItem(enumDataset.DefaultDataSet, VAR.LabelAddress.ToString(), new SELBERO.BaseUI.General.Action<UIDataItem, enumVarAttribute>(UIDatatItem_Update), enumVarAttribute.Label);
-            this.DisplayManager.AddUIDataItem(enumDataset.DefaultDataSet, VAR.LabelProductCode.ToString(), new SELBERO.BaseUI.General.Action<UIDataItem, enumVarAttribute>(UIDatatItem_Update), enumVarAttribute.Label);
-            this.DisplayManager.AddUIDataItem(enumDataset.DefaultDataSet, VAR.LabelRevisionNumber.ToString(), new SELBERO.BaseUI.General.Action<UIDataItem, enumVarAttribute>(UIDatatItem_Update), enumVarAttribute.Label);
+            this.m_BaudrateItem = this.DisplayManager.AddUIDataItem(enumDataset.DefaultDataSet, VAR.VarCanBaudrate.ToString(), new SELBERO.BaseUI.General.Action<UIDataItem, enumVarAttribute>(UIDataItem_Update), enumVarAttribute.Value, enumVarAttribute.Variant);
+            this.DisplayManager.AddUIDataItem(enumDataset.DefaultDataSet, VAR.LabelIdentityNumber.ToString(), new SELBERO.BaseUI.General.Action<UIDataItem, enumVarAttribute>(UIDataItem_Update), enumVarAttribute.Label);
+            this.DisplayManager.AddUIDataItem(enumDataset.DefaultDataSet, VAR.LabelManufacturerCode.ToString(), new SELBERO.BaseUI.General.Action<UIDataItem, enumVarAttribute>(UIDataItem_Update), enumVarAttribute.Label);
+            this.DisplayManager.AddUIDataItem(enumDataset.DefaultDataSet, VAR.LabelArbitraryAddressCapable.ToString(), new SELBERO.BaseUI.General.Action<UIDataItem, enumVarAttribute>(UIDataItem_Update), enumVarAttribute.Label);
+            this.DisplayManager.AddUIDataItem(enumDataset.DefaultDataSet, VAR.LabelIndustryGroup.ToString(), new SELBERO.BaseUI.General.Action<UIDataItem, enumVarAttribute>(UIDataItem_Update), enumVarAttribute.Label);
+            this.DisplayManager.AddUIDataItem(enumDataset.DefaultDataSet, VAR.LabelVehicleSystemInstance.ToString(), new SELBERO.BaseUI.General.Action<UIDataItem, enumVarAttribute>(UIDataItem_Update), enumVarAttribute.Label);
+            this.DisplayManager.AddUIDataItem(enumDataset.DefaultDataSet, VAR.LabelVehicleSystem.ToString(), new SELBERO.BaseUI.General.Action<UIDataItem, enumVarAttribute>(UIDataItem_Update), enumVarAttribute.Label);
+            this.DisplayManager.AddUIDataItem(enumDataset.DefaultDataSet, VAR.LabelFunction.ToString(), new SELBERO.BaseUI.General.Action<UIDataItem, enumVarAttribute>(UIDataItem_Update), enumVarAttribute.Label);
+            this.DisplayManager.AddUIDataItem(enumDataset.DefaultDataSet, VAR.LabelFunctionInstance.ToString(), new SELBERO.BaseUI.General.Action<UIDataItem, enumVarAttribute>(UIDataItem_Update), enumVarAttribute.Label);
+            this.DisplayManager.AddUIDataItem(enumDataset.DefaultDataSet, VAR.LabelECUInstance.ToString(), new SELBERO.BaseUI.General.Action<UIDataItem, enumVarAttribute>(UIDataItem_Update), enumVarAttribute.Label);
+            this.DisplayManager.AddUIDataItem(enumDataset.DefaultDataSet, VAR.LabelAddress.ToString(), new SELBERO.BaseUI.General.Action<UIDataItem, enumVarAttribute>(UIDataItem_Update), enumVarAttribute.Label);
+            this.DisplayManager.AddUIDataItem(enumDataset.DefaultDataSet, VAR.LabelProductCode.ToString(), new SELBERO.BaseUI.General.Action<UIDataItem, enumVarAttribute>(UIDataItem_Update), enumVarAttribute.Label);
+            this.DisplayManager.AddUIDataItem(enumDataset.DefaultDataSet, VAR.LabelRevisionNumber.ToString(), new SELBERO.BaseUI.General.Action<UIDataItem, enumVarAttribute>(UIDataItem_Update), enumVarAttribute.Label);
         }
 
-        private void UIDatatItem_Update(UIDataItem item, enumVarAttribute attribute)
+        private void UIDataItem_Update(UIDataItem item, enumVarAttribute attribute)
         {
             // Callbacks can still arrive after the control is disposed. Invoking on a disposed
             // control would throw.
@@ -162,7 +162,7 @@ namespace SELBERO.PF.CANJ1939.UI.Display
                 {
                     // Updates can arrive on a non-UI thread, so they are queued to the UI thread.
                     // The re-entered call checks IsDisposed again before touching controls.
-                    this.BeginInvoke(new System.Action<UIDataItem, enumVarAttribute>(this.UIDatatItem_Update), new object[] { item, attribute });
+                    this.BeginInvoke(new System.Action<UIDataItem, enumVarAttribute>(this.UIDataItem_Update), new object[] { item, attribute });
                 }
                 else
                 {

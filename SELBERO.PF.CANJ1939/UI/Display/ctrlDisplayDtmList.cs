@@ -162,46 +162,46 @@ namespace SELBERO.PF.CANJ1939.UI.Display
             base.OnInitialised();
 
             this.DisplayManager.AddUIDataItem(BaseUI.enumDataset.Process, SELBERO.PF.CANJ1939.DTM.VAR.VarDtmList.ToString(),
-                this.UIDatatItem_Update, BaseUI.Classes.enumVarAttribute.Value);
+                this.UIDataItem_Update, BaseUI.Classes.enumVarAttribute.Value);
 
             this.DisplayManager.AddUIDataItem(BaseUI.enumDataset.Process, SELBERO.PF.CANJ1939.DTM.VAR.ButtonSetDtmNodeId.ToString(),
-                this.UIDatatItem_Update, BaseUI.Classes.enumVarAttribute.Label);
+                this.UIDataItem_Update, BaseUI.Classes.enumVarAttribute.Label);
 
             this.DisplayManager.AddUIDataItem(BaseUI.enumDataset.Process, SELBERO.PF.CANJ1939.DTM.VAR.LabelIdentityNumber.ToString(),
-                this.UIDatatItem_Update, BaseUI.Classes.enumVarAttribute.Label);
+                this.UIDataItem_Update, BaseUI.Classes.enumVarAttribute.Label);
 
             this.DisplayManager.AddUIDataItem(BaseUI.enumDataset.Process, SELBERO.PF.CANJ1939.DTM.VAR.LabelManufacturerCode.ToString(),
-                this.UIDatatItem_Update, BaseUI.Classes.enumVarAttribute.Label);
+                this.UIDataItem_Update, BaseUI.Classes.enumVarAttribute.Label);
 
             this.DisplayManager.AddUIDataItem(BaseUI.enumDataset.Process, SELBERO.PF.CANJ1939.DTM.VAR.LabelArbitraryAddressCapable.ToString(),
-                this.UIDatatItem_Update, BaseUI.Classes.enumVarAttribute.Label);
+                this.UIDataItem_Update, BaseUI.Classes.enumVarAttribute.Label);
 
             this.DisplayManager.AddUIDataItem(BaseUI.enumDataset.Process, SELBERO.PF.CANJ1939.DTM.VAR.LabelIndustryGroup.ToString(),
-                this.UIDatatItem_Update, BaseUI.Classes.enumVarAttribute.Label);
+                this.UIDataItem_Update, BaseUI.Classes.enumVarAttribute.Label);
 
             this.DisplayManager.AddUIDataItem(BaseUI.enumDataset.Process, SELBERO.PF.CANJ1939.DTM.VAR.LabelVehicleSystemInstance.ToString(),
-                this.UIDatatItem_Update, BaseUI.Classes.enumVarAttribute.Label);
+                this.UIDataItem_Update, BaseUI.Classes.enumVarAttribute.Label);
 
             this.DisplayManager.AddUIDataItem(BaseUI.enumDataset.Process, SELBERO.PF.CANJ1939.DTM.VAR.LabelVehicleSystem.ToString(),
-                this.UIDatatItem_Update, BaseUI.Classes.enumVarAttribute.Label);
+                this.UIDataItem_Update, BaseUI.Classes.enumVarAttribute.Label);
 
             this.DisplayManager.AddUIDataItem(BaseUI.enumDataset.Process, SELBERO.PF.CANJ1939.DTM.VAR.LabelFunction.ToString(),
-                this.UIDatatItem_Update, BaseUI.Classes.enumVarAttribute.Label);
+                this.UIDataItem_Update, BaseUI.Classes.enumVarAttribute.Label);
 
             this.DisplayManager.AddUIDataItem(BaseUI.enumDataset.Process, SELBERO.PF.CANJ1939.DTM.VAR.LabelFunctionInstance.ToString(),
-                this.UIDatatItem_Update, BaseUI.Classes.enumVarAttribute.Label);
+                this.UIDataItem_Update, BaseUI.Classes.enumVarAttribute.Label);
 
             this.DisplayManager.AddUIDataItem(BaseUI.enumDataset.Process, SELBERO.PF.CANJ1939.DTM.VAR.LabelECUInstance.ToString(),
-                this.UIDatatItem_Update, BaseUI.Classes.enumVarAttribute.Label);
+                this.UIDataItem_Update, BaseUI.Classes.enumVarAttribute.Label);
 
             this.DisplayManager.AddUIDataItem(BaseUI.enumDataset.Process, SELBERO.PF.CANJ1939.DTM.VAR.LabelDevice.ToString(),
-                this.UIDatatItem_Update, BaseUI.Classes.enumVarAttribute.Label);
+                this.UIDataItem_Update, BaseUI.Classes.enumVarAttribute.Label);
 
             this.DisplayManager.AddUIDataItem(BaseUI.enumDataset.Process, SELBERO.PF.CANJ1939.DTM.VAR.LabelTag.ToString(),
-                this.UIDatatItem_Update, BaseUI.Classes.enumVarAttribute.Label);
+                this.UIDataItem_Update, BaseUI.Classes.enumVarAttribute.Label);
 
             this.DisplayManager.AddUIDataItem(BaseUI.enumDataset.Process, SELBERO.PF.CANJ1939.DTM.VAR.LabelVendor.ToString(),
-                this.UIDatatItem_Update, BaseUI.Classes.enumVarAttribute.Label);
+                this.UIDataItem_Update, BaseUI.Classes.enumVarAttribute.Label);
 
             this.WriteVariable(BaseUI.enumDataset.Process, SELBERO.PF.CANJ1939.DTM.VAR.MenuDTMList.ToString(),
                 SELBERO.PF.CANJ1939.DTM.VAR.VarDtmList.ToString(), "");
@@ -235,7 +235,7 @@ namespace SELBERO.PF.CANJ1939.UI.Display
             this.ChangeAddress();
         }
 
-        void UIDatatItem_Update(BaseUI.Classes.UIDataItem item, BaseUI.Classes.enumVarAttribute attribute)
+        void UIDataItem_Update(BaseUI.Classes.UIDataItem item, BaseUI.Classes.enumVarAttribute attribute)
         {
             if (this.IsDisposed == true)
             {
@@ -245,7 +245,7 @@ namespace SELBERO.PF.CANJ1939.UI.Display
             if (this.InvokeRequired == true)
             {
                 BeginInvoke(new Action<BaseUI.Classes.UIDataItem, BaseUI.Classes.enumVarAttribute>(
-                    this.UIDatatItem_Update), item, attribute);
+                    this.UIDataItem_Update), item, attribute);
 
                 return;
             }
