@@ -150,7 +150,7 @@ namespace SELBERO.PF.CANJ1939.DTM
 			#endregion
 
 			DataItem dataitemusbpname = null;
-			DataItem dataitemusbpupdate = null;
+			DataItem dataitemusbpitems = null;
 			DataItem dataitemusbport = null;
 
 			#region BusinessObject Variables
@@ -193,11 +193,11 @@ namespace SELBERO.PF.CANJ1939.DTM
 			AddDataItem(dataitemusbpname);
 			dataitemusbport = new DataItemUSBPort(VAR.VarUSBPort, (DataItem<string>)dataitemusbpname) { IsDeviceVariable = true, ReadOnlyOffline = enumReadOnlyHandling.NotAllowed };
 			AddDataItem(dataitemusbport);
-			dataitemusbpupdate = new DataItem<string>(VAR.VarUSBPortItems, "", false);
-			AddDataItem(dataitemusbpupdate);
+			dataitemusbpitems = new DataItem<string>(VAR.VarUSBPortItems, "", false);
+			AddDataItem(dataitemusbpitems);
 			// The refresh button gets the port, port-name and port-list items so it can update all
 			// three together.
-			AddDataItem(new DataItemRefreshUSBPortItemList(VAR.ButtonRefreshUSBPorts, this, (DataItem<string>)dataitemusbport, (DataItem<string>)dataitemusbpname, (DataItem<string>)dataitemusbpupdate) { ReadOnlyOffline = enumReadOnlyHandling.NotAllowed });
+			AddDataItem(new DataItemRefreshUSBPortItemList(VAR.ButtonRefreshUSBPorts, this, (DataItem<string>)dataitemusbport, (DataItem<string>)dataitemusbpname, (DataItem<string>)dataitemusbpitems) { ReadOnlyOffline = enumReadOnlyHandling.NotAllowed });
 
 			// Defaults are 250 for the baud rate and 1000 ms for the timeout. Both are device
 			// variables and cannot be edited offline.

@@ -116,16 +116,16 @@ namespace SELBERO.PF.CANJ1939.DTM.DataItems
                             string vendorname = "";
                             string tag = "";
 
-                            XmlElement bfel = xmldoc.SelectSingleNode("//x:FDT/fdt:DtmDeviceType/fdt:VersionInformation") as XmlElement;
-                            if (bfel != null)
+                            XmlElement element = xmldoc.SelectSingleNode("//x:FDT/fdt:DtmDeviceType/fdt:VersionInformation") as XmlElement;
+                            if (element != null)
                             {
-                                dtmname = XmlFdtDocument.GetAttributeValue(bfel, "name", "");
-                                vendorname = XmlFdtDocument.GetAttributeValue(bfel, "vendor", "");
+                                dtmname = XmlFdtDocument.GetAttributeValue(element, "name", "");
+                                vendorname = XmlFdtDocument.GetAttributeValue(element, "vendor", "");
                             }
-                            bfel = xmldoc.SelectSingleNode("//x:FDT/x:DtmDevice") as XmlElement;
-                            if (bfel != null)
+                            element = xmldoc.SelectSingleNode("//x:FDT/x:DtmDevice") as XmlElement;
+                            if (element != null)
                             {
-                                tag = XmlFdtDocument.GetAttributeValue(bfel, "fdt:tag", "");
+                                tag = XmlFdtDocument.GetAttributeValue(element, "fdt:tag", "");
                             }
 
 
@@ -139,18 +139,18 @@ namespace SELBERO.PF.CANJ1939.DTM.DataItems
                             byte ecuinstance = 0;
                             ushort manufacturercode = 0;
                             uint identitynumber = 0;
-                            bfel = xmldoc.SelectSingleNode("//x:FDT/x:DtmDevice/x:BusInformation/x:UserDefinedBus/cop:DeviceList/cop:NetworkManagement") as XmlElement;
-                            if (bfel != null)
+                            element = xmldoc.SelectSingleNode("//x:FDT/x:DtmDevice/x:BusInformation/x:UserDefinedBus/cop:DeviceList/cop:NetworkManagement") as XmlElement;
+                            if (element != null)
                             {
-                                arbitraryaddresscapable=ToolFunctions.ToByte(XmlFdtDocument.GetAttributeValue(bfel, "arbitraryAddressCapable", ""));
-                                industrygroup = ToolFunctions.ToByte(XmlFdtDocument.GetAttributeValue(bfel, "industryGroup", ""));
-                                vehiclesysteminstance=ToolFunctions.ToByte(XmlFdtDocument.GetAttributeValue(bfel, "vehicleSystemInstance", ""));
-                                vehiclesystem=ToolFunctions.ToByte(XmlFdtDocument.GetAttributeValue(bfel, "vehicleSystem", ""));
-                                function=ToolFunctions.ToByte(XmlFdtDocument.GetAttributeValue(bfel, "function", ""));
-                                functioninstance=ToolFunctions.ToByte(XmlFdtDocument.GetAttributeValue(bfel, "functionInstance", ""));
-                                ecuinstance=ToolFunctions.ToByte(XmlFdtDocument.GetAttributeValue(bfel, "eCUInstance", ""));
-                                manufacturercode=ToolFunctions.ToUShort(XmlFdtDocument.GetAttributeValue(bfel, "manufacturerCode", ""));
-                                identitynumber=ToolFunctions.ToUInt(XmlFdtDocument.GetAttributeValue(bfel, "identityNumber", ""));
+                                arbitraryaddresscapable=ToolFunctions.ToByte(XmlFdtDocument.GetAttributeValue(element, "arbitraryAddressCapable", ""));
+                                industrygroup = ToolFunctions.ToByte(XmlFdtDocument.GetAttributeValue(element, "industryGroup", ""));
+                                vehiclesysteminstance=ToolFunctions.ToByte(XmlFdtDocument.GetAttributeValue(element, "vehicleSystemInstance", ""));
+                                vehiclesystem=ToolFunctions.ToByte(XmlFdtDocument.GetAttributeValue(element, "vehicleSystem", ""));
+                                function=ToolFunctions.ToByte(XmlFdtDocument.GetAttributeValue(element, "function", ""));
+                                functioninstance=ToolFunctions.ToByte(XmlFdtDocument.GetAttributeValue(element, "functionInstance", ""));
+                                ecuinstance=ToolFunctions.ToByte(XmlFdtDocument.GetAttributeValue(element, "eCUInstance", ""));
+                                manufacturercode=ToolFunctions.ToUShort(XmlFdtDocument.GetAttributeValue(element, "manufacturerCode", ""));
+                                identitynumber=ToolFunctions.ToUInt(XmlFdtDocument.GetAttributeValue(element, "identityNumber", ""));
                             }
 
                             ret = new DtmInfo(arbitraryaddresscapable, industrygroup, vehiclesysteminstance, vehiclesystem,

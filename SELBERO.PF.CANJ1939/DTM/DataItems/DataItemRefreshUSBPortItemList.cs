@@ -26,19 +26,19 @@ namespace SELBERO.PF.CANJ1939.DTM.DataItems
         {
             if (refresh || m_CanDeviceList == null)
             {
-                string[] ddd = null;
+                string[] hardwareids = null;
                 // A driver failure is swallowed and gives an empty device list.
                 try
                 {
                     SELBERO.PF.CANJ1939.DTM.Communication.CanMaster.Can drv = new SELBERO.PF.CANJ1939.DTM.Communication.CanMaster.Can();
-                    drv.GetHardwareIds(out ddd);
+                    drv.GetHardwareIds(out hardwareids);
                 }
                 catch { }
                 m_CanDeviceList = new List<CanUSBDeviceInfo>();
                 List<USBDeviceInfo> usblist = USBDeviceInfo.FactoryGetList();
-                if (ddd != null)
+                if (hardwareids != null)
                 {
-                    foreach (string serial in ddd)
+                    foreach (string serial in hardwareids)
                     {
                         CanUSBDeviceInfo info = null;
                         if (usblist!=null) {

@@ -56,10 +56,10 @@ namespace SELBERO.PF.CANJ1939.DTM.DataItems
                         }
                         if (xmldoc != null)
                         {
-                            XmlElement bfel = xmldoc.SelectSingleNode("//x:FDT/x:DtmDevice/x:BusInformation/x:UserDefinedBus/cop:DeviceList/cop:NetworkManagement") as XmlElement;
-                            if (bfel != null)
+                            XmlElement element = xmldoc.SelectSingleNode("//x:FDT/x:DtmDevice/x:BusInformation/x:UserDefinedBus/cop:DeviceList/cop:NetworkManagement") as XmlElement;
+                            if (element != null)
                             {
-                                bfel.Attributes["identityNumber"].Value = identitynumber;
+                                element.Attributes["identityNumber"].Value = identitynumber;
                             }
                         }
                         dtmparam.SetParameters("FDT", xmldoc.OuterXml);

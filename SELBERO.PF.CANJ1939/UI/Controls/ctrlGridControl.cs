@@ -158,21 +158,21 @@ namespace SELBERO.PF.CANJ1939.UI.Controls
             //***************************************************
             if (columndesc.CellType == enumGridCellType.Button)
             {
-                RepositoryItemButtonEdit rpitemSearch = new RepositoryItemButtonEdit();
-                rpitemSearch.TextEditStyle = TextEditStyles.Standard;
-                rpitemSearch.ButtonClick += new ButtonPressedEventHandler(RepositoryItemButtonEdit_ButtonClick);
-                rpitemSearch.Buttons[0].Tag = columndesc.FieldName;
+                RepositoryItemButtonEdit rpitemButton = new RepositoryItemButtonEdit();
+                rpitemButton.TextEditStyle = TextEditStyles.Standard;
+                rpitemButton.ButtonClick += new ButtonPressedEventHandler(RepositoryItemButtonEdit_ButtonClick);
+                rpitemButton.Buttons[0].Tag = columndesc.FieldName;
                 if (columndesc.ButtonImage != null)
                 {
-                    rpitemSearch.Buttons[0].Kind = ButtonPredefines.Glyph;
-                    rpitemSearch.Buttons[0].Image = columndesc.ButtonImage;
+                    rpitemButton.Buttons[0].Kind = ButtonPredefines.Glyph;
+                    rpitemButton.Buttons[0].Image = columndesc.ButtonImage;
                 }
 
-                gridData.RepositoryItems.Add(rpitemSearch);
+                gridData.RepositoryItems.Add(rpitemButton);
                 // This applies to the whole view, not just this column, and stays set once any
                 // button column is added.
                 gridDataView.ShowButtonMode = DevExpress.XtraGrid.Views.Base.ShowButtonModeEnum.ShowAlways;
-                column.ColumnEdit = rpitemSearch;
+                column.ColumnEdit = rpitemButton;
             }
 
             if (columndesc.ReadOnly)

@@ -36,7 +36,7 @@ namespace SELBERO.PF.CANJ1939.UI.Display
         /// This holds the last raw device-list text. It starts empty, so an initial empty list
         /// causes no rebuild.
         /// </summary>
-        private string m_DtmListValue = "";
+        private string m_DeviceListValue = "";
 
         public ctrlDisplayDeviceList() : base(SELBERO.PF.CANJ1939.DTM.VAR.MenuDeviceList.ToString())
         {
@@ -172,19 +172,19 @@ namespace SELBERO.PF.CANJ1939.UI.Display
                             // Comparing with the cached text skips rebuilding the grid when the
                             // host repeats the same list. The list text is read through
                             // Value.ToString(), so a null Value throws here.
-                            if (item.VariableName == VAR.VarDeviceList.ToString() && this.m_DtmListValue != item.Value.ToString())
+                            if (item.VariableName == VAR.VarDeviceList.ToString() && this.m_DeviceListValue != item.Value.ToString())
                             {
-                                this.m_DtmListValue = item.Value.ToString();
+                                this.m_DeviceListValue = item.Value.ToString();
                                 System.Collections.Generic.List<J1939NodeInfo> nodes = new System.Collections.Generic.List<J1939NodeInfo>();
                                    
                                 // An empty list text gives an empty grid rather than one node
                                 // parsed from an empty line.
-                                if (this.m_DtmListValue != "")
+                                if (this.m_DeviceListValue != "")
                                 {
                                     // There is one node per '\n' separated line. A trailing
                                     // newline yields an empty entry that is still passed to
                                     // J1939NodeInfo.
-                                    foreach (string strNode in this.m_DtmListValue.Split(new char[] { '\n' }))
+                                    foreach (string strNode in this.m_DeviceListValue.Split(new char[] { '\n' }))
                                     {
                                         nodes.Add(new J1939NodeInfo(strNode));
                                     }

@@ -29,7 +29,7 @@ namespace SELBERO.PF.CANJ1939.DTM.Communication.CanMaster
         private nJ1939.J1939.J1939_EVENT_PGN_RECEIVED_T m_DlgtPGNReceive;
         private nJ1939.J1939.J1939_EVENT_CAM11_CAM21_CLIENT_READ_T m_DlgtCamRead;
         private nJ1939.J1939.J1939_EVENT_CAM11_CAM21_CLIENT_WRITE_T m_DlgtCamWrite;
-        private nJ1939.J1939.J1939_EVENT_REC_ALL_ADDR_CLAIM_T m_DlgtClaimAddress;
+        private nJ1939.J1939.J1939_EVENT_REC_ALL_ADDR_CLAIM_T m_DlgtRecAllClaimAddress;
         private Action<string> m_LogCallback;
         private bool m_SDOTransferActive;
         private SDOState m_SDOState;
@@ -111,7 +111,7 @@ namespace SELBERO.PF.CANJ1939.DTM.Communication.CanMaster
             m_DlgtPGNReceive = Callback_PGNReceive;
             m_DlgtCamRead = Callback_CamRead;
             m_DlgtCamWrite = Callback_CamWrite;
-            m_DlgtClaimAddress = Callback_ClaimAddress;
+            m_DlgtRecAllClaimAddress = Callback_ClaimAddress;
             m_DlgtLifeListRefreshTimerCallback = Callback_LifeListRefresh;
         }
         public Can(Action<J1939.CO_CAN_STATE_T> busstatecallback, Action<List<J1939NodeInfo>> newlifelistcallback, Action<string> logcallback)
@@ -170,7 +170,7 @@ namespace SELBERO.PF.CANJ1939.DTM.Communication.CanMaster
                     throw new ExceptionCanConnectError(enumCanConnectError.ERROR_REG_CANSTATE);
                 if (J1939.j1939EventRegister_CAM11_CAM21_CLIENT_WRITE(m_DlgtCamWrite) != J1939.RET_T.RET_OK)
                     throw new ExceptionCanConnectError(enumCanConnectError.ERROR_REG_CANSTATE);
-                if (J1939.j1939EventRegister_REC_ALL_CLAIM_ADDRESS(m_DlgtClaimAddress) != J1939.RET_T.RET_OK)
+                if (J1939.j1939EventRegister_REC_ALL_CLAIM_ADDRESS(m_DlgtRecAllClaimAddress) != J1939.RET_T.RET_OK)
                     throw new ExceptionCanConnectError(enumCanConnectError.ERROR_REG_CANSTATE);
                 if (J1939.codrvCanEnable() != J1939.RET_T.RET_OK)
                     throw new ExceptionCanConnectError(enumCanConnectError.ERROR_ENABLE_CAN);
