@@ -134,23 +134,23 @@ namespace SELBERO.PF.CANJ1939.DTM
 
 			// Links the configuration top menu to the DisplayParameter print root built further
 			// down.
-			BaseFunction Function = new UIStandardFunction(100, "PFJ1939Dtm.ConfigurationControl", enumUIStandardType.TopMenu);
+			BaseFunction Function = new UIStandardFunction(DtmConsts.CFUNCID_CONFIGURATION, "PFJ1939Dtm.ConfigurationControl", enumUIStandardType.TopMenu);
 			Function.PrintVariable = VAR.DisplayParameter;
 			AddFunction(Function);
 
-			AddFunction(new UIUserFunction(200, "PFJ1939Dtm.MonitorControl", VAR.MenuMonitor));
+			AddFunction(new UIUserFunction(DtmConsts.CFUNCID_MONITOR, "PFJ1939Dtm.MonitorControl", VAR.MenuMonitor));
 
 			// This function starts hidden. It is reached through the child-address flow that
 			// DtmChannel starts when a child is added.
-			Function = new UIUserFunction(400, "PFJ1939Dtm.SetAddressControl", VAR.MenuSetDTMAddress);
+			Function = new UIUserFunction(DtmConsts.CFUNCID_SETADDRESS, "PFJ1939Dtm.SetAddressControl", VAR.MenuSetDTMAddress);
 			Function.IsVisible = false;
 			AddFunction(Function);
-			AddFunction(new ActionShowHelp(190, this, VAR.MenuHelp, VAR.VarHelpFile));
+			AddFunction(new ActionShowHelp(DtmConsts.CFUNCID_HELP, this, VAR.MenuHelp, VAR.VarHelpFile));
 
 			#endregion
 
 			DataItem dataitemusbpname = null;
-			DataItem dataitemusbpupdate = null;
+			DataItem dataitemusbpitems = null;
 			DataItem dataitemusbport = null;
 
 			#region BusinessObject Variables
@@ -193,11 +193,11 @@ namespace SELBERO.PF.CANJ1939.DTM
 			AddDataItem(dataitemusbpname);
 			dataitemusbport = new DataItemUSBPort(VAR.VarUSBPort, (DataItem<string>)dataitemusbpname) { IsDeviceVariable = true, ReadOnlyOffline = enumReadOnlyHandling.NotAllowed };
 			AddDataItem(dataitemusbport);
-			dataitemusbpupdate = new DataItem<string>(VAR.VarUSBPortItems, "", false);
-			AddDataItem(dataitemusbpupdate);
+			dataitemusbpitems = new DataItem<string>(VAR.VarUSBPortItems, "", false);
+			AddDataItem(dataitemusbpitems);
 			// The refresh button gets the port, port-name and port-list items so it can update all
 			// three together.
-			AddDataItem(new DataItemRefreshUSBPortItemList(VAR.ButtonRefreshUSBPorts, this, (DataItem<string>)dataitemusbport, (DataItem<string>)dataitemusbpname, (DataItem<string>)dataitemusbpupdate) { ReadOnlyOffline = enumReadOnlyHandling.NotAllowed });
+			AddDataItem(new DataItemRefreshUSBPortItemList(VAR.ButtonRefreshUSBPorts, this, (DataItem<string>)dataitemusbport, (DataItem<string>)dataitemusbpname, (DataItem<string>)dataitemusbpitems) { ReadOnlyOffline = enumReadOnlyHandling.NotAllowed });
 
 			// Defaults are 250 for the baud rate and 1000 ms for the timeout. Both are device
 			// variables and cannot be edited offline.

@@ -33,7 +33,7 @@ namespace SELBERO.PF.CANJ1939.DTM.DataItems
         /// Writes the identity number into the child's NetworkManagement element and stores the
         /// parameters back; errors are swallowed.
         /// </summary>
-        static public void SetChildIdentityNumber(CommDTM dtm, string systemtag, string identynumber)
+        static public void SetChildIdentityNumber(CommDTM dtm, string systemtag, string identitynumber)
         {
             IDtm subdtm = null;
             try
@@ -56,10 +56,10 @@ namespace SELBERO.PF.CANJ1939.DTM.DataItems
                         }
                         if (xmldoc != null)
                         {
-                            XmlElement bfel = xmldoc.SelectSingleNode("//x:FDT/x:DtmDevice/x:BusInformation/x:UserDefinedBus/cop:DeviceList/cop:NetworkManagement") as XmlElement;
-                            if (bfel != null)
+                            XmlElement element = xmldoc.SelectSingleNode("//x:FDT/x:DtmDevice/x:BusInformation/x:UserDefinedBus/cop:DeviceList/cop:NetworkManagement") as XmlElement;
+                            if (element != null)
                             {
-                                bfel.Attributes["identityNumber"].Value = identynumber;
+                                element.Attributes["identityNumber"].Value = identitynumber;
                             }
                         }
                         dtmparam.SetParameters("FDT", xmldoc.OuterXml);
