@@ -170,9 +170,9 @@ namespace WELMELOR.WebUIHost
 
         private void InvokeInitAsync()
         {
-            const string asyncIdCallbackFunc = @"function(asyncId, initResult) { PrivateDtmWebUiFunctionCallback.InitCallback(asyncId, initResult); }";
+            const string initCallbackFunc = @"function(asyncId, initResult) { PrivateDtmWebUiFunctionCallback.InitCallback(asyncId, initResult); }";
             const string closeMeRequestHandlerFunc = "function(e) { PrivateDtmWebUiFunctionCallback.CloseMeRequestHandler(e); }";
-            var script = $"initAsync('local', {JsonConvert.SerializeObject(_initArgs.SystemTag)}, {JsonConvert.SerializeObject(_initArgs.FunctionId)}, {JsonConvert.SerializeObject(_initArgs.InitData)}, {JsonConvert.SerializeObject(_initArgs.InvokeId)}, {_initArgs.ShowIdentificationArea.ToString().ToLower()}, {closeMeRequestHandlerFunc}, {JsonConvert.SerializeObject(_initArgs.AsyncId)}, new FdtWebDataConnector(), new FdtWebDataConnector(), {asyncIdCallbackFunc});";
+            var script = $"initAsync('local', {JsonConvert.SerializeObject(_initArgs.SystemTag)}, {JsonConvert.SerializeObject(_initArgs.FunctionId)}, {JsonConvert.SerializeObject(_initArgs.InitData)}, {JsonConvert.SerializeObject(_initArgs.InvokeId)}, {_initArgs.ShowIdentificationArea.ToString().ToLower()}, {closeMeRequestHandlerFunc}, {JsonConvert.SerializeObject(_initArgs.AsyncId)}, new FdtWebDataConnector(), new FdtWebDataConnector(), {initCallbackFunc});";
 
             ExecuteJs(script);
         }

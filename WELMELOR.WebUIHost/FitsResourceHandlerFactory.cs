@@ -81,13 +81,13 @@ namespace WELMELOR.WebUIHost
                 return null;
             }
 
-            var fileType = url.LastIndexOf('.');
-            if (fileType < 0)
+            var extensionIndex = url.LastIndexOf('.');
+            if (extensionIndex < 0)
             {
                 return null;
             }
 
-            return ResourceHandler.GetMimeType(url.Substring(fileType, url.Length - fileType));
+            return ResourceHandler.GetMimeType(url.Substring(extensionIndex, url.Length - extensionIndex));
         }
     }
 }

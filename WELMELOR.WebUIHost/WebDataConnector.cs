@@ -140,16 +140,16 @@ namespace WELMELOR.WebUIHost
             };
         }
 
-        private static bool IsPropertyExist(dynamic settings, string name)
+        private static bool IsPropertyExist(dynamic data, string name)
         {
             // An ExpandoObject's members are dictionary keys, not CLR properties, so reflection
             // would never find them.
-            if (settings is ExpandoObject)
+            if (data is ExpandoObject)
             {
-                return ((IDictionary<string, object>)settings).ContainsKey(name);
+                return ((IDictionary<string, object>)data).ContainsKey(name);
             }
 
-            return settings.GetType().GetProperty(name) != null;
+            return data.GetType().GetProperty(name) != null;
         }
     }
 }

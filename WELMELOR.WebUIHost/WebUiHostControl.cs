@@ -124,15 +124,15 @@ namespace WELMELOR.WebUIHost
 		public void Initialize(string webUiPackagePath, string startPage, string dtmSystemTag, Guid dtmTypeId)
 		{
 			_dtmSystemTag = dtmSystemTag;
-			string text = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "QuaneVel Consortium e.V\\QuaneVel 6.0\\", "FDT3LocalUi");
-			clsWebUiPathInfo clsWebUiPathInfo = new clsWebUiPathInfo(text, dtmTypeId, webUiPackagePath, startPage);
-			clsWebUiPathInfo.DeployWebUiToLocal();
-			if (!File.Exists(clsWebUiPathInfo.IndexHtmlFullPath))
+			string localUiRoot = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "QuaneVel Consortium e.V\\QuaneVel 6.0\\", "FDT3LocalUi");
+			clsWebUiPathInfo webUiPathInfo = new clsWebUiPathInfo(localUiRoot, dtmTypeId, webUiPackagePath, startPage);
+			webUiPathInfo.DeployWebUiToLocal();
+			if (!File.Exists(webUiPathInfo.IndexHtmlFullPath))
 			{
 				Trace("UI file \"" + webUiPackagePath + "\" does not contain the start page " + startPage);
 			}
-			InitializeWebBrowser(text);
-			_indexFileRelativePath = clsWebUiPathInfo.IndexHtmlFitsUrl;
+			InitializeWebBrowser(localUiRoot);
+			_indexFileRelativePath = webUiPathInfo.IndexHtmlFitsUrl;
 			Trace("Start to load Web page [" + _indexFileRelativePath + "]");
 			Browser.Address = FitsSchemeHandlerFactory.FormatFitsUrl(_indexFileRelativePath);
 			// Setting Address starts the load asynchronously, so this trace does not mean the page
@@ -228,8 +228,7 @@ namespace WELMELOR.WebUIHost
 		/// </summary>
 		private void AddConfirmationMessage(string id, string message)
 		{
-			object confirmationMessagesLock = _confirmationMessagesLock;
-			lock (confirmationMessagesLock)
+			lock (_confirmationMessagesLock)
 			{
 				if (!string.IsNullOrWhiteSpace(id) && !string.IsNullOrWhiteSpace(message))
 				{
@@ -255,18 +254,17 @@ namespace WELMELOR.WebUIHost
 		/// </summary>
 		private void DeleteFirstConfirmationMessage()
 		{
-			string arg = string.Empty;
-			object confirmationMessagesLock = _confirmationMessagesLock;
-			lock (confirmationMessagesLock)
+			string messageId = string.Empty;
+			lock (_confirmationMessagesLock)
 			{
 				if (_confirmationMessages.Any<Tuple<string, string>>())
 				{
-					arg = _confirmationMessages.First<Tuple<string, string>>().Item1;
+					messageId = _confirmationMessages.First<Tuple<string, string>>().Item1;
 				}
 			}
-			if (!string.IsNullOrWhiteSpace(arg))
+			if (!string.IsNullOrWhiteSpace(messageId))
 			{
-				PublishConfirmationMessageDeletedEvent(arg);
+				PublishConfirmationMessageDeletedEvent(messageId);
 			}
 		}
 
@@ -287,16 +285,15 @@ namespace WELMELOR.WebUIHost
 			{
 				return;
 			}
-			object confirmationMessagesLock = _confirmationMessagesLock;
-			lock (confirmationMessagesLock)
+			lock (_confirmationMessagesLock)
 			{
-				List<Tuple<string, string>> list = _confirmationMessages.ToList<Tuple<string, string>>();
+				List<Tuple<string, string>> queuedMessages = _confirmationMessages.ToList<Tuple<string, string>>();
 				_confirmationMessages.Clear();
-				foreach (Tuple<string, string> tuple in list)
+				foreach (Tuple<string, string> queuedMessage in queuedMessages)
 				{
-					if (!messageId.Equals(tuple.Item1, StringComparison.Ordinal))
+					if (!messageId.Equals(queuedMessage.Item1, StringComparison.Ordinal))
 					{
-						_confirmationMessages.Enqueue(tuple);
+						_confirmationMessages.Enqueue(queuedMessage);
 					}
 				}
 			}
@@ -310,8 +307,7 @@ namespace WELMELOR.WebUIHost
 			// state at that moment.
 			System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(delegate()
 			{
-				object confirmationMessagesLock = _confirmationMessagesLock;
-				lock (confirmationMessagesLock)
+				lock (_confirmationMessagesLock)
 				{
 					if (!_confirmationMessages.Any<Tuple<string, string>>())
 					{
@@ -319,8 +315,8 @@ namespace WELMELOR.WebUIHost
 					}
 					else
 					{
-						string item = _confirmationMessages.First<Tuple<string, string>>().Item2;
-						ConfirmationMessageContent.Text = ((!string.IsNullOrWhiteSpace(item)) ? item : string.Empty);
+						string message = _confirmationMessages.First<Tuple<string, string>>().Item2;
+						ConfirmationMessageContent.Text = ((!string.IsNullOrWhiteSpace(message)) ? message : string.Empty);
 						int count = _confirmationMessages.Count;
 						// The counter appears only when more than one message is waiting; for
 						// example, three queued messages show "3".
@@ -351,16 +347,16 @@ namespace WELMELOR.WebUIHost
 			// the last block is gone.
 			System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(async delegate()
 			{
-				TextBlock item = new TextBlock
+				TextBlock messageBlock = new TextBlock
 				{
 					Text = message,
 					Padding = new Thickness(5.0, 0.0, 5.0, 0.0),
 					VerticalAlignment = VerticalAlignment.Center
 				};
-				NormalMessageArea.Children.Insert(0, item);
+				NormalMessageArea.Children.Insert(0, messageBlock);
 				NormalMessageArea.Visibility = Visibility.Visible;
 				await Task.Delay(TimeSpan.FromSeconds(DetermineMessageDisplayDuration(message)));
-				NormalMessageArea.Children.Remove(item);
+				NormalMessageArea.Children.Remove(messageBlock);
 				NormalMessageArea.Visibility = ((NormalMessageArea.Children.Count > 0) ? Visibility.Visible : Visibility.Collapsed);
 			}), Array.Empty<object>());
 		}
@@ -376,16 +372,16 @@ namespace WELMELOR.WebUIHost
 			{
 				return 5.0;
 			}
-			int num = message.Length;
-			if (num <= 30)
+			int length = message.Length;
+			if (length <= 30)
 			{
 				return 5.0;
 			}
-			if (num >= 200)
+			if (length >= 200)
 			{
 				return 30.0;
 			}
-			return Math.Min(Math.Max(5.0 + (double)((int)((num - 30) / 10.0)) + 1.0, 5.0), 30.0);
+			return Math.Min(Math.Max(5.0 + (int)((length - 30) / 10.0) + 1.0, 5.0), 30.0);
 		}
 
 		private void HandleConfirmationMessageClick(object sender, MouseButtonEventArgs e)
@@ -449,10 +445,10 @@ namespace WELMELOR.WebUIHost
 			}
 			// The relative path uses backslashes. If the start page is missing, the folder itself
 			// is opened instead.
-			string text = Path.Combine(_webFileRootFolder, _indexFileRelativePath);
-			if (File.Exists(text))
+			string indexFilePath = Path.Combine(_webFileRootFolder, _indexFileRelativePath);
+			if (File.Exists(indexFilePath))
 			{
-				Process.Start("explorer.exe", "/select, " + text);
+				Process.Start("explorer.exe", "/select, " + indexFilePath);
 				return;
 			}
 			Process.Start(_webFileRootFolder);
