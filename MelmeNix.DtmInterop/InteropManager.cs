@@ -197,19 +197,19 @@ internal sealed class InteropManager : InteropAspectsBase, IDtmInteropManager, I
 	/// The first version picks the target list and the second the source entry within it; only 1, 2
 	/// and 3 are accepted as the first.
 	/// </summary>
-	public IDtmInteropFactory FindInteropFactory(int iFdtVersion1, int iFdtVersion2)
+	public IDtmInteropFactory FindInteropFactory(int iTargetFdtVersion, int iSourceFdtVersion)
 	{
-		switch(iFdtVersion1)
+		switch(iTargetFdtVersion)
 		{
 			case 1:
-				return mDtmInteropFactoryListFdt1.Find(iFdtVersion2);
+				return mDtmInteropFactoryListFdt1.Find(iSourceFdtVersion);
 			case 2:
-				return mDtmInteropFactoryListFdt2.Find(iFdtVersion2);
+				return mDtmInteropFactoryListFdt2.Find(iSourceFdtVersion);
 			case 3:
-				return mDtmInteropFactoryListFdt3.Find(iFdtVersion2);
+				return mDtmInteropFactoryListFdt3.Find(iSourceFdtVersion);
 			default:
 				// An unknown target version throws at once instead of returning null.
-				throw new NotImplementedException(String.Format("Not supported FDT version: {0}", iFdtVersion1));
+				throw new NotImplementedException(String.Format("Not supported FDT version: {0}", iTargetFdtVersion));
 		}
 	}
 
