@@ -71,8 +71,7 @@ sealed class DeviceMatchingManager : InteropAspectsBase, IDeviceMatchingManager
     // missing transformer.
     try
     {
-      FdtScanSchemaTransformer2 transformer = manager.GetFdtScanSchemaTransformer2(idOfSchema);
-      return transformer;
+      return manager.GetFdtScanSchemaTransformer2(idOfSchema);
     }
     catch (Exception ex)
     {
@@ -90,8 +89,7 @@ sealed class DeviceMatchingManager : InteropAspectsBase, IDeviceMatchingManager
       // propagate.
       var deviceIdentInfos = transformator?.CreateDeviceIdentInfoFromXML(deviceIdentInfo);
       // Only the first ident info is used, and any further ones are ignored.
-      var firstDeviceIdentInfo = deviceIdentInfos?.FirstOrDefault();
-      return firstDeviceIdentInfo;
+      return deviceIdentInfos?.FirstOrDefault();
     }
     catch (FdtXmlTransformationException ex)
     {
