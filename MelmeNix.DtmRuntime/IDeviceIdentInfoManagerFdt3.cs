@@ -13,7 +13,7 @@ namespace MelmeNix.DtmRuntime
     /// called.
     /// </summary>
     void AddDeviceIdents(IEnumerable<DeviceIdentInfo> deviceIdentInfos, Guid deviceId, BusProtocol busProtocol);
-    void AddDeviceIdent(DeviceIdentInfo deviceIdentInfo, Guid deviceId, BusProtocol busCategory);
+    void AddDeviceIdent(DeviceIdentInfo deviceIdentInfo, Guid deviceId, BusProtocol busProtocol);
     /// <summary>
     /// Call exactly one of ConfirmUpdate or DiscardUpdate to finish a batch of added idents.
     /// </summary>
