@@ -193,7 +193,7 @@ internal sealed class ProjectConverter : IDbAdapterConverter
                 using (var destinationProjectRecord = m_destinationCallbackAdapter.CreateNewProjectRecord(m_destinationProjectId, userIdent))
                 {
                     // convert DTM data
-                    ConvertNoCallback7AdapterDTMItems(orgProjectRecord, destinationProjectRecord, userIdent, engineeringDataConverter);
+                    ConvertNoCallbackAdapterDTMItems(orgProjectRecord, destinationProjectRecord, userIdent, engineeringDataConverter);
 
                     // convert topology node data
                     if (!m_conversionResult.GetCancelFlag())
@@ -270,15 +270,15 @@ internal sealed class ProjectConverter : IDbAdapterConverter
                     {
                         // Convert DTM data
                         if (!m_conversionResult.GetCancelFlag())
-                            ConvertCallback7AdapterDTMItems(orgProjectRecord, destinationProjectRecord, userIdent);
+                            ConvertCallbackAdapterDTMItems(orgProjectRecord, destinationProjectRecord, userIdent);
 
                         // Convert topology node data
                         if (!m_conversionResult.GetCancelFlag())
-                            ConvertCallback7AdapterTopologyNodeItems(orgProjectRecord, destinationProjectRecord, userIdent);
+                            ConvertCallbackAdapterTopologyNodeItems(orgProjectRecord, destinationProjectRecord, userIdent);
 
                         // Convert project engineering data and custom attributes
                         if (!m_conversionResult.GetCancelFlag())
-                            ConvertCallback7AdapterRecord(orgProjectRecord, destinationProjectRecord, userIdent);
+                            ConvertCallbackAdapterRecord(orgProjectRecord, destinationProjectRecord, userIdent);
 
                         // after conversion process this project, increment the progress
                         m_calcCounter++;
@@ -368,7 +368,7 @@ internal sealed class ProjectConverter : IDbAdapterConverter
     }
 
     // convert fdt2 based project using callback adapter
-    void ConvertCallback7AdapterRecord(IProjectRecord2 orgProjectRecord, IProjectRecord2 destProjectRecord, UserInformation userIdent)
+    void ConvertCallbackAdapterRecord(IProjectRecord2 orgProjectRecord, IProjectRecord2 destProjectRecord, UserInformation userIdent)
     {
         // convert project engineering data
         destProjectRecord.Lock(userIdent, out _);
@@ -480,7 +480,7 @@ internal sealed class ProjectConverter : IDbAdapterConverter
     }
 
     // convert topology items for fdt200 and callback based methods
-    void ConvertCallback7AdapterTopologyNodeItems(IProjectRecord2 orgProjectRecord, IProjectRecord2 destProjectRecord,
+    void ConvertCallbackAdapterTopologyNodeItems(IProjectRecord2 orgProjectRecord, IProjectRecord2 destProjectRecord,
         UserInformation userIdent)
     {
         // convert device topology nodes
@@ -531,7 +531,7 @@ internal sealed class ProjectConverter : IDbAdapterConverter
     }
 
     // convert DTM data for fdt2.x and non callback adapter based.
-    void ConvertNoCallback7AdapterDTMItems(IProjectRecord orgProjectRecord, IProjectRecord2 destProjectRecord,
+    void ConvertNoCallbackAdapterDTMItems(IProjectRecord orgProjectRecord, IProjectRecord2 destProjectRecord,
         UserInformation userIdent, IEngineeringDataConverter engDataConverter)
     {
         // convert DTM records
@@ -591,7 +591,7 @@ internal sealed class ProjectConverter : IDbAdapterConverter
     }
 
     // convert DTM data for fdt200 and callback based methods
-    void ConvertCallback7AdapterDTMItems(IProjectRecord2 orgProjectRecord, IProjectRecord2 destProjectRecord,
+    void ConvertCallbackAdapterDTMItems(IProjectRecord2 orgProjectRecord, IProjectRecord2 destProjectRecord,
         UserInformation userIdent)
     {
         // convert DTM records
