@@ -179,7 +179,7 @@ namespace MelmeNix.Runtime.Persistence.ProjectConversion
             // discarded; only the success matters.
             try
             {
-                ( new Version300.ProjectEngineeringData ( ) as Version300.EngineeringDataBase ).Deserialize ( projectEngineeringData , BindingPolicy );
+                new Version300.ProjectEngineeringData ( ).Deserialize ( projectEngineeringData , BindingPolicy );
                 return true;
             }
             catch ( Exception )
@@ -236,7 +236,7 @@ namespace MelmeNix.Runtime.Persistence.ProjectConversion
         {
             try
             {
-                ( new Version300.TopologyNodeEngineeringData ( ) as Version300.EngineeringDataBase ).Deserialize ( topologyNodeEngineeringData , BindingPolicy );
+                new Version300.TopologyNodeEngineeringData ( ).Deserialize ( topologyNodeEngineeringData , BindingPolicy );
                 return true;
             }
             catch ( Exception )
@@ -290,7 +290,7 @@ namespace MelmeNix.Runtime.Persistence.ProjectConversion
         {
             try
             {
-                ( new Version300.DtmEngineeringData ( ) as Version300.EngineeringDataBase ).Deserialize ( dtmEngineeringData , BindingPolicy );
+                new Version300.DtmEngineeringData ( ).Deserialize ( dtmEngineeringData , BindingPolicy );
                 return true;
             }
             catch ( Exception )
