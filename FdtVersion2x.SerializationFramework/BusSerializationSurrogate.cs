@@ -6,7 +6,7 @@ using MelmeNix.Runtime.Persistence.Version2x.Internal;
 
 internal sealed class BusSerializationSurrogate : ISerializationSurrogate
 {
-    public void GetObjectData(object obj, SerializationInfo so, StreamingContext ctx)
+    public void GetObjectData(object obj, SerializationInfo info, StreamingContext context)
     {
         if (obj == null)
         {
@@ -15,24 +15,24 @@ internal sealed class BusSerializationSurrogate : ISerializationSurrogate
         Type type = obj.GetType();
         if (type.Equals(typeof(FDTVersion)))
         {
-            Write_FdtVersion(so, (FDTVersion)obj);
+            Write_FdtVersion(info, (FDTVersion)obj);
             return;
         }
         if (type.Equals(typeof(BusAddress)))
         {
-            Write_BusAddress(so, (BusAddress)obj);
+            Write_BusAddress(info, (BusAddress)obj);
             return;
         }
         if (type.Equals(typeof(BusProtocolInfo)))
         {
-            Write_BusProtocolInfo(so, (BusProtocolInfo)obj);
+            Write_BusProtocolInfo(info, (BusProtocolInfo)obj);
             return;
         }
         throw new NotSupportedException();
     }
 
-    public object SetObjectData(object obj, SerializationInfo so, StreamingContext ctx,
-        ISurrogateSelector r)
+    public object SetObjectData(object obj, SerializationInfo info, StreamingContext context,
+        ISurrogateSelector selector)
     {
         if (obj == null)
         {
@@ -43,35 +43,35 @@ internal sealed class BusSerializationSurrogate : ISerializationSurrogate
         {
             if (text == StringDecoder.cx(-2036765751))
             {
-                return Obj_FdtVersion(so);
+                return Obj_FdtVersion(info);
             }
             if (text == StringDecoder.cx(-2036765730))
             {
-                return Obj_BusAddress(so);
+                return Obj_BusAddress(info);
             }
             if (text == StringDecoder.cx(-2036766673))
             {
-                return Obj_CompareInfo(so);
+                return Obj_CompareInfo(info);
             }
             if (text == StringDecoder.cx(-2036766659))
             {
-                return Obj_BusProtocolInfo(so);
+                return Obj_BusProtocolInfo(info);
             }
         }
         throw new NotSupportedException();
     }
 
-    private static BusAddress Obj_BusAddress(SerializationInfo ca)
+    private static BusAddress Obj_BusAddress(SerializationInfo info)
     {
-        string busInformationXml = (string)GetValueOrFallback(ca, StringDecoder.cx(-2036765762),
+        string busInformationXml = (string)GetValueOrFallback(info, StringDecoder.cx(-2036765762),
             StringDecoder.cx(-2036766697), typeof(string));
-        string busAddressString = (string)GetValueOrFallback(ca, StringDecoder.cx(-2036765818),
+        string busAddressString = (string)GetValueOrFallback(info, StringDecoder.cx(-2036765818),
             StringDecoder.cx(-2036766612), typeof(string));
         BusAddress busAddress = new BusAddress(busInformationXml, busAddressString);
         bool flag;
         try
         {
-            flag = (bool)GetValueOrFallback(ca, StringDecoder.cx(-2036766654),
+            flag = (bool)GetValueOrFallback(info, StringDecoder.cx(-2036766654),
                 StringDecoder.cx(-2036766634), typeof(bool));
         }
         catch (SerializationException)
@@ -83,35 +83,35 @@ internal sealed class BusSerializationSurrogate : ISerializationSurrogate
         return busAddress;
     }
 
-    private static FDTVersion Obj_FdtVersion(SerializationInfo ca)
+    private static FDTVersion Obj_FdtVersion(SerializationInfo info)
     {
-        int major = (int)GetValueOrFallback(ca, StringDecoder.cx(-2036765762),
+        int major = (int)GetValueOrFallback(info, StringDecoder.cx(-2036765762),
             StringDecoder.cx(-2036766548),
             typeof(int));
-        int minor = (int)GetValueOrFallback(ca, StringDecoder.cx(-2036765818),
+        int minor = (int)GetValueOrFallback(info, StringDecoder.cx(-2036765818),
             StringDecoder.cx(-2036766535),
             typeof(int));
-        int release = (int)GetValueOrFallback(ca, StringDecoder.cx(-2036765713),
+        int release = (int)GetValueOrFallback(info, StringDecoder.cx(-2036765713),
             StringDecoder.cx(-2036766582),
             typeof(int));
-        int build = (int)GetValueOrFallback(ca, StringDecoder.cx(-2036766571),
+        int build = (int)GetValueOrFallback(info, StringDecoder.cx(-2036766571),
             StringDecoder.cx(-2036766563),
             typeof(int));
         return new FDTVersion(major, minor, release, build);
     }
 
-    private static CompareInfo Obj_CompareInfo(SerializationInfo ca)
+    private static CompareInfo Obj_CompareInfo(SerializationInfo info)
     {
-        return CompareInfo.GetCompareInfo((int)ca.GetValue(StringDecoder.cx(-2036766482),
+        return CompareInfo.GetCompareInfo((int)info.GetValue(StringDecoder.cx(-2036766482),
             typeof(int)));
     }
 
-    private object Obj_BusProtocolInfo(SerializationInfo ca)
+    private object Obj_BusProtocolInfo(SerializationInfo info)
     {
         BusProtocolInfo.PhysicalLayerInfo[] array = null;
         string text = null;
         string text2 = null;
-        SerializationInfoEnumerator enumerator = ca.GetEnumerator();
+        SerializationInfoEnumerator enumerator = info.GetEnumerator();
         while (enumerator.MoveNext())
         {
             SerializationEntry current = enumerator.Current;
@@ -149,25 +149,25 @@ internal sealed class BusSerializationSurrogate : ISerializationSurrogate
         }
     }
 
-    private static void Write_BusAddress(SerializationInfo ca, BusAddress busAddress)
+    private static void Write_BusAddress(SerializationInfo info, BusAddress busAddress)
     {
-        ca.AddValue(StringDecoder.cx(-2036765762), busAddress.BusInformationXml);
-        ca.AddValue(StringDecoder.cx(-2036765818), busAddress.BusAddressString);
-        ca.AddValue(StringDecoder.cx(-2036766654), busAddress.IsActiveBusAddress);
+        info.AddValue(StringDecoder.cx(-2036765762), busAddress.BusInformationXml);
+        info.AddValue(StringDecoder.cx(-2036765818), busAddress.BusAddressString);
+        info.AddValue(StringDecoder.cx(-2036766654), busAddress.IsActiveBusAddress);
     }
 
-    private static void Write_FdtVersion(SerializationInfo ca, FDTVersion version)
+    private static void Write_FdtVersion(SerializationInfo info, FDTVersion version)
     {
-        ca.AddValue(StringDecoder.cx(-2036765762), version.Major);
-        ca.AddValue(StringDecoder.cx(-2036765818), version.Minor);
-        ca.AddValue(StringDecoder.cx(-2036765713), version.Release);
-        ca.AddValue(StringDecoder.cx(-2036766571), version.Build);
+        info.AddValue(StringDecoder.cx(-2036765762), version.Major);
+        info.AddValue(StringDecoder.cx(-2036765818), version.Minor);
+        info.AddValue(StringDecoder.cx(-2036765713), version.Release);
+        info.AddValue(StringDecoder.cx(-2036766571), version.Build);
     }
 
-    private static void Write_BusProtocolInfo(SerializationInfo ca, BusProtocolInfo protocolInfo)
+    private static void Write_BusProtocolInfo(SerializationInfo info, BusProtocolInfo protocolInfo)
     {
-        ca.AddValue(StringDecoder.cx(-2036765762), protocolInfo.FdtUuid);
-        ca.AddValue(StringDecoder.cx(-2036765818), protocolInfo.HumanReadableName);
-        ca.AddValue(StringDecoder.cx(-2036765713), protocolInfo.PhysicalLayerInfos);
+        info.AddValue(StringDecoder.cx(-2036765762), protocolInfo.FdtUuid);
+        info.AddValue(StringDecoder.cx(-2036765818), protocolInfo.HumanReadableName);
+        info.AddValue(StringDecoder.cx(-2036765713), protocolInfo.PhysicalLayerInfos);
     }
 }
