@@ -15,17 +15,17 @@ internal sealed class BusSerializationSurrogate : ISerializationSurrogate
         Type type = obj.GetType();
         if (type.Equals(typeof(FDTVersion)))
         {
-            Write_FdtVersion(info, (FDTVersion)obj);
+            WriteFdtVersion(info, (FDTVersion)obj);
             return;
         }
         if (type.Equals(typeof(BusAddress)))
         {
-            Write_BusAddress(info, (BusAddress)obj);
+            WriteBusAddress(info, (BusAddress)obj);
             return;
         }
         if (type.Equals(typeof(BusProtocolInfo)))
         {
-            Write_BusProtocolInfo(info, (BusProtocolInfo)obj);
+            WriteBusProtocolInfo(info, (BusProtocolInfo)obj);
             return;
         }
         throw new NotSupportedException();
@@ -43,25 +43,25 @@ internal sealed class BusSerializationSurrogate : ISerializationSurrogate
         {
             if (text == StringDecoder.cx(-2036765751))
             {
-                return Obj_FdtVersion(info);
+                return ReadFdtVersion(info);
             }
             if (text == StringDecoder.cx(-2036765730))
             {
-                return Obj_BusAddress(info);
+                return ReadBusAddress(info);
             }
             if (text == StringDecoder.cx(-2036766673))
             {
-                return Obj_CompareInfo(info);
+                return ReadCompareInfo(info);
             }
             if (text == StringDecoder.cx(-2036766659))
             {
-                return Obj_BusProtocolInfo(info);
+                return ReadBusProtocolInfo(info);
             }
         }
         throw new NotSupportedException();
     }
 
-    private static BusAddress Obj_BusAddress(SerializationInfo info)
+    private static BusAddress ReadBusAddress(SerializationInfo info)
     {
         string busInformationXml = (string)GetValueOrFallback(info, StringDecoder.cx(-2036765762),
             StringDecoder.cx(-2036766697), typeof(string));
@@ -83,7 +83,7 @@ internal sealed class BusSerializationSurrogate : ISerializationSurrogate
         return busAddress;
     }
 
-    private static FDTVersion Obj_FdtVersion(SerializationInfo info)
+    private static FDTVersion ReadFdtVersion(SerializationInfo info)
     {
         int major = (int)GetValueOrFallback(info, StringDecoder.cx(-2036765762),
             StringDecoder.cx(-2036766548),
@@ -100,13 +100,13 @@ internal sealed class BusSerializationSurrogate : ISerializationSurrogate
         return new FDTVersion(major, minor, release, build);
     }
 
-    private static CompareInfo Obj_CompareInfo(SerializationInfo info)
+    private static CompareInfo ReadCompareInfo(SerializationInfo info)
     {
         return CompareInfo.GetCompareInfo((int)info.GetValue(StringDecoder.cx(-2036766482),
             typeof(int)));
     }
 
-    private object Obj_BusProtocolInfo(SerializationInfo info)
+    private object ReadBusProtocolInfo(SerializationInfo info)
     {
         BusProtocolInfo.PhysicalLayerInfo[] array = null;
         string text = null;
@@ -149,14 +149,14 @@ internal sealed class BusSerializationSurrogate : ISerializationSurrogate
         }
     }
 
-    private static void Write_BusAddress(SerializationInfo info, BusAddress busAddress)
+    private static void WriteBusAddress(SerializationInfo info, BusAddress busAddress)
     {
         info.AddValue(StringDecoder.cx(-2036765762), busAddress.BusInformationXml);
         info.AddValue(StringDecoder.cx(-2036765818), busAddress.BusAddressString);
         info.AddValue(StringDecoder.cx(-2036766654), busAddress.IsActiveBusAddress);
     }
 
-    private static void Write_FdtVersion(SerializationInfo info, FDTVersion version)
+    private static void WriteFdtVersion(SerializationInfo info, FDTVersion version)
     {
         info.AddValue(StringDecoder.cx(-2036765762), version.Major);
         info.AddValue(StringDecoder.cx(-2036765818), version.Minor);
@@ -164,7 +164,7 @@ internal sealed class BusSerializationSurrogate : ISerializationSurrogate
         info.AddValue(StringDecoder.cx(-2036766571), version.Build);
     }
 
-    private static void Write_BusProtocolInfo(SerializationInfo info, BusProtocolInfo protocolInfo)
+    private static void WriteBusProtocolInfo(SerializationInfo info, BusProtocolInfo protocolInfo)
     {
         info.AddValue(StringDecoder.cx(-2036765762), protocolInfo.FdtUuid);
         info.AddValue(StringDecoder.cx(-2036765818), protocolInfo.HumanReadableName);
