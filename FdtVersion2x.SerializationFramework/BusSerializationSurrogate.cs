@@ -38,22 +38,22 @@ internal sealed class BusSerializationSurrogate : ISerializationSurrogate
         {
             throw new ArgumentNullException(StringDecoder.cx(-2036765758));
         }
-        string text = obj.GetType().Name;
-        if (text != null)
+        string typeName = obj.GetType().Name;
+        if (typeName != null)
         {
-            if (text == StringDecoder.cx(-2036765751))
+            if (typeName == StringDecoder.cx(-2036765751))
             {
                 return ReadFdtVersion(info);
             }
-            if (text == StringDecoder.cx(-2036765730))
+            if (typeName == StringDecoder.cx(-2036765730))
             {
                 return ReadBusAddress(info);
             }
-            if (text == StringDecoder.cx(-2036766673))
+            if (typeName == StringDecoder.cx(-2036766673))
             {
                 return ReadCompareInfo(info);
             }
-            if (text == StringDecoder.cx(-2036766659))
+            if (typeName == StringDecoder.cx(-2036766659))
             {
                 return ReadBusProtocolInfo(info);
             }
@@ -68,18 +68,18 @@ internal sealed class BusSerializationSurrogate : ISerializationSurrogate
         string busAddressString = (string)GetValueOrFallback(info, StringDecoder.cx(-2036765818),
             StringDecoder.cx(-2036766612), typeof(string));
         BusAddress busAddress = new BusAddress(busInformationXml, busAddressString);
-        bool flag;
+        bool isActiveBusAddress;
         try
         {
-            flag = (bool)GetValueOrFallback(info, StringDecoder.cx(-2036766654),
+            isActiveBusAddress = (bool)GetValueOrFallback(info, StringDecoder.cx(-2036766654),
                 StringDecoder.cx(-2036766634), typeof(bool));
         }
         catch (SerializationException)
         {
-            flag = false;
+            isActiveBusAddress = false;
         }
 
-        busAddress.IsActiveBusAddress = flag;
+        busAddress.IsActiveBusAddress = isActiveBusAddress;
         return busAddress;
     }
 
@@ -108,33 +108,33 @@ internal sealed class BusSerializationSurrogate : ISerializationSurrogate
 
     private object ReadBusProtocolInfo(SerializationInfo info)
     {
-        BusProtocolInfo.PhysicalLayerInfo[] array = null;
-        string text = null;
-        string text2 = null;
+        BusProtocolInfo.PhysicalLayerInfo[] physicalLayerInfos = null;
+        string fdtUuid = null;
+        string humanReadableName = null;
         SerializationInfoEnumerator enumerator = info.GetEnumerator();
         while (enumerator.MoveNext())
         {
             SerializationEntry current = enumerator.Current;
-            if (current.Value is string text3)
+            if (current.Value is string stringValue)
             {
-                if (GuidConverter.CheckGuidFormat(text3))
+                if (GuidConverter.CheckGuidFormat(stringValue))
                 {
-                    text = text3;
+                    fdtUuid = stringValue;
                 }
                 else
                 {
-                    text2 = text3;
+                    humanReadableName = stringValue;
                 }
             }
 
             if (current.ObjectType == typeof(BusProtocolInfo.PhysicalLayerInfo[]) &&
                 current.Value != null)
             {
-                array = (BusProtocolInfo.PhysicalLayerInfo[])current.Value;
+                physicalLayerInfos = (BusProtocolInfo.PhysicalLayerInfo[])current.Value;
             }
         }
 
-        return new BusProtocolInfo(text, text2, array);
+        return new BusProtocolInfo(fdtUuid, humanReadableName, physicalLayerInfos);
     }
 
     internal static object GetValueOrFallback(SerializationInfo info, string name, string fallbackName, Type type)
