@@ -15,8 +15,8 @@ using System.Resources;
 [global::System.CodeDom.Compiler.GeneratedCode("System.Resources.Tools.StronglyTypedResourceBuilder", "16.0.0.0"), global::System.Diagnostics.DebuggerNonUserCode]
 internal sealed class ResourceStrings
 {
-    private static global::System.Resources.ResourceManager el;
-    private static global::System.Globalization.CultureInfo em;
+    private static global::System.Resources.ResourceManager resourceManager;
+    private static global::System.Globalization.CultureInfo resourceCulture;
     internal ResourceStrings()
     {
     }
@@ -26,11 +26,11 @@ internal sealed class ResourceStrings
     /// </summary>
     internal static global::System.Resources.ResourceManager GetResourceManager()
     {
-        if (object.ReferenceEquals(el, null))
+        if (object.ReferenceEquals(resourceManager, null))
         {
-            el = new global::System.Resources.ResourceManager(StringDecoder.GetString(-511916937), typeof(ResourceStrings).Assembly);
+            resourceManager = new global::System.Resources.ResourceManager(StringDecoder.GetString(-511916937), typeof(ResourceStrings).Assembly);
         }
-        return el;
+        return resourceManager;
     }
 
     /// <summary>
@@ -38,41 +38,41 @@ internal sealed class ResourceStrings
     /// </summary>
     internal static global::System.Globalization.CultureInfo GetCulture()
     {
-        return em;
+        return resourceCulture;
     }
 
-    internal static void SetCulture(global::System.Globalization.CultureInfo po)
+    internal static void SetCulture(global::System.Globalization.CultureInfo culture)
     {
-        em = po;
+        resourceCulture = culture;
     }
 
-    internal static string GetMessageOne()
+    internal static string GetUnsupportedChannelNodeVersionMessage()
     {
-        return GetResourceManager().GetString(StringDecoder.GetString(-511917048), em);
+        return GetResourceManager().GetString(StringDecoder.GetString(-511917048), resourceCulture);
     }
 
     internal static string GetUnsupportedVersionMessage()
     {
-        return GetResourceManager().GetString(StringDecoder.GetString(-511916058), em);
+        return GetResourceManager().GetString(StringDecoder.GetString(-511916058), resourceCulture);
     }
 
-    internal static string GetMessageThree()
+    internal static string GetUnknownNodeTypeMessage()
     {
-        return GetResourceManager().GetString(StringDecoder.GetString(-511916089), em);
+        return GetResourceManager().GetString(StringDecoder.GetString(-511916089), resourceCulture);
     }
 
     internal static string GetUnsupportedProjectVersionMessage()
     {
-        return GetResourceManager().GetString(StringDecoder.GetString(-511916069), em);
+        return GetResourceManager().GetString(StringDecoder.GetString(-511916069), resourceCulture);
     }
 
-    internal static string GetMessageFive()
+    internal static string GetUnsupportedDtmNodeVersionMessage()
     {
-        return GetResourceManager().GetString(StringDecoder.GetString(-511916160), em);
+        return GetResourceManager().GetString(StringDecoder.GetString(-511916160), resourceCulture);
     }
 
     internal static string GetUnsupportedRootVersionMessage()
     {
-        return GetResourceManager().GetString(StringDecoder.GetString(-511916129), em);
+        return GetResourceManager().GetString(StringDecoder.GetString(-511916129), resourceCulture);
     }
 }

@@ -107,7 +107,7 @@ namespace MelmeNix.Runtime.Persistence.Version300
                     {
                         if (classCounter > 2)
                         {
-                            String msg = String.Format(CultureInfo.InvariantCulture, ResourceStrings.GetMessageOne(),
+                            String msg = String.Format(CultureInfo.InvariantCulture, ResourceStrings.GetUnsupportedChannelNodeVersionMessage(),
                                                        2, classCounter);
 
                             throw new EngineeringDataReadException(null, msg);
@@ -127,7 +127,7 @@ namespace MelmeNix.Runtime.Persistence.Version300
                     {
                         if (classCounter != 1)
                         {
-                            String msg = String.Format(CultureInfo.InvariantCulture, ResourceStrings.GetMessageFive(),
+                            String msg = String.Format(CultureInfo.InvariantCulture, ResourceStrings.GetUnsupportedDtmNodeVersionMessage(),
                                                        1, classCounter);
 
                             throw new EngineeringDataReadException(null, msg);
@@ -152,7 +152,7 @@ namespace MelmeNix.Runtime.Persistence.Version300
                     break;
 
                 default:
-                    throw new EngineeringDataReadException(null, ResourceStrings.GetMessageThree());
+                    throw new EngineeringDataReadException(null, ResourceStrings.GetUnknownNodeTypeMessage());
             }
 
             this.NodeId = (string)formatter.Deserialize(stream);
