@@ -148,11 +148,11 @@ namespace MelmeNix.Runtime.Persistence.Version300
 
         protected override void Deserialize(IFormatter formatter, Stream stream, TypeBindingPolicy bindingPolicy)
         {
-            int num = (int) formatter.Deserialize(stream);
-            if (num > 5)
+            int classVersion = (int) formatter.Deserialize(stream);
+            if (classVersion > 5)
             {
-                string text2 = string.Format((IFormatProvider) CultureInfo.InvariantCulture, ResourceStrings.GetUnsupportedVersionMessage(), 2, num);
-                throw new EngineeringDataReadException(null, text2);
+                string message = string.Format(CultureInfo.InvariantCulture, ResourceStrings.GetUnsupportedVersionMessage(), 2, classVersion);
+                throw new EngineeringDataReadException(null, message);
             }
             this.DtmId = (string) formatter.Deserialize(stream);
             this.XmlParameterTag = (string) formatter.Deserialize(stream);
@@ -163,9 +163,9 @@ namespace MelmeNix.Runtime.Persistence.Version300
             formatter.SurrogateSelector = selector;
             this.DeviceBusAddress = (BusAddress[]) formatter.Deserialize(stream);
             formatter.Binder = new BackwardCompatibleBinder(bindingPolicy);
-            int num2 = (int) formatter.Deserialize(stream);
-            this.AddressInfoList = new List<AddressInfo>(num2);
-            for (int i = 0; i < num2; i++)
+            int addressInfoCount = (int) formatter.Deserialize(stream);
+            this.AddressInfoList = new List<AddressInfo>(addressInfoCount);
+            for (int i = 0; i < addressInfoCount; i++)
             {
                 AddressInfo item = ReadAddressInfo(formatter, stream);
                 this.AddressInfoList.Add(item);

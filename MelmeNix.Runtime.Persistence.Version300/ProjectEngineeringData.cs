@@ -43,35 +43,35 @@ namespace MelmeNix.Runtime.Persistence.Version300
 
         protected override void Deserialize(IFormatter formatter, Stream stream, TypeBindingPolicy bindingPolicy)
         {
-            int num3 = (int) formatter.Deserialize(stream);
-            if (num3 > 2)
+            int version = (int) formatter.Deserialize(stream);
+            if (version > 2)
             {
-                string str = string.Format((IFormatProvider) CultureInfo.InvariantCulture, ResourceStrings.GetUnsupportedProjectVersionMessage(), 2, num3);
-                throw new MelmeNix.Runtime.Exceptions.EngineeringDataReadException(null, str);
+                string message = string.Format(CultureInfo.InvariantCulture, ResourceStrings.GetUnsupportedProjectVersionMessage(), 2, version);
+                throw new MelmeNix.Runtime.Exceptions.EngineeringDataReadException(null, message);
             }
-            if (num3 >= 2)
+            if (version >= 2)
             {
-                num3 = (int) formatter.Deserialize(stream);
-                if (num3 != 1)
+                version = (int) formatter.Deserialize(stream);
+                if (version != 1)
                 {
-                    string str2 = string.Format((IFormatProvider) CultureInfo.InvariantCulture, ResourceStrings.GetUnsupportedVersionMessage(), 1, num3);
-                    throw new MelmeNix.Runtime.Exceptions.EngineeringDataReadException(null, str2);
+                    string message = string.Format(CultureInfo.InvariantCulture, ResourceStrings.GetUnsupportedVersionMessage(), 1, version);
+                    throw new MelmeNix.Runtime.Exceptions.EngineeringDataReadException(null, message);
                 }
                 ISurrogateSelector surrogateSelector = formatter.SurrogateSelector;
                 this.SetDeviceIcons((SortedList) formatter.Deserialize(stream));
                 formatter.SurrogateSelector = surrogateSelector;
             }
-            num3 = (int) formatter.Deserialize(stream);
-            if (num3 != 1)
+            version = (int) formatter.Deserialize(stream);
+            if (version != 1)
             {
-                string str3 = string.Format((IFormatProvider) CultureInfo.InvariantCulture, ResourceStrings.GetUnsupportedRootVersionMessage(), 1, num3);
-                throw new MelmeNix.Runtime.Exceptions.EngineeringDataReadException(null, str3);
+                string message = string.Format(CultureInfo.InvariantCulture, ResourceStrings.GetUnsupportedRootVersionMessage(), 1, version);
+                throw new MelmeNix.Runtime.Exceptions.EngineeringDataReadException(null, message);
             }
-            StringCollection result = (StringCollection) formatter.Deserialize(stream);
+            StringCollection storedRootNodes = (StringCollection) formatter.Deserialize(stream);
             this.SetRootNodes(new List<string>());
-            foreach (string str4 in result)
+            foreach (string rootNode in storedRootNodes)
             {
-                this.RootNodes.Add(str4);
+                this.RootNodes.Add(rootNode);
             }
         }
     }
