@@ -30,9 +30,9 @@ internal sealed class FdtSerializationSurrogate : ISerializationSurrogate
 
     private static BusAddress ReadBusAddress(SerializationInfo info)
     {
-        string str = (string) GetValueOrFallback(info, StringDecoder.GetString(-511916742), StringDecoder.GetString(-511916798), typeof(string));
-        string str2 = (string) GetValueOrFallback(info, StringDecoder.GetString(-511916773), StringDecoder.GetString(-511916829), typeof(string));
-        BusAddress address = new BusAddress(str, str2);
+        string busInformationXml = (string) GetValueOrFallback(info, StringDecoder.GetString(-511916742), StringDecoder.GetString(-511916798), typeof(string));
+        string busAddressString = (string) GetValueOrFallback(info, StringDecoder.GetString(-511916773), StringDecoder.GetString(-511916829), typeof(string));
+        BusAddress address = new BusAddress(busInformationXml, busAddressString);
         try
         {
             address.IsActiveBusAddress = (bool) GetValueOrFallback(info, StringDecoder.GetString(-511916811), StringDecoder.GetString(-511916855), typeof(bool));
@@ -44,12 +44,12 @@ internal sealed class FdtSerializationSurrogate : ISerializationSurrogate
         return address;
     }
 
-    private static FDTVersion ReadFdtVersion(SerializationInfo inf)
+    private static FDTVersion ReadFdtVersion(SerializationInfo info)
     {
-        int major = (int) GetValueOrFallback(inf, StringDecoder.GetString(-511916742), StringDecoder.GetString(-511916893), typeof(int));
-        int minor = (int) GetValueOrFallback(inf, StringDecoder.GetString(-511916773), StringDecoder.GetString(-511916880), typeof(int));
-        int release = (int) GetValueOrFallback(inf, StringDecoder.GetString(-511916867), StringDecoder.GetString(-511916923), typeof(int));
-        int build = (int) GetValueOrFallback(inf, StringDecoder.GetString(-511916908), StringDecoder.GetString(-511916900), typeof(int));
+        int major = (int) GetValueOrFallback(info, StringDecoder.GetString(-511916742), StringDecoder.GetString(-511916893), typeof(int));
+        int minor = (int) GetValueOrFallback(info, StringDecoder.GetString(-511916773), StringDecoder.GetString(-511916880), typeof(int));
+        int release = (int) GetValueOrFallback(info, StringDecoder.GetString(-511916867), StringDecoder.GetString(-511916923), typeof(int));
+        int build = (int) GetValueOrFallback(info, StringDecoder.GetString(-511916908), StringDecoder.GetString(-511916900), typeof(int));
         return new FDTVersion(major, minor, release, build);
     }
 
@@ -68,19 +68,19 @@ internal sealed class FdtSerializationSurrogate : ISerializationSurrogate
         }
     }
 
-    private static void WriteBusAddress(SerializationInfo gm, BusAddress gn)
+    private static void WriteBusAddress(SerializationInfo info, BusAddress busAddress)
     {
-        gm.AddValue(StringDecoder.GetString(-511916742), gn.BusInformationXml);
-        gm.AddValue(StringDecoder.GetString(-511916773), gn.BusAddressString);
-        gm.AddValue(StringDecoder.GetString(-511916811), gn.IsActiveBusAddress);
+        info.AddValue(StringDecoder.GetString(-511916742), busAddress.BusInformationXml);
+        info.AddValue(StringDecoder.GetString(-511916773), busAddress.BusAddressString);
+        info.AddValue(StringDecoder.GetString(-511916811), busAddress.IsActiveBusAddress);
     }
 
-    private static void WriteFdtVersion(SerializationInfo gm, FDTVersion gn)
+    private static void WriteFdtVersion(SerializationInfo info, FDTVersion version)
     {
-        gm.AddValue(StringDecoder.GetString(-511916742), gn.Major);
-        gm.AddValue(StringDecoder.GetString(-511916773), gn.Minor);
-        gm.AddValue(StringDecoder.GetString(-511916867), gn.Release);
-        gm.AddValue(StringDecoder.GetString(-511916908), gn.Build);
+        info.AddValue(StringDecoder.GetString(-511916742), version.Major);
+        info.AddValue(StringDecoder.GetString(-511916773), version.Minor);
+        info.AddValue(StringDecoder.GetString(-511916867), version.Release);
+        info.AddValue(StringDecoder.GetString(-511916908), version.Build);
     }
 
     public object SetObjectData(object obj, SerializationInfo info, StreamingContext context, ISurrogateSelector selector)
