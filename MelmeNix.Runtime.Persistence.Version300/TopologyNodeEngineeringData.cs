@@ -133,17 +133,17 @@ namespace MelmeNix.Runtime.Persistence.Version300
                             throw new EngineeringDataReadException(null, msg);
                         }
 
-                        object o = formatter.Deserialize(stream);
+                        object storedChannelIds = formatter.Deserialize(stream);
 
-                        if (o is IList<string>)
+                        if (storedChannelIds is IList<string>)
                         {
-                            this.ChannelIDs = (IList<string>)o;
+                            this.ChannelIDs = (IList<string>)storedChannelIds;
                         }
-                        else if (o is System.Collections.Specialized.StringCollection)
+                        else if (storedChannelIds is System.Collections.Specialized.StringCollection)
                         {
                             this.ChannelIDs = new List<string>();
 
-                            foreach (string channelId in (System.Collections.Specialized.StringCollection)o)
+                            foreach (string channelId in (System.Collections.Specialized.StringCollection)storedChannelIds)
                             {
                                 this.ChannelIDs.Add(channelId);
                             }
