@@ -167,8 +167,7 @@ namespace MelmeNix.Runtime.Persistence.Version300
             this.AddressInfoList = new List<AddressInfo>(addressInfoCount);
             for (int i = 0; i < addressInfoCount; i++)
             {
-                AddressInfo item = ReadAddressInfo(formatter, stream);
-                this.AddressInfoList.Add(item);
+                this.AddressInfoList.Add(ReadAddressInfo(formatter, stream));
             }
             formatter.SurrogateSelector = surrogateSelector;
             selector.AddSurrogate(typeof(Version), formatter.Context, new FdtSerializationSurrogate());
