@@ -6,7 +6,7 @@ using MelmeNix.Runtime.Persistence.Version2x.Internal;
 
 internal sealed class BusSerializationSurrogate : ISerializationSurrogate
 {
-    public void GetObjectData(object obj, SerializationInfo so, StreamingContext ctx)
+    public void GetObjectData(object obj, SerializationInfo info, StreamingContext context)
     {
         if (obj == null)
         {
@@ -15,126 +15,126 @@ internal sealed class BusSerializationSurrogate : ISerializationSurrogate
         Type type = obj.GetType();
         if (type.Equals(typeof(FDTVersion)))
         {
-            Write_FdtVersion(so, (FDTVersion)obj);
+            WriteFdtVersion(info, (FDTVersion)obj);
             return;
         }
         if (type.Equals(typeof(BusAddress)))
         {
-            Write_BusAddress(so, (BusAddress)obj);
+            WriteBusAddress(info, (BusAddress)obj);
             return;
         }
         if (type.Equals(typeof(BusProtocolInfo)))
         {
-            Write_BusProtocolInfo(so, (BusProtocolInfo)obj);
+            WriteBusProtocolInfo(info, (BusProtocolInfo)obj);
             return;
         }
         throw new NotSupportedException();
     }
 
-    public object SetObjectData(object obj, SerializationInfo so, StreamingContext ctx,
-        ISurrogateSelector r)
+    public object SetObjectData(object obj, SerializationInfo info, StreamingContext context,
+        ISurrogateSelector selector)
     {
         if (obj == null)
         {
             throw new ArgumentNullException(StringDecoder.cx(-2036765758));
         }
-        string text = obj.GetType().Name;
-        if (text != null)
+        string typeName = obj.GetType().Name;
+        if (typeName != null)
         {
-            if (text == StringDecoder.cx(-2036765751))
+            if (typeName == StringDecoder.cx(-2036765751))
             {
-                return Obj_FdtVersion(so);
+                return ReadFdtVersion(info);
             }
-            if (text == StringDecoder.cx(-2036765730))
+            if (typeName == StringDecoder.cx(-2036765730))
             {
-                return Obj_BusAddress(so);
+                return ReadBusAddress(info);
             }
-            if (text == StringDecoder.cx(-2036766673))
+            if (typeName == StringDecoder.cx(-2036766673))
             {
-                return Obj_CompareInfo(so);
+                return ReadCompareInfo(info);
             }
-            if (text == StringDecoder.cx(-2036766659))
+            if (typeName == StringDecoder.cx(-2036766659))
             {
-                return Obj_BusProtocolInfo(so);
+                return ReadBusProtocolInfo(info);
             }
         }
         throw new NotSupportedException();
     }
 
-    private static BusAddress Obj_BusAddress(SerializationInfo ca)
+    private static BusAddress ReadBusAddress(SerializationInfo info)
     {
-        string busInformationXml = (string)GetValueOrFallback(ca, StringDecoder.cx(-2036765762),
+        string busInformationXml = (string)GetValueOrFallback(info, StringDecoder.cx(-2036765762),
             StringDecoder.cx(-2036766697), typeof(string));
-        string busAddressString = (string)GetValueOrFallback(ca, StringDecoder.cx(-2036765818),
+        string busAddressString = (string)GetValueOrFallback(info, StringDecoder.cx(-2036765818),
             StringDecoder.cx(-2036766612), typeof(string));
         BusAddress busAddress = new BusAddress(busInformationXml, busAddressString);
-        bool flag;
+        bool isActiveBusAddress;
         try
         {
-            flag = (bool)GetValueOrFallback(ca, StringDecoder.cx(-2036766654),
+            isActiveBusAddress = (bool)GetValueOrFallback(info, StringDecoder.cx(-2036766654),
                 StringDecoder.cx(-2036766634), typeof(bool));
         }
         catch (SerializationException)
         {
-            flag = false;
+            isActiveBusAddress = false;
         }
 
-        busAddress.IsActiveBusAddress = flag;
+        busAddress.IsActiveBusAddress = isActiveBusAddress;
         return busAddress;
     }
 
-    private static FDTVersion Obj_FdtVersion(SerializationInfo ca)
+    private static FDTVersion ReadFdtVersion(SerializationInfo info)
     {
-        int major = (int)GetValueOrFallback(ca, StringDecoder.cx(-2036765762),
+        int major = (int)GetValueOrFallback(info, StringDecoder.cx(-2036765762),
             StringDecoder.cx(-2036766548),
             typeof(int));
-        int minor = (int)GetValueOrFallback(ca, StringDecoder.cx(-2036765818),
+        int minor = (int)GetValueOrFallback(info, StringDecoder.cx(-2036765818),
             StringDecoder.cx(-2036766535),
             typeof(int));
-        int release = (int)GetValueOrFallback(ca, StringDecoder.cx(-2036765713),
+        int release = (int)GetValueOrFallback(info, StringDecoder.cx(-2036765713),
             StringDecoder.cx(-2036766582),
             typeof(int));
-        int build = (int)GetValueOrFallback(ca, StringDecoder.cx(-2036766571),
+        int build = (int)GetValueOrFallback(info, StringDecoder.cx(-2036766571),
             StringDecoder.cx(-2036766563),
             typeof(int));
         return new FDTVersion(major, minor, release, build);
     }
 
-    private static CompareInfo Obj_CompareInfo(SerializationInfo ca)
+    private static CompareInfo ReadCompareInfo(SerializationInfo info)
     {
-        return CompareInfo.GetCompareInfo((int)ca.GetValue(StringDecoder.cx(-2036766482),
+        return CompareInfo.GetCompareInfo((int)info.GetValue(StringDecoder.cx(-2036766482),
             typeof(int)));
     }
 
-    private object Obj_BusProtocolInfo(SerializationInfo ca)
+    private object ReadBusProtocolInfo(SerializationInfo info)
     {
-        BusProtocolInfo.PhysicalLayerInfo[] array = null;
-        string text = null;
-        string text2 = null;
-        SerializationInfoEnumerator enumerator = ca.GetEnumerator();
+        BusProtocolInfo.PhysicalLayerInfo[] physicalLayerInfos = null;
+        string fdtUuid = null;
+        string humanReadableName = null;
+        SerializationInfoEnumerator enumerator = info.GetEnumerator();
         while (enumerator.MoveNext())
         {
             SerializationEntry current = enumerator.Current;
-            if (current.Value is string text3)
+            if (current.Value is string stringValue)
             {
-                if (GuidConverter.CheckGuidFormat(text3))
+                if (GuidConverter.CheckGuidFormat(stringValue))
                 {
-                    text = text3;
+                    fdtUuid = stringValue;
                 }
                 else
                 {
-                    text2 = text3;
+                    humanReadableName = stringValue;
                 }
             }
 
             if (current.ObjectType == typeof(BusProtocolInfo.PhysicalLayerInfo[]) &&
                 current.Value != null)
             {
-                array = (BusProtocolInfo.PhysicalLayerInfo[])current.Value;
+                physicalLayerInfos = (BusProtocolInfo.PhysicalLayerInfo[])current.Value;
             }
         }
 
-        return new BusProtocolInfo(text, text2, array);
+        return new BusProtocolInfo(fdtUuid, humanReadableName, physicalLayerInfos);
     }
 
     internal static object GetValueOrFallback(SerializationInfo info, string name, string fallbackName, Type type)
@@ -149,25 +149,25 @@ internal sealed class BusSerializationSurrogate : ISerializationSurrogate
         }
     }
 
-    private static void Write_BusAddress(SerializationInfo ca, BusAddress busAddress)
+    private static void WriteBusAddress(SerializationInfo info, BusAddress busAddress)
     {
-        ca.AddValue(StringDecoder.cx(-2036765762), busAddress.BusInformationXml);
-        ca.AddValue(StringDecoder.cx(-2036765818), busAddress.BusAddressString);
-        ca.AddValue(StringDecoder.cx(-2036766654), busAddress.IsActiveBusAddress);
+        info.AddValue(StringDecoder.cx(-2036765762), busAddress.BusInformationXml);
+        info.AddValue(StringDecoder.cx(-2036765818), busAddress.BusAddressString);
+        info.AddValue(StringDecoder.cx(-2036766654), busAddress.IsActiveBusAddress);
     }
 
-    private static void Write_FdtVersion(SerializationInfo ca, FDTVersion version)
+    private static void WriteFdtVersion(SerializationInfo info, FDTVersion version)
     {
-        ca.AddValue(StringDecoder.cx(-2036765762), version.Major);
-        ca.AddValue(StringDecoder.cx(-2036765818), version.Minor);
-        ca.AddValue(StringDecoder.cx(-2036765713), version.Release);
-        ca.AddValue(StringDecoder.cx(-2036766571), version.Build);
+        info.AddValue(StringDecoder.cx(-2036765762), version.Major);
+        info.AddValue(StringDecoder.cx(-2036765818), version.Minor);
+        info.AddValue(StringDecoder.cx(-2036765713), version.Release);
+        info.AddValue(StringDecoder.cx(-2036766571), version.Build);
     }
 
-    private static void Write_BusProtocolInfo(SerializationInfo ca, BusProtocolInfo protocolInfo)
+    private static void WriteBusProtocolInfo(SerializationInfo info, BusProtocolInfo protocolInfo)
     {
-        ca.AddValue(StringDecoder.cx(-2036765762), protocolInfo.FdtUuid);
-        ca.AddValue(StringDecoder.cx(-2036765818), protocolInfo.HumanReadableName);
-        ca.AddValue(StringDecoder.cx(-2036765713), protocolInfo.PhysicalLayerInfos);
+        info.AddValue(StringDecoder.cx(-2036765762), protocolInfo.FdtUuid);
+        info.AddValue(StringDecoder.cx(-2036765818), protocolInfo.HumanReadableName);
+        info.AddValue(StringDecoder.cx(-2036765713), protocolInfo.PhysicalLayerInfos);
     }
 }

@@ -107,7 +107,7 @@ namespace MelmeNix.Runtime.Persistence.Version300
                     {
                         if (classCounter > 2)
                         {
-                            String msg = String.Format(CultureInfo.InvariantCulture, ResourceStrings.GetMessageOne(),
+                            String msg = String.Format(CultureInfo.InvariantCulture, ResourceStrings.GetUnsupportedChannelNodeVersionMessage(),
                                                        2, classCounter);
 
                             throw new EngineeringDataReadException(null, msg);
@@ -127,23 +127,23 @@ namespace MelmeNix.Runtime.Persistence.Version300
                     {
                         if (classCounter != 1)
                         {
-                            String msg = String.Format(CultureInfo.InvariantCulture, ResourceStrings.GetMessageFive(),
+                            String msg = String.Format(CultureInfo.InvariantCulture, ResourceStrings.GetUnsupportedDtmNodeVersionMessage(),
                                                        1, classCounter);
 
                             throw new EngineeringDataReadException(null, msg);
                         }
 
-                        object o = formatter.Deserialize(stream);
+                        object storedChannelIds = formatter.Deserialize(stream);
 
-                        if (o is IList<string>)
+                        if (storedChannelIds is IList<string>)
                         {
-                            this.ChannelIDs = (IList<string>)o;
+                            this.ChannelIDs = (IList<string>)storedChannelIds;
                         }
-                        else if (o is System.Collections.Specialized.StringCollection)
+                        else if (storedChannelIds is System.Collections.Specialized.StringCollection)
                         {
                             this.ChannelIDs = new List<string>();
 
-                            foreach (string channelId in (System.Collections.Specialized.StringCollection)o)
+                            foreach (string channelId in (System.Collections.Specialized.StringCollection)storedChannelIds)
                             {
                                 this.ChannelIDs.Add(channelId);
                             }
@@ -152,7 +152,7 @@ namespace MelmeNix.Runtime.Persistence.Version300
                     break;
 
                 default:
-                    throw new EngineeringDataReadException(null, ResourceStrings.GetMessageThree());
+                    throw new EngineeringDataReadException(null, ResourceStrings.GetUnknownNodeTypeMessage());
             }
 
             this.NodeId = (string)formatter.Deserialize(stream);
