@@ -28,14 +28,14 @@ namespace MelmeNix.Runtime.Persistence.Utilities
         {
             // The inner payload is written with the caller's known types, and their names are
             // stored next to it so reading can rebuild the same serializer.
-            var typeInfo = new DataInfo(value, typeof(T), _hashCalculator, knownTypes);
+            var dataInfo = new DataInfo(value, typeof(T), _hashCalculator, knownTypes);
 
             // The outer envelope is always written as DataInfo, whatever T is.
             var serializer = new DataContractJsonSerializer(typeof(DataInfo));
 
             using (var memoryStream = new MemoryStream())
             {
-                serializer.WriteObject(memoryStream, typeInfo);
+                serializer.WriteObject(memoryStream, dataInfo);
 
                 return memoryStream.ToArray();
             }
@@ -44,20 +44,20 @@ namespace MelmeNix.Runtime.Persistence.Utilities
         /// <summary>
         /// Deserializes the content of a data info into an object.
         /// </summary>
-        private T Deserialize<T>(DataInfo typeInfo, ITypeResolver typeResolver)
+        private T Deserialize<T>(DataInfo dataInfo, ITypeResolver typeResolver)
         {
             // The hash is checked before any type check or payload read, so altered content is
             // rejected before it is deserialized.
-            typeInfo.ValidateIntegrity(_hashCalculator);
+            dataInfo.ValidateIntegrity(_hashCalculator);
 
             // The approved-list check uses the requested T.
-            typeInfo.CheckKnowTypes(typeof(T));
+            dataInfo.CheckKnowTypes(typeof(T));
 
             // The stored known-type names are resolved through the given resolver, or through the
             // factory's resolver when none is given.
-            var serializer = new DataContractJsonSerializer(typeof(T),typeInfo.GetKnownTypes(typeResolver ?? UtilitiesFactory.CreateTypeResolver()));
+            var serializer = new DataContractJsonSerializer(typeof(T),dataInfo.GetKnownTypes(typeResolver ?? UtilitiesFactory.CreateTypeResolver()));
 
-            using (var memoryStream = new MemoryStream(typeInfo.Content))
+            using (var memoryStream = new MemoryStream(dataInfo.Content))
             {
                 return (T)serializer.ReadObject(memoryStream);
             }
