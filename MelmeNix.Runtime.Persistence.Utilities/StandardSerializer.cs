@@ -51,7 +51,7 @@ namespace MelmeNix.Runtime.Persistence.Utilities
             dataInfo.ValidateIntegrity(_hashCalculator);
 
             // The approved-list check uses the requested T.
-            dataInfo.CheckKnowTypes(typeof(T));
+            dataInfo.CheckKnownTypes(typeof(T));
 
             // The stored known-type names are resolved through the given resolver, or through the
             // factory's resolver when none is given.
@@ -123,10 +123,8 @@ namespace MelmeNix.Runtime.Persistence.Utilities
                 return _knownTypes.Select(typeResolver.GetType).ToList().AsReadOnly();
             }
 
-            public void CheckKnowTypes(Type knowType)
+            public void CheckKnownTypes(Type type)
             {
-                var type = knowType;
-
                 // Checks the assembly and namespace of the type
 
                 if (!SafeKnownTypes.WhiteListEntries.Any(t => t.Compare(type.Assembly.FullName, type.FullName)))
