@@ -52,11 +52,11 @@ namespace MelmeNix.Runtime.Utilities.Fdt2
         {
             // The buffer is decoded byte for byte as ASCII so a match index in the string is also
             // the byte offset in the buffer.
-            var test = Encoding.ASCII.GetString(buffer);
+            var bufferText = Encoding.ASCII.GetString(buffer);
 
             // Matches are collected before any write, and each write only changes bytes inside its
             // own match, so later indexes stay valid.
-            var matches = FdtOldProductReferenceAssemblyNamePattern.Matches(test);
+            var matches = FdtOldProductReferenceAssemblyNamePattern.Matches(bufferText);
             foreach (Match match in matches)
             {
                 //equal length strings so lucky us, just do a overwrite at pos x
@@ -150,9 +150,9 @@ namespace MelmeNix.Runtime.Utilities.Fdt2
                 ? null
                 : from busCat in busCategories
                        select busCat.ToBusProtocol();
-            var l = busProtocolList != null ? busProtocolList.ToList() : null;
+            var result = busProtocolList != null ? busProtocolList.ToList() : null;
             // An empty or null input gives null, never an empty collection.
-            return (l?.Count ?? 0) > 0 ? l.AsReadOnly() : null;
+            return (result?.Count ?? 0) > 0 ? result.AsReadOnly() : null;
         }
 
         public static FdtList<BusCategory> ToBusCategoryList(this IEnumerable<BusProtocol> busProtocols, BusCategory.CategoryType categoryType)
@@ -162,9 +162,9 @@ namespace MelmeNix.Runtime.Utilities.Fdt2
                 return null;
             }
 
-            var l = new FdtList<BusCategory>();
-            l.AddRange(busProtocols.Select(a => a.ToBusCategory(categoryType)));
-            return GetValidList(l);
+            var result = new FdtList<BusCategory>();
+            result.AddRange(busProtocols.Select(a => a.ToBusCategory(categoryType)));
+            return GetValidList(result);
         }
 
         public static IReadOnlyCollection<BusProtocol> GetMatches(this IEnumerable<BusProtocol> a, IEnumerable<BusProtocol> b)
@@ -181,9 +181,9 @@ namespace MelmeNix.Runtime.Utilities.Fdt2
                 return null;
             }
 
-            var l = new FdtList<IdReference>();
-            l.AddRange(ids.Select(a => new IdReference(a)));
-            return GetValidList(l);
+            var result = new FdtList<IdReference>();
+            result.AddRange(ids.Select(a => new IdReference(a)));
+            return GetValidList(result);
         }
 
         public static string[] ToStringArray(this FdtList<IdReference> idRefs)
