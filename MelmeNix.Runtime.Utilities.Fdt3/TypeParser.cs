@@ -20,10 +20,10 @@ namespace MelmeNix.Runtime.Utilities.Fdt3
         /// <returns>parsed type_by_name</returns>
         public static Type? GetType(string assemblyQualifiedName)
         {
-            var assemblyName = GetAssemblyQualifiedName(assemblyQualifiedName, out _);
-            if (assemblyName != null)
+            var typeName = GetTypeName(assemblyQualifiedName, out _);
+            if (typeName != null)
             {
-                if (assemblyName == "System.Uri")
+                if (typeName == "System.Uri")
                 {
                     return typeof(Uri);
                 }
@@ -55,7 +55,7 @@ namespace MelmeNix.Runtime.Utilities.Fdt3
         /// <param name="name">typename in format typname, assemblyname</param>
         /// <param name="assemblyName">the assemblyname after the comma</param>
         /// <returns>the typename</returns>
-        private static string? GetAssemblyQualifiedName(string name, out string? assemblyName)
+        private static string? GetTypeName(string name, out string? assemblyName)
         {
             // 1st search at start of assembly-name
             var commaIndex = name.IndexOfAny(new[] { ',', '[' });
