@@ -78,13 +78,13 @@ namespace MelmeNix.Runtime.Utilities.Fdt3
             new Regex(@"Version=([0-9]+\.)+[0-9]+", RegexOptions.Compiled);
         private static readonly string EmptyAssemblyQualifiedNameVersion = "Version=0.0.0.0";
 
-        private static void SetFdt3AssemblyVersion(byte[] a, int b, int length)
+        private static void SetFdt3AssemblyVersion(byte[] buffer, int index, int length)
         {
-            for (var i = b + "Version=".Length; i < b + length; i++)
+            for (var i = index + "Version=".Length; i < index + length; i++)
             {
-                if (a[i] != '.')
+                if (buffer[i] != '.')
                 {
-                    a[i] = (byte)'0';
+                    buffer[i] = (byte)'0';
                 }
             }
         }
