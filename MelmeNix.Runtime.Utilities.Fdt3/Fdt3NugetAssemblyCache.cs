@@ -81,19 +81,19 @@ namespace MelmeNix.Runtime.Utilities.Fdt3
         /// Accepts an entry with the same name, ignoring case, whose version is at least the one
         /// requested, or any version when none is requested.
         /// </summary>
-        private static bool IsFitForRequirement(NugetAssemblyEntry a, AssemblyName b)
+        private static bool IsFitForRequirement(NugetAssemblyEntry entry, AssemblyName requiredName)
         {
-            if (!String.Equals(a.GetAssemblyName().Name, b.Name, StringComparison.InvariantCultureIgnoreCase))
+            if (!String.Equals(entry.GetAssemblyName().Name, requiredName.Name, StringComparison.InvariantCultureIgnoreCase))
             {
                 return false;
             }
 
-            if (b.Version == null)
+            if (requiredName.Version == null)
             {
                 return true;
             }
 
-            if (a.GetAssemblyName().Version >= b.Version)
+            if (entry.GetAssemblyName().Version >= requiredName.Version)
             {
                 return true;
             }
