@@ -18,11 +18,10 @@ namespace MelmeNix.Runtime.Utilities.Fdt3.Ui
 		/// <param name="uiMessageTypes">dtm message types</param>
 		public FdtMessageTypesCache(DtmMessageTypes uiMessageTypes)
 		{
-			var array = CollectTypes(uiMessageTypes);
+			var types = CollectTypes(uiMessageTypes);
 			// Capacity is doubled because each type is stored under two keys.
-			typesByName = new Dictionary<string, Type>(array.Length * 2);
-			var array2 = array;
-			foreach (var type in array2)
+			typesByName = new Dictionary<string, Type>(types.Length * 2);
+			foreach (var type in types)
 			{
 				// A later type with the same short name overwrites an earlier one; full names stay
 				// distinct.
@@ -68,13 +67,13 @@ namespace MelmeNix.Runtime.Utilities.Fdt3.Ui
 
 		private Type[] CollectTypes(DtmMessageTypes messageTypes)
 		{
-			var hashSet = new HashSet<Type>();
+			var types = new HashSet<Type>();
 			// The hash set drops a type listed in more than one category, so each type is
 			// registered once.
-			AddTypes(messageTypes.RequestMessageTypes, hashSet);
-			AddTypes(messageTypes.ResponseMessageTypes, hashSet);
-			AddTypes(messageTypes.EventMessageTypes, hashSet);
-			return new List<Type>(hashSet).ToArray();
+			AddTypes(messageTypes.RequestMessageTypes, types);
+			AddTypes(messageTypes.ResponseMessageTypes, types);
+			AddTypes(messageTypes.EventMessageTypes, types);
+			return new List<Type>(types).ToArray();
 		}
 	}
 }
