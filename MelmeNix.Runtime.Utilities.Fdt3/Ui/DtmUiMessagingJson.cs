@@ -117,12 +117,13 @@ namespace MelmeNix.Runtime.Utilities.Fdt3.Ui
 				// Indices are restored only when response and request counts match; otherwise the
 				// responses keep whatever index they had, since a positional mapping would be
 				// meaningless.
-				var num = messages?.Length; if (num != messageIndices?.Length)
+				var count = messages?.Length;
+				if (count != messageIndices?.Length)
 				{
 					return;
 				}
 
-				for (var i = 0; i < num; i++)
+				for (var i = 0; i < count; i++)
 				{
 					messages[i].messageIndex = messageIndices[i];
 				}
@@ -225,16 +226,16 @@ namespace MelmeNix.Runtime.Utilities.Fdt3.Ui
 					throw new ArgumentNullException(nameof(a));
 				}
 
-				var asyncState2 = a.AsyncState;
-				if (asyncState2 == null)
+				var innerAsyncState = a.AsyncState;
+				if (innerAsyncState == null)
 				{
 					throw new InvalidOperationException("Async state is not callback wrapper object");
 				}
 
-				var requestContext = asyncState2 as RequestContext;
-				if (!(asyncState2 is RequestContext))
+				var requestContext = innerAsyncState as RequestContext;
+				if (!(innerAsyncState is RequestContext))
 				{
-					throw new InvalidOperationException("Async state is not StepUi implementation but " + asyncState2.GetType().FullName);
+					throw new InvalidOperationException("Async state is not StepUi implementation but " + innerAsyncState.GetType().FullName);
 				}
 
 				LogDtmEvent(LogEventTypeEnum.Debug, LogContext, "Send messages async operation completed");
@@ -298,8 +299,8 @@ namespace MelmeNix.Runtime.Utilities.Fdt3.Ui
 				// Failures from the inner call are turned into error responses carrying the
 				// request id instead of being rethrown.
 				var fdtList = innerMessaging.EndSendMessages(middleAsyncResult.InnerAsyncResult);
-				var fitsDict = messageConvertor.Convert(fdtList);
-				return requestContext.BuildResponse(fitsDict);
+				var webUiMessages = messageConvertor.Convert(fdtList);
+				return requestContext.BuildResponse(webUiMessages);
 			}
 			catch (FdtOperationCancelledException)
 			{
