@@ -149,7 +149,7 @@ namespace SELBERO.PF.CANJ1939.DTM.Communication
                         m_Can = lCan;
                         m_CommThreadFlag = true;
                         m_CommThreadEvent = new EventWaitHandle(false, EventResetMode.AutoReset);
-                        m_CommThread = new Thread(this.CommThreadExcutor);
+                        m_CommThread = new Thread(this.CommThreadExecutor);
                         m_CommThread.IsBackground = true;
                         m_CommThread.Start();
                     }
@@ -334,7 +334,7 @@ namespace SELBERO.PF.CANJ1939.DTM.Communication
         /// Worker thread: waits for the event, then runs queued transactions until none is left.
         /// m_CommThreadFlag being false ends it.
         /// </summary>
-        private void CommThreadExcutor()
+        private void CommThreadExecutor()
         {
             while (true)
             {
