@@ -1,5 +1,5 @@
 using System;
-using System.Globalization;
+using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.Serialization;
 
@@ -7,116 +7,79 @@ using MelmeNix.Runtime.BackwardCompatible;
 
 internal abstract partial class AssemblyNameBinder : SerializationBinder
 {
-    private sealed class SimpleNameAssemblyMatcher : AssemblyMatcherBase
+    private readonly TypeBindingPolicy bindingPolicy;
+    private readonly List<AssemblyMatcherBase> matchers = new List<AssemblyMatcherBase>();
+
+    protected AssemblyNameBinder(TypeBindingPolicy bindingPolicy)
     {
-        private readonly string name;
-
-        public SimpleNameAssemblyMatcher(string assemblyName, string publicKeyToken, bool checkPublicKeyToken, TypeBindingPolicy bindingPolicy)
-            : base(checkPublicKeyToken, bindingPolicy)
-        {
-            this.name = assemblyName;
-            try
-            {
-                this.publicKeyToken = GetBytes(publicKeyToken);
-            }
-            catch (Exception)
-            {
-                throw new ArgumentException(Resources.EXCEPTION_SERIALIZATION_BINDER_BUILDER_INVALID_PUBLIC_KEY_TOKEN, "publicKeyToken");
-            }
-
-            if (this.publicKeyToken.Length != 8)
-            {
-                throw new ArgumentException(Resources.EXCEPTION_SERIALIZATION_BINDER_BUILDER_INVALID_PUBLIC_KEY_TOKEN, "publicKeyToken");
-            }
-        }
-
-        public override String GetMatchName()
-        {
-            return this.name;
-        }
-
-        protected override bool MatchesInternal(AssemblyName assemblyName)
-        {
-            if (!String.Equals(this.name, assemblyName.Name, StringComparison.OrdinalIgnoreCase))
-            {
-                return false;
-            }
-
-            var publicKeyToken = assemblyName.GetPublicKeyToken();
-            if (publicKeyToken == null)
-            {
-                if (this.BindingPolicy.CheckPublicKeyToken)
-                {
-                    throw new InvalidOperationException(AppResources.EXCEPTION_PUBLIC_KEY_TOKEN_CHECK + assemblyName.FullName + AppResources.EXCEPTION_PUBLIC_KEY_TOKEN_CHECK_WHERE);
-                }
-                else
-                {
-                    return true;
-                }
-            }
-
-            return this.CompareArrays(publicKeyToken);
-        }
-
-        private static byte[] GetBytes(string publicKeyToken)
-        {
-            publicKeyToken = publicKeyToken.Replace(" ", String.Empty);
-
-            byte[] bytes = new byte[publicKeyToken.Length / 2];
-            for (int i = 0; i < bytes.Length; i++)
-            {
-                string s = publicKeyToken.Substring(i * 2, 2);
-                bytes[i] = Byte.Parse(s, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
-            }
-
-            return bytes;
-        }
+        this.bindingPolicy = bindingPolicy;
     }
 
-    private sealed class FullNameAssemblyMatcher : AssemblyMatcherBase
+    protected void AddAssemblySupport(Assembly assembly, bool matchSimpleName, bool checkPublicKeyToken)
     {
-        private readonly AssemblyName assemblyName;
-        private readonly bool matchSimpleName;
+        this.matchers.Add(new FullNameAssemblyMatcher(assembly.GetName(), matchSimpleName, checkPublicKeyToken, this.bindingPolicy));
+    }
 
-        public FullNameAssemblyMatcher(AssemblyName assemblyName, bool matchSimpleName, bool checkPublicKeyToken, TypeBindingPolicy bindingPolicy)
-            : base(checkPublicKeyToken, bindingPolicy)
-        {
-            this.assemblyName = assemblyName;
-            this.matchSimpleName = matchSimpleName;
-            this.publicKeyToken = this.assemblyName.GetPublicKeyToken();
-        }
+    protected void AddAssemblySupport(string assemblyName, string publicKeyToken, bool checkPublicKeyToken)
+    {
+        this.matchers.Add(new SimpleNameAssemblyMatcher(assemblyName, publicKeyToken, checkPublicKeyToken, this.bindingPolicy));
+    }
 
-        public override String GetMatchName()
-        {
-            return this.assemblyName.FullName;
-        }
+    protected abstract Type ResolveType(string assemblyName, string typeName);
 
-        protected override bool MatchesInternal(AssemblyName assemblyName)
+    public override Type BindToType(string assemblyName, string typeName)
+    {
+        var storedName = new AssemblyName(assemblyName);
+        foreach (AssemblyMatcherBase matcher in this.matchers)
         {
-            if (!this.matchSimpleName)
+            if (matcher.Matches(storedName))
             {
-                return String.Equals(this.assemblyName.FullName, assemblyName.FullName, StringComparison.OrdinalIgnoreCase);
+                return this.ResolveType(matcher.GetMatchName(), typeName);
             }
+        }
+        return this.ResolveType(assemblyName, typeName);
+    }
 
-            if (!String.Equals(this.assemblyName.Name, assemblyName.Name, StringComparison.OrdinalIgnoreCase))
+    private abstract class AssemblyMatcherBase
+    {
+        private readonly bool checkPublicKeyToken;
+        protected byte[] publicKeyToken;
+
+        protected AssemblyMatcherBase(bool checkPublicKeyToken, TypeBindingPolicy bindingPolicy)
+        {
+            this.checkPublicKeyToken = checkPublicKeyToken;
+            this.BindingPolicy = bindingPolicy;
+        }
+
+        public TypeBindingPolicy BindingPolicy { get; }
+
+        public abstract String GetMatchName();
+
+        public bool Matches(AssemblyName assemblyName)
+        {
+            return this.MatchesInternal(assemblyName);
+        }
+
+        protected abstract bool MatchesInternal(AssemblyName assemblyName);
+
+        protected bool CompareArrays(byte[] otherPublicKeyToken)
+        {
+            if (!this.checkPublicKeyToken)
+            {
+                return true;
+            }
+            if (this.publicKeyToken == null || this.publicKeyToken.Length != otherPublicKeyToken.Length)
             {
                 return false;
             }
-
-            var publicKeyToken = assemblyName.GetPublicKeyToken();
-            if (publicKeyToken == null)
+            for (int i = 0; i < otherPublicKeyToken.Length; i++)
             {
-                if (this.BindingPolicy.CheckPublicKeyToken)
+                if (this.publicKeyToken[i] != otherPublicKeyToken[i])
                 {
-                    throw new InvalidOperationException(AppResources.EXCEPTION_PUBLIC_KEY_TOKEN_CHECK + assemblyName.FullName + AppResources.EXCEPTION_PUBLIC_KEY_TOKEN_CHECK_WHERE);
-                }
-                else
-                {
-                    return true;
+                    return false;
                 }
             }
-
-            return this.CompareArrays(publicKeyToken);
+            return true;
         }
     }
 }
